@@ -1,0 +1,71 @@
+using System.Collections.Generic;
+using System.Linq;
+
+namespace Quavibex.Battle
+{
+    public static class ListExtension
+    {
+        public static T Pop<T>(this List<T> self)
+        {
+            var result = self[self.Count - 1];
+
+            self.RemoveAt(self.Count - 1);
+
+            return result;
+        }
+
+        public static T Shift<T>(this List<T> self)
+        {
+            var result = self[0];
+
+            self.RemoveAt(0);
+
+            return result;
+        }
+
+        public static void Unshift<T>(this List<T> self, T item)
+        {
+            self.Insert(0, item);
+        }
+
+        public static List<T> Splice<T>(this List<T> self, int startIndex)
+        {
+            return self.Skip(startIndex - 1).ToList();
+        }
+
+        public static List<T> Splice<T>(this List<T> self, int startIndex, int deleteCount)
+        {
+            return self.Skip(startIndex - 1).Take(deleteCount).ToList();
+        }
+
+        public static List<T> Splice<T>(this List<T> self, int startIndex, int deleteCount, T value)
+        {
+            var deleted = self.Skip(startIndex - 1).Take(deleteCount).ToList();
+
+            if (value != null)
+            {
+                deleted.Insert(startIndex - 1, value);
+            }
+
+            return deleted;
+        }
+
+        public static JsonCollection ToJson(this List<object> self)
+        {
+            var json = (JsonCollection)Json.Deserialize("[]");
+
+            self.ForEach(item => json.AddObject(item));
+
+            return json;
+        }
+
+        public static JsonCollection ToJson(this List<JsonObject> self)
+        {
+            var json = (JsonCollection)Json.Deserialize("[]");
+
+            self.ForEach(item => json.AddObject(item));
+
+            return json;
+        }
+    }
+}

@@ -1,0 +1,82 @@
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.UI;
+using UniRx;
+using Quavibex.Models;
+namespace Quavibex
+{
+
+    /// <summary>
+    /// ミッション一つ受取 未受取表示ビュー
+    /// </summary>
+    public class MissionUnreceivingAllView : ViewBase
+    {
+        /// <summary> 表示ボタン. </summary>
+        [SerializeField]
+        private Button closeButton = null;
+
+        /// <summary> 表示セット格納Prefab. </summary>
+        [SerializeField]
+        private MissionAllConfirmSet resultPrefab = null;
+
+        /// <summary> スクロール. </summary>
+        [SerializeField]
+        private ScrollPager scrollPager = null;
+        /// <summary> コンテキスト. </summary>
+        public class Context : ViewContext
+        {
+            /// <summary> 取得できなかったミッションリスト. </summary>
+            public List<Mission> noGetConfirmList = null;
+
+            /// <summary> リフレシュ. </summary>
+            public System.Action refreshCallback = null;
+        }
+
+        /// <summary> コンテキスト. </summary>
+        private Context context = null;
+
+        /// <summary>
+        /// ビューのロードが完了した時の処理.
+        /// <para>ビューのライフサイクルの１つ.</para>
+        /// </summary>
+        /// <param name="viewLoadEvent">ビューのロードイベント管理.</param>
+        public override IEnumerator OnViewDidLoad(ViewLoadEvent viewLoadEvent)
+        {
+            context = viewLoadEvent.GetContext<Context>();
+
+            // 確定ボタン
+            closeButton
+            .OnClickAsObservable()
+            .Subscribe(_ =>
+            {
+                OnClickClose();
+            });
+
+            // 表示セットリスト
+            CreateConfirmList();
+
+            yield break;
+        }
+
+        /// <summary>
+        /// 表示セット格納Prefabに値を渡す.
+        /// </summary>
+        private void CreateConfirmList()
+        {
+            for(int i = 0; i < context.noGetConfirmList.Count; ++i)
+            {
+                MissionAllConfirmSet obj = Instantiate(resultPrefab);
+                obj.Setup(context.noGetConfirmList[i]);
+                scrollPager.SetChild(obj.gameObject);
+            }
+        }
+
+        /// <summary> 閉じるボタンを押す. </summary>
+        private void OnClickClose()
+        {
+            context.refreshCallback();
+            RemoveSelf();
+        }
+    }
+}

@@ -1,0 +1,6 @@
+namespace Quavibex.Queries
+{
+    public class ActiveSkillAttackType : Query<Quavibex.Models.ActiveSkillAttackType>
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace Quavibex.Queries
+{
+    public class ActiveSkillCondition : Query<Quavibex.Models.ActiveSkillCondition>
+    {
+    }
+}

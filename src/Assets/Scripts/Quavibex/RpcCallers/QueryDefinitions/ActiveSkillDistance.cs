@@ -1,0 +1,6 @@
+namespace Quavibex.Queries
+{
+    public class ActiveSkillDistance : Query<Quavibex.Models.ActiveSkillDistance>
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace Quavibex.Queries
+{
+    public class ActiveSkillType : Query<Quavibex.Models.ActiveSkillType>
+    {
+    }
+}

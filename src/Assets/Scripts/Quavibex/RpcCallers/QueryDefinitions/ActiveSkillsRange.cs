@@ -1,0 +1,6 @@
+namespace Quavibex.Queries
+{
+    public class ActiveSkillsRange : Query<Quavibex.Models.ActiveSkillsRange>
+    {
+    }
+}

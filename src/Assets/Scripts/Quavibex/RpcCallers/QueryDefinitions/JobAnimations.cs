@@ -1,0 +1,6 @@
+namespace Quavibex.Queries
+{
+    public class JobAnimations : Query<Quavibex.Models.JobAnimation>
+    {
+    }
+}

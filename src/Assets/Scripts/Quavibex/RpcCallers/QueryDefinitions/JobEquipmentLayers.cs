@@ -1,0 +1,6 @@
+namespace Quavibex.Queries
+{
+    public class JobEquipmentLayers : Query<Quavibex.Models.JobEquipmentLayer>
+    {
+    }
+}

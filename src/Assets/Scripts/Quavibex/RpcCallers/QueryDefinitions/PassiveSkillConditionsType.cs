@@ -1,0 +1,6 @@
+namespace Quavibex.Queries
+{
+    public class PassiveSkillConditionsType : Query<Quavibex.Models.PassiveSkillConditionsType>
+    {
+    }
+}

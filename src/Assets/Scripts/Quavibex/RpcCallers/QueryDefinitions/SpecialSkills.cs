@@ -1,0 +1,6 @@
+namespace Quavibex.Queries
+{
+    public class SpecialSkills : Query<Quavibex.Models.SpecialSkill>
+    {
+    }
+}

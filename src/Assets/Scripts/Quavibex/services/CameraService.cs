@@ -1,0 +1,15 @@
+namespace Quavibex
+{
+    using UnityEngine;
+    
+    public class CameraService : SingletonComponent<CameraService>
+    {
+        [SerializeField]
+        private Camera uiCamera;
+
+        public Camera UiCamera
+        {
+            get { return this.uiCamera; }
+        }
+    }
+}

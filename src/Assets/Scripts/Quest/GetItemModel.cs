@@ -1,0 +1,74 @@
+using UnityEngine;
+using UnityEngine.UI;
+using Quavibex.Models;
+
+
+namespace Quavibex
+{
+	public class GetItemModel : MonoBehaviour {
+		[SerializeField] private Text treasureNameText;
+		[SerializeField] private Image itemImage;
+		[SerializeField] private GameObject treasureImagePosition;
+        [SerializeField] private RecipeIcon recipeImagePrefab;
+		[SerializeField] private TreasureIcon treasureImagePrefab;
+		[SerializeField] private Image compImage;
+		[SerializeField] private Sprite rareSprite;
+		[SerializeField] private Sprite normalSprite;
+
+		[SerializeField]private GameObject baseImage;
+		[SerializeField]private GameObject itemOnFrame;
+
+		//ドロップ情報
+		private QuestStage.Drop drop;
+
+		private string[] TreasureImageName = {
+				string.Empty,
+			"blonze", 
+			"silver",
+			"gold",
+			"black"
+		};
+
+		public void setup(QuestStage.Drop drop, int index){
+			baseImage.SetActive(false);
+			this.drop  = drop;
+			treasureNameText.text = this.drop.itemName;
+			
+			if (drop.treasureType == (int)QuestStage.eDropType.Drop_Card && drop.rarity == (int)QuestStage.eDropRarity.Legend)
+			{
+				if(drop.acquired == 1){
+					compImage.gameObject.SetActive(true);
+				}else{
+					compImage.gameObject.SetActive(false);
+				}
+			}
+			TreasureIcon ti = Instantiate (treasureImagePrefab);
+			ti.transform.SetParent (treasureImagePosition.transform,false);
+			if (drop.rarity < TreasureImageName.Length) {
+				ti.ChangeTexture (TreasureImageName [drop.rarity]);
+			}
+			switch (drop.treasureType) {
+			case (int)QuestStage.eDropType.Drop_Treasure:
+					itemImage.sprite = SingletonComponent<AssetBundleService>.Instance.LoadAsset<Sprite>(
+						ImageHelper.GetItemIconPath(long.Parse(drop.iconId)), BundleCacheLevel.MIN);
+				break;
+			case (int)QuestStage.eDropType.Drop_Card:
+				if(drop.rarity >= (int)QuestStage.eDropRarity.Super){
+					itemImage.sprite = rareSprite;
+				}else{
+					itemImage.sprite = normalSprite;
+				}
+				break;
+			}
+		}
+
+		public void SetBaseImage(bool isBaseImage){
+			
+			this.baseImage.SetActive(isBaseImage);
+		}
+
+		public void ItemOnFrameDisp(bool disp){
+			
+		}
+	}
+}

@@ -1,0 +1,29 @@
+using Quavibex.Models;
+using UnityEngine;
+using UnityEngine.UI;
+using UniRx;
+
+namespace Quavibex
+{
+	public class InformationFestivalWindow : InformationWindow {
+		protected override void OnClickUnitButton()
+		{
+			if(onClickFormationSelectEvent == null)
+			{
+				return;
+			}
+
+			onClickFormationSelectEvent(info);
+
+			DeckSelectWeekView.Context context = new DeckSelectWeekView.Context();
+			context.data = this.info;
+			context.onCloseEvent += this.OnDeckSelectClickReturnButton;
+			SingletonComponent<ViewService>.Instance.AddView("DeckSelectFestivalView", context);
+		}
+
+		protected override void OnDeckSelectClickReturnButton()
+		{
+
+		}
+	}
+}

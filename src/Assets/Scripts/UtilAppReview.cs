@@ -1,0 +1,15 @@
+using UnityEngine;
+using UniRx;
+using UniRx.Triggers;
+using Quavibex.UnityNativeBridge;
+
+namespace Quavibex
+{
+	public enum AppReviewType
+	{
+		GetCard = 0,
+		QuestClear = 1,
+		CardQuestClear = 2,
+		CardLove = 3
+	}
+}

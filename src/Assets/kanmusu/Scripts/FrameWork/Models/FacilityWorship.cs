@@ -1,0 +1,9 @@
+namespace Quavibex.Models
+{
+    public class FacilityWorship : FacilityBuilding
+    {
+        public FacilityWorship(JsonDictionary raw) : base(raw)
+        {       
+        }
+    }
+}

@@ -1,0 +1,50 @@
+using UnityEngine;
+using UnityEngine.UI;
+using System;
+
+namespace Quavibex
+{
+	[RequireComponent(typeof(Image))]
+	public class ItemSaleIcon : MonoBehaviour
+	{
+		private Image image;
+
+		[SerializeField]
+		private KeySpritePair[] list;
+
+		[Serializable]
+		public class KeySpritePair
+		{
+			public string key;
+			public Sprite sprite;
+		}
+
+		public Image Image
+		{
+			get
+			{
+				if (this.image != null)
+				{
+					return this.image;
+				}
+				return this.image = GetComponent<Image>();
+			}
+		}
+
+		public void ChangeTexture(string key)
+		{
+			KeySpritePair pair = Array.Find(list, (i) => i.key == key);
+
+			if (pair == null)
+			{
+				Image.gameObject.SetActive(false);
+				return;
+			}
+			else
+			{
+				Image.gameObject.SetActive(true);
+			}
+			Image.sprite = pair.sprite;
+		}
+	}
+}

@@ -1,0 +1,7 @@
+namespace com.adjust.sdk
+{
+	public enum AdjustEnvironment {
+		Sandbox,
+		Production,
+	}
+}

@@ -1,0 +1,12 @@
+using System.Collections;
+using UnityEngine;
+using DG.Tweening;
+
+namespace Quavibex {
+	public interface ITransitionEffect {
+		IEnumerator In ( );
+		IEnumerator Out ( );
+		GameObject gameObject { get; }
+		Transform transform { get; }
+	}
+}

@@ -1,0 +1,63 @@
+using System.Collections;
+using UniRx;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace Quavibex
+{
+    /// <summary>
+    /// 祭事説明画面
+    /// </summary>
+    public class Event16092901Description1View : ViewBase
+    {
+        public class Context : ViewContext
+        {
+            public Context() { }
+        }
+
+        /// <summary>
+        /// 閉じるボタン
+        /// </summary>
+        [SerializeField]
+        Button closeButton;
+
+        /// <summary>
+        /// 園君Lwf参照
+        /// </summary>
+        [SerializeField]
+        UILWFPlayer kaakunLwf;
+
+        /// <summary>
+        /// 初期化処理
+        /// </summary>
+        /// <returns></returns>
+        public override IEnumerator OnViewDidLoad(ViewLoadEvent viewLoadEvent)
+        {
+            Initialized();
+            yield break;
+        }
+
+
+        /// <summary>
+        /// 初期化
+        /// </summary>
+        void Initialized()
+        {
+            // 園君Lwf再生
+            kaakunLwf.Load();
+
+            closeButton.OnClickAsObservable().Subscribe( _ =>
+            {
+                OnClickCloseButton();
+            } );
+        }
+
+        /// <summary>
+        /// 閉じるボタン押下
+        /// </summary>
+        void OnClickCloseButton()
+        {
+            RemoveSelf();
+        }
+    }
+}
