@@ -1,0 +1,200 @@
+// Stand-in for UnityEngine.Component, Behaviour and MonoBehaviour: components on a
+// GameObject, the messages Unity sends them (found by name), coroutines and Invoke.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+
+namespace UnityEngine
+{
+	public class Component : Object
+	{
+		internal GameObject m_gameObject;
+		internal bool m_awoken, m_enabledCalled;
+
+		public GameObject gameObject { get { return m_gameObject; } }
+		public Transform transform { get { return m_gameObject.transform; } }
+		public override string name { get { return m_gameObject != null ? m_gameObject.name : base.name; } set { if (m_gameObject != null) m_gameObject.name = value; else base.name = value; } }
+		public string tag { get { return gameObject.tag; } set { gameObject.tag = value; } }
+		public bool CompareTag(string t) { return gameObject.CompareTag(t); }
+
+		public T GetComponent<T>() { return gameObject.GetComponent<T>(); }
+		public Component GetComponent(Type type) { return gameObject.GetComponent(type); }
+		public Component GetComponent(string type) { return gameObject.GetComponent(type); }
+		public T[] GetComponents<T>() { return gameObject.GetComponents<T>(); }
+		public Component[] GetComponents(Type type) { return gameObject.GetComponents(type); }
+		public void GetComponents<T>(List<T> results) { gameObject.GetComponents(results); }
+		public T GetComponentInChildren<T>() { return gameObject.GetComponentInChildren<T>(); }
+		public T GetComponentInChildren<T>(bool includeInactive) { return gameObject.GetComponentInChildren<T>(includeInactive); }
+		public Component GetComponentInChildren(Type type) { return gameObject.GetComponentInChildren(type); }
+		public T[] GetComponentsInChildren<T>() { return gameObject.GetComponentsInChildren<T>(); }
+		public T[] GetComponentsInChildren<T>(bool includeInactive) { return gameObject.GetComponentsInChildren<T>(includeInactive); }
+		public Component[] GetComponentsInChildren(Type type, bool includeInactive = false) { return gameObject.GetComponentsInChildren(type, includeInactive); }
+		public void GetComponentsInChildren<T>(bool includeInactive, List<T> results) { gameObject.GetComponentsInChildren(includeInactive, results); }
+		public T GetComponentInParent<T>() { return gameObject.GetComponentInParent<T>(); }
+		public Component GetComponentInParent(Type type) { return gameObject.GetComponentInParent(type); }
+		public T[] GetComponentsInParent<T>(bool includeInactive = false) { return gameObject.GetComponentsInParent<T>(includeInactive); }
+		public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) { gameObject.SendMessage(methodName, value, options); }
+		public void SendMessage(string methodName, SendMessageOptions options) { gameObject.SendMessage(methodName, null, options); }
+		public void BroadcastMessage(string methodName, object parameter = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) { gameObject.BroadcastMessage(methodName, parameter, options); }
+
+		internal virtual bool IsEnabledForMessages { get { return true; } }
+
+		internal void OnBecameActive()
+		{
+			if (!m_awoken) {
+				m_awoken = true;
+				Messages.Send(this, "Awake");
+				if (m_destroyed) return;
+			}
+			if (!m_enabledCalled && IsEnabledForMessages && gameObject.activeInHierarchy) {
+				m_enabledCalled = true;
+				Frames.Register(this);
+				Messages.Send(this, "OnEnable");
+			}
+		}
+		internal void OnBecameInactive()
+		{
+			if (m_enabledCalled) {
+				m_enabledCalled = false;
+				Messages.Send(this, "OnDisable");
+			}
+			(this as MonoBehaviour)?.StopCoroutinesOnDeactivate();
+		}
+
+		internal override void DestroyNow()
+		{
+			if (m_destroyed) return;
+			if (this is Transform && !gameObject.m_destroyed) { gameObject.DestroyNow(); return; }
+			OnBecameInactive();
+			if (m_awoken) Messages.Send(this, "OnDestroy");
+			(this as MonoBehaviour)?.StopAllCoroutines();
+			gameObject?.m_components.Remove(this);
+			base.DestroyNow();
+		}
+	}
+
+	public class Behaviour : Component
+	{
+		[SerializeField] bool m_enabled = true;
+		public bool enabled
+		{
+			get { return m_enabled; }
+			set {
+				if (m_enabled == value) return;
+				m_enabled = value;
+				if (gameObject == null || !gameObject.activeInHierarchy || Frames.Suspended) return;
+				if (value) OnBecameActive();
+				else if (m_enabledCalled) { m_enabledCalled = false; Messages.Send(this, "OnDisable"); }
+			}
+		}
+		public bool isActiveAndEnabled { get { return enabled && gameObject.activeInHierarchy; } }
+		internal override bool IsEnabledForMessages { get { return m_enabled; } }
+	}
+
+	public class MonoBehaviour : Behaviour
+	{
+		internal readonly List<Coroutine> m_coroutines = new List<Coroutine>();
+		internal bool m_started;
+		public bool useGUILayout { get; set; }
+
+		public static void print(object message) { Debug.Log(message); }
+
+		public Coroutine StartCoroutine(IEnumerator routine)
+		{
+			if (routine == null) throw new NullReferenceException("routine is null");
+			if (!gameObject.activeInHierarchy) {
+				Debug.LogError("Coroutine couldn't be started because the the game object '" + name + "' is inactive!");
+				return new Coroutine(this, routine) { m_done = true };
+			}
+			var co = new Coroutine(this, routine);
+			m_coroutines.Add(co);
+			Frames.AddCoroutine(co);
+			co.Step();
+			return co;
+		}
+		public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }
+		public Coroutine StartCoroutine(string methodName, object value)
+		{
+			var m = Messages.Find(GetType(), methodName, value == null ? 0 : 1);
+			if (m == null) { Debug.LogError("Coroutine '" + methodName + "' couldn't be started!"); return null; }
+			var routine = (IEnumerator)m.Invoke(this, value == null ? null : new[] { value });
+			var co = StartCoroutine(routine);
+			co.m_methodName = methodName;
+			return co;
+		}
+		public void StopCoroutine(Coroutine routine) { if (routine != null) routine.Stop(); }
+		public void StopCoroutine(IEnumerator routine)
+		{
+			foreach (var co in m_coroutines.ToArray()) if (co.m_routine == routine) co.Stop();
+		}
+		public void StopCoroutine(string methodName)
+		{
+			foreach (var co in m_coroutines.ToArray()) if (co.m_methodName == methodName) co.Stop();
+		}
+		public void StopAllCoroutines()
+		{
+			foreach (var co in m_coroutines.ToArray()) co.Stop();
+			m_coroutines.Clear();
+		}
+		internal void StopCoroutinesOnDeactivate() { StopAllCoroutines(); CancelInvoke(); }
+
+		// Invoke -------------------------------------------------------------
+		internal readonly List<Frames.Invocation> m_invokes = new List<Frames.Invocation>();
+		public void Invoke(string methodName, float time) { Frames.AddInvoke(this, methodName, time, -1f); }
+		public void InvokeRepeating(string methodName, float time, float repeatRate) { Frames.AddInvoke(this, methodName, time, repeatRate); }
+		public void CancelInvoke() { foreach (var i in m_invokes) i.cancelled = true; m_invokes.Clear(); }
+		public void CancelInvoke(string methodName)
+		{
+			foreach (var i in m_invokes.Where(i => i.method == methodName).ToArray()) { i.cancelled = true; m_invokes.Remove(i); }
+		}
+		public bool IsInvoking() { return m_invokes.Count > 0; }
+		public bool IsInvoking(string methodName) { return m_invokes.Any(i => i.method == methodName); }
+
+		internal void Invoke(string methodName, object value)
+		{
+			var m = Messages.Find(GetType(), methodName, value == null ? 0 : 1) ?? Messages.Find(GetType(), methodName, 0);
+			if (m == null) return;
+			Messages.Call(this, m, m.GetParameters().Length == 0 ? null : new[] { value });
+		}
+	}
+
+	// Finds and calls Unity's messages by name, as the engine does.
+	internal static class Messages
+	{
+		static readonly Dictionary<(Type, string, int), MethodInfo> s_cache = new Dictionary<(Type, string, int), MethodInfo>();
+
+		public static MethodInfo Find(Type type, string name, int argCount)
+		{
+			var key = (type, name, argCount);
+			if (s_cache.TryGetValue(key, out var found)) return found;
+			for (var t = type; t != null && t != typeof(MonoBehaviour) && t != typeof(Object); t = t.BaseType) {
+				found = t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
+					.FirstOrDefault(m => m.Name == name && m.GetParameters().Length == argCount && !m.IsGenericMethodDefinition);
+				if (found != null) break;
+			}
+			s_cache[key] = found;
+			return found;
+		}
+
+		public static void Send(Component c, string name)
+		{
+			if (!(c is MonoBehaviour)) return;
+			var m = Find(c.GetType(), name, 0);
+			if (m == null) return;
+			var result = Call(c, m, null);
+			if (result is IEnumerator routine && name == "Start" && !c.m_destroyed) ((MonoBehaviour)c).StartCoroutine(routine);
+		}
+
+		public static object Call(object target, MethodInfo m, object[] args)
+		{
+			try {
+				return m.Invoke(target, args);
+			} catch (TargetInvocationException e) {
+				Debug.LogException(e.InnerException ?? e);
+				return null;
+			}
+		}
+	}
+}

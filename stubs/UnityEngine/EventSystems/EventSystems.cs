@@ -1,0 +1,88 @@
+// Stand-in for UnityEngine.EventSystems: the pointer handler interfaces, the event data the
+// game reads, and UIBehaviour, the base of the UI components.
+using System.Collections.Generic;
+
+namespace UnityEngine.EventSystems
+{
+	public interface IEventSystemHandler { }
+	public interface IPointerEnterHandler : IEventSystemHandler { void OnPointerEnter(PointerEventData eventData); }
+	public interface IPointerExitHandler : IEventSystemHandler { void OnPointerExit(PointerEventData eventData); }
+	public interface IPointerDownHandler : IEventSystemHandler { void OnPointerDown(PointerEventData eventData); }
+	public interface IPointerUpHandler : IEventSystemHandler { void OnPointerUp(PointerEventData eventData); }
+	public interface IPointerClickHandler : IEventSystemHandler { void OnPointerClick(PointerEventData eventData); }
+	public interface IInitializePotentialDragHandler : IEventSystemHandler { void OnInitializePotentialDrag(PointerEventData eventData); }
+	public interface IBeginDragHandler : IEventSystemHandler { void OnBeginDrag(PointerEventData eventData); }
+	public interface IDragHandler : IEventSystemHandler { void OnDrag(PointerEventData eventData); }
+	public interface IEndDragHandler : IEventSystemHandler { void OnEndDrag(PointerEventData eventData); }
+	public interface IDropHandler : IEventSystemHandler { void OnDrop(PointerEventData eventData); }
+	public interface IScrollHandler : IEventSystemHandler { void OnScroll(PointerEventData eventData); }
+	public interface ISelectHandler : IEventSystemHandler { void OnSelect(BaseEventData eventData); }
+	public interface IDeselectHandler : IEventSystemHandler { void OnDeselect(BaseEventData eventData); }
+	public interface ISubmitHandler : IEventSystemHandler { void OnSubmit(BaseEventData eventData); }
+
+	public abstract class AbstractEventData
+	{
+		protected bool m_Used;
+		public virtual void Reset() { m_Used = false; }
+		public virtual void Use() { m_Used = true; }
+		public virtual bool used { get { return m_Used; } }
+	}
+
+	public class BaseEventData : AbstractEventData
+	{
+		public BaseEventData(EventSystem eventSystem) { currentInputModule = null; }
+		public BaseInputModule currentInputModule { get; private set; }
+		public GameObject selectedObject { get; set; }
+	}
+
+	public class PointerEventData : BaseEventData
+	{
+		public enum InputButton { Left, Right, Middle }
+		public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
+		public GameObject pointerEnter { get; set; }
+		public GameObject pointerPress { get; set; }
+		public GameObject rawPointerPress { get; set; }
+		public GameObject pointerDrag { get; set; }
+		public Vector2 position { get; set; }
+		public Vector2 delta { get; set; }
+		public Vector2 pressPosition { get; set; }
+		public float clickTime { get; set; }
+		public int clickCount { get; set; }
+		public int pointerId { get; set; }
+		public bool eligibleForClick { get; set; }
+		public bool dragging { get; set; }
+		public bool useDragThreshold { get; set; }
+		public Vector2 scrollDelta { get; set; }
+		public InputButton button { get; set; }
+		public Camera pressEventCamera { get { return null; } }
+		public Camera enterEventCamera { get { return null; } }
+		public List<GameObject> hovered = new List<GameObject>();
+	}
+
+	public abstract class UIBehaviour : MonoBehaviour
+	{
+		protected virtual void Awake() { }
+		protected virtual void OnEnable() { }
+		protected virtual void Start() { }
+		protected virtual void OnDisable() { }
+		protected virtual void OnDestroy() { }
+		public virtual bool IsActive() { return isActiveAndEnabled; }
+		protected virtual void OnRectTransformDimensionsChange() { }
+		protected virtual void OnTransformParentChanged() { }
+		protected virtual void OnValidate() { }
+		protected virtual void Reset() { }
+	}
+
+	public abstract class BaseInputModule : UIBehaviour { }
+	public abstract class BaseRaycaster : UIBehaviour { }
+
+	public class EventSystem : UIBehaviour
+	{
+		public static EventSystem current { get; set; }
+		public GameObject currentSelectedGameObject { get; private set; }
+		public void SetSelectedGameObject(GameObject selected) { currentSelectedGameObject = selected; }
+		public void SetSelectedGameObject(GameObject selected, BaseEventData pointer) { currentSelectedGameObject = selected; }
+		public bool IsPointerOverGameObject() { return false; }
+		public bool IsPointerOverGameObject(int pointerId) { return false; }
+	}
+}
