@@ -3,7 +3,6 @@ using UnityEngine.UI;
 using UniRx;
 using UniRx.Triggers;
 using Quavibex.Models;
-using DG.Tweening;
 
 namespace Quavibex
 {

@@ -1,5 +1,4 @@
 using UnityEngine;
-using BezierSolution.Extended;
 using System;
 
 namespace Quavibex

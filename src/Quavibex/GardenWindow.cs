@@ -3,7 +3,6 @@ namespace Quavibex
     using System;
     using System.Collections;
     using System.Linq;
-    using UI;
     using UI.Button;
     using UI.PopUp;
     using UniRx;

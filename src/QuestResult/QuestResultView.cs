@@ -5,7 +5,6 @@ using System.Linq;
 using Quavibex.Models;
 using UnityEngine;
 using UnityEngine.UI;
-using DG.Tweening;
 using UniRx;
 
 namespace Quavibex

@@ -2,7 +2,6 @@ using UnityEngine;
 using System;
 using System.Collections;
 using UnityEngine.UI;
-using Shared;
 using UniRx;
 using System.Linq;
 

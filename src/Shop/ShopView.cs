@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using Quavibex.Models;
 using UniRx;
-using Json;
 using Quavibex.Commands;
 
 #region ショップ

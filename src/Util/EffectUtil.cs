@@ -1,6 +1,5 @@
 using System.Collections;
 using UnityEngine;
-using DG.Tweening;
 
 namespace Quavibex {
 	public interface ITransitionEffect {

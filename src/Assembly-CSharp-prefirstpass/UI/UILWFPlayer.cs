@@ -2,7 +2,6 @@ using System;
 using UnityEngine;
 using LWF;
 using LWF.Format;
-using LWF.UnityRenderer;
 
 namespace Quavibex
 {

@@ -6,7 +6,6 @@ using UnityEngine.UI;
 using UniRx;
 using Quavibex.Models;
 using Quavibex.Commands;
-using Quavibex.Master;
 
 namespace Quavibex
 {

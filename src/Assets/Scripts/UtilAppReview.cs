@@ -1,7 +1,6 @@
 using UnityEngine;
 using UniRx;
 using UniRx.Triggers;
-using Quavibex.UnityNativeBridge;
 
 namespace Quavibex
 {

@@ -1,6 +1,5 @@
 using System.Collections;
 using System.Collections.Generic;
-using Extension;
 using UniRx;
 using UnityEngine;
 using UnityEngine.UI;

@@ -4,7 +4,6 @@ using UniRx;
 using UnityEngine;
 using UnityEngine.UI;
 using Quavibex.Commands;
-using Extension;
 using Quavibex.Models;
 
 namespace Quavibex

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Quavibex.Models;
 using System;
 using Quavibex;
-using Quavibex.Commons.Extensions;
 
 namespace Quavibex.Battle
 {

@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using Quavibex.Commons.Extensions;
 using Quavibex.Models;
 using Quavibex.Commands;
 using Quavibex.Battle;

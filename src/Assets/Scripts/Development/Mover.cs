@@ -2,7 +2,6 @@ using System;
 using UnityEngine;
 using UnityEngine.UI;
 using UniRx;
-using UniRx.Toolkit;
 
 namespace Quavibex.Development
 {

@@ -1,9 +1,4 @@
-using Quavibex.Common;
-using Quavibex.Master;
 using Quavibex.Models;
-using Quavibex.Network;
-using Quavibex.Utility;
-using MsgPack.Serialization;
 
 namespace Quavibex
 {

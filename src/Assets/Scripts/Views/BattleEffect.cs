@@ -1,5 +1,4 @@
 using System;
-using Quavibex.Predefined;
 using LWF;
 using UnityEngine;
 

@@ -9,7 +9,6 @@ namespace Quavibex {
 
     using UniRx;
 
-    using ExitGames.UnityTuner;
 
     using Uween;
 

@@ -1,4 +1,3 @@
-using ExitGames.UnityTuner;
 
 namespace Quavibex {
 	using System;
@@ -11,7 +10,6 @@ namespace Quavibex {
 	using UniRx;
 
 	using Quavibex.Models;
-	using Quavibex.Utils.MasterResource;
 
 	using Uween;
 

@@ -3,7 +3,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
 using UniRx;
-using AssetBundles;
 using Quavibex;
 using Quavibex.Models;
 

@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.Events;
 using Quavibex.Models;
-using Quavibex.Events;
 using System.Collections.Generic;
 using System.Collections;
 using System.Linq;

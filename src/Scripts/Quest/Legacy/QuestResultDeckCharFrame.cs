@@ -1,5 +1,4 @@
 using System.Collections;
-using UI;
 using UnityEngine;
 using UnityEngine.UI;
 using Quavibex.Models;

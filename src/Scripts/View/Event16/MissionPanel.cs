@@ -1,5 +1,4 @@
 using Quavibex.Commands;
-using SimpleJSON;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;

@@ -6,7 +6,6 @@ using System.Collections.Generic;
 using UniRx;
 
 using Quavibex.Models;
-using Quavibex.Interfaces;
 using Quavibex.Commands;
 
 namespace Quavibex

@@ -7,7 +7,6 @@ using UniRx;
 using Uween;
 
 using Quavibex.Models;
-using Quavibex.Interfaces;
 using Quavibex.Commands;
 
 namespace Quavibex

@@ -7,7 +7,6 @@ using UnityEngine.UI;
 using Quavibex;
 using Quavibex.Commands;
 using Quavibex.Models;
-using Rule;
 
 namespace Quavibex
 {

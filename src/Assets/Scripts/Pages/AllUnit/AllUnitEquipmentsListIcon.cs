@@ -10,7 +10,6 @@ using UniRx;
 using Quavibex;
 using Quavibex.Commands;
 using Quavibex.Models;
-using Rule;
 
 namespace Quavibex
 {

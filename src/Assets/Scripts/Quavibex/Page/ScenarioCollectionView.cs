@@ -10,7 +10,6 @@ namespace Quavibex
 
   using UniRx;
   using Quavibex.Models;
-  using Quavibex.Base;
 
   /// <summary>
   /// 物語回想ビュー

@@ -1,5 +1,4 @@
 using LWF;
-using LWF.UnityRenderer;
 using System;
 using UnityEngine;
 

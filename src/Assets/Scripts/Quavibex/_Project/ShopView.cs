@@ -4,7 +4,6 @@ using System;
 using UniRx;
 using UnityEngine.UI;
 using Quavibex.Commands;
-using Quavibex.Models.Purchases;
 
 namespace Quavibex
 {

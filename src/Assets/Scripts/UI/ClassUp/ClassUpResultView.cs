@@ -5,7 +5,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using Quavibex.Models;
 using Quavibex.Queries;
-using Quavibex.Constants;
 using UniRx;
 using Quavibex.Development;
 

@@ -5,10 +5,8 @@ using UnityEngine;
 using UnityEngine.UI;
 using Quavibex.Models;
 using Quavibex.Queries;
-using Quavibex.Constants;
 using UniRx;
 using Quavibex.Development;
-using Quavibex.Item;
 
 namespace Quavibex
 {

@@ -4,8 +4,6 @@ namespace Quavibex
     using UnityEngine;
     using UnityEngine.UI;
     using UniRx;
-    using Taldero.LoginBonus;
-    using Rpc;
 
 
     public class Event16101301LoginBonusView : LoginBonusSpecialBaseView

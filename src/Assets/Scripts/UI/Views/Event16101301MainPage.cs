@@ -4,7 +4,6 @@ namespace Quavibex
     using System.Collections;
     using LWF;
     using UnityEngine;
-    using UnityEngine.Rendering;
     using UnityEngine.UI;
     using UnityEngine.EventSystems;
     using UniRx;

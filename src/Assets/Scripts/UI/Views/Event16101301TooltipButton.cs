@@ -5,8 +5,6 @@ namespace Quavibex
     using UnityEngine.UI;
     using UnityEngine.EventSystems;
     using UniRx;
-    using Taldero.CollectionView;
-    using Rpc;
 
 
     public class Event16101301TooltipButton : MonoBehaviour, IPointerExitHandler, IPointerEnterHandler

@@ -6,7 +6,6 @@ namespace Quavibex
     using UnityEngine;
     using UnityEngine.UI;
     using UniRx;
-    using Rpc;
 
     public class EventShopBuyItemWindow : MonoBehaviour
     {

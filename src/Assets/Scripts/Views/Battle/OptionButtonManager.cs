@@ -1,5 +1,4 @@
 using System;
-using Quavibex.Constants;
 using UniRx;
 using UnityEngine;
 using UnityEngine.UI;

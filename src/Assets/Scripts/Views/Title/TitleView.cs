@@ -4,7 +4,6 @@ using Uween;
 using UniRx;
 using UnityEngine;
 using UnityEngine.UI;
-using Quavibex.Constants;
 
 namespace Quavibex
 {

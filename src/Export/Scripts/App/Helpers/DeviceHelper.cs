@@ -1,4 +1,3 @@
-using UnityHelpers;
 
 namespace Quavibex.Helpers
 {

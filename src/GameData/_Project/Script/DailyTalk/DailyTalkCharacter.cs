@@ -1,6 +1,5 @@
 using UnityEngine;
 using UI = UnityEngine.UI;
-using Universal;
 using System.Collections;
 
 namespace Quavibex

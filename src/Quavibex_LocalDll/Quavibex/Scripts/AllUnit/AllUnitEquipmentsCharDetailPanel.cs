@@ -3,15 +3,9 @@ using System.Collections.Generic;
 using UniRx;
 using UnityEngine;
 using UnityEngine.UI;
-using Quavibex.Network.Api.Response;
 using Quavibex.Models;
 using LWF;
-using DG.Tweening;
-using SimpleJSON;
-using Quavibex.EventBase;
 using Quavibex.UI;
-using Quavibex.DataStore.Entity;
-using EventBase;
 
 namespace Quavibex
 {

@@ -6,7 +6,6 @@ using UnityEngine.UI;
 using Quavibex.Development;
 using Quavibex.Models;
 using Quavibex.Queries;
-using QuavibexMiddleWare;
 using UniRx;
 using Uween;
 

@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using Quavibex.Models;
-using Quavibex.Common;
 
 namespace Quavibex{
 	public class ClassUpResultCharAbility : MonoBehaviour{

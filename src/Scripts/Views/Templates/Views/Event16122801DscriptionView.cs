@@ -4,8 +4,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using UniRx;
 using LWF;
-using Extensions;
-using Quavibex.Canvases;
 using Quavibex.Commands;
 
 namespace Quavibex

@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using UnityEngine;
 using UnityEngine.UI;
-using Extensions;
 using UniRx;
 using Quavibex.Commands;
 

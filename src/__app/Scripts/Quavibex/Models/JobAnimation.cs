@@ -1,4 +1,3 @@
-using Pelremex;
 
 namespace Quavibex.Models
 {

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using Pelremex;
 
 namespace Quavibex.Models
 {

@@ -1,4 +1,3 @@
-using Quavibex.Utility.Extensions;
 
 namespace Quavibex.Models
 {

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Quavibex.Utility.Extensions;
 
 namespace Quavibex.Models
 {

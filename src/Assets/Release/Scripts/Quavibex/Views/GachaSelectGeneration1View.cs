@@ -5,10 +5,8 @@ using Quavibex.Commands;
 using UnityEngine;
 using UnityEngine.UI;
 using Quavibex.Models;
-using Quavibex.PacketStructure;
 using System.Linq;
 using UniRx;
-using Utage;
 
 namespace Quavibex
 {

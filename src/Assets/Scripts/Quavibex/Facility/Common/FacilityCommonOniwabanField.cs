@@ -1,6 +1,4 @@
-using Cross;
 using UniRx;
-using UniRx.Toolkit;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;

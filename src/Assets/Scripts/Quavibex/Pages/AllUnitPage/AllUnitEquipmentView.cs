@@ -1,6 +1,5 @@
 using Quavibex.Commands;
 using Quavibex.Development;
-using Quavibex.Events;
 using Quavibex.Models;
 using System;
 using System.Collections;

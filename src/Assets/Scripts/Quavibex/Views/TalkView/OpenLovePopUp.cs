@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using Quavibex;
 using Quavibex.Models;
 using System;
-using RubyTextHelper;
 using UniRx;
 using LWF;
 

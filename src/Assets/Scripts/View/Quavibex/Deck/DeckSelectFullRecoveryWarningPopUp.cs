@@ -5,7 +5,6 @@ using UnityEngine.UI;
 using UniRx;
 using Quavibex.Models;
 using Quavibex.Commands;
-using Quavibex.Extensions;
 
 namespace Quavibex
 {

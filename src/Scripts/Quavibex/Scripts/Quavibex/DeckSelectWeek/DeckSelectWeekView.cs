@@ -4,7 +4,6 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.Events;
-using Gemi;
 using Quavibex.Models;
 using Quavibex.Commands;
 

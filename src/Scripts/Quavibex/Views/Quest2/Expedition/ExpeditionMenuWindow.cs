@@ -7,7 +7,6 @@ namespace Quavibex
     using System.Linq;
     using UnityEngine;
     using UnityEngine.UI;
-    using UI;
 
     public class ExpeditionMenuWindow : MonoBehaviour
     {

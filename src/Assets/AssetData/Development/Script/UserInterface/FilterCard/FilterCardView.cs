@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using BestHTTP.JSON;
 using Newtonsoft.Json.Linq;
 
 namespace Quavibex

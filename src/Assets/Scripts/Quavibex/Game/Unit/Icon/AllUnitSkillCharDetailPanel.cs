@@ -3,7 +3,6 @@ using UnityEngine.UI;
 using System;
 using Quavibex.Models;
 using Quavibex.Commands;
-using Quavibex.Controllers.Character;
 
 namespace Quavibex
 {

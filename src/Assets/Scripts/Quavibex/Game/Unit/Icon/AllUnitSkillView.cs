@@ -5,8 +5,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using UniRx;
 using Quavibex.Commands;
-using Quavibex.Components.Loaders;
-using Quavibex.Controllers.Character;
 using Quavibex.Models;
 
 namespace Quavibex

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using Quavibex.Views;
 using System.Collections.Generic;
 using Quavibex.Models;
 using UniRx;

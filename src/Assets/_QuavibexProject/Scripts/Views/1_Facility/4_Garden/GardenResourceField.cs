@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using Quavibex.Views;
 using UniRx;
 
 namespace Quavibex

@@ -1,4 +1,3 @@
-using Quavibex.Masters;
 using Quavibex.Models;
 using System;
 using System.Collections.Generic;

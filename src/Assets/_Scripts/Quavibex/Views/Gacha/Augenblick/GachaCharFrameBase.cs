@@ -4,7 +4,6 @@ using UnityEngine.UI;
 using UnityEngine.EventSystems;
 using UniRx;
 using Quavibex.Models;
-using Quavibex.Masters;
 
 namespace Quavibex
 {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UniRx;
 using Quavibex.Models;
-using Quavibex.Masters;
 
 namespace Quavibex
 {

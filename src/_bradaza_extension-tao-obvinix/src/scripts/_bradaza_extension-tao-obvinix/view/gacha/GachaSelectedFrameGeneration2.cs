@@ -1,6 +1,5 @@
 namespace Quavibex
 {
-    using CommonRes.Logger;
     using System.Collections.Generic;
     using UniRx;
     using UnityEngine;

@@ -1,7 +1,6 @@
 namespace Quavibex
 {
     using UnityEngine;
-    using UnityEngine.Purchasing.MiniJSON;
     using UnityEngine.UI;
     using Quavibex.Queries;
 

@@ -2,7 +2,6 @@ namespace Quavibex
 {
     using System.Collections.Generic;
     using UnityEngine;
-    using UnityEngine.Purchasing.MiniJSON;
     using UnityEngine.UI;
     using Quavibex.Queries;
 

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using UniRx;
 using UnityEngine;
 using UnityEngine.UI;
-using BestHTTP.JSON;
 using Newtonsoft.Json.Linq;
 
 namespace Quavibex

@@ -1,4 +1,3 @@
-using BestHTTP.JSON;
 using Newtonsoft.Json.Linq;
 using System;
 using System.Collections;

@@ -1,6 +1,5 @@
 namespace Quavibex
 {
-    using CommonRes.Logger;
     using System.Collections;
     using System.Linq;
     using UniRx;

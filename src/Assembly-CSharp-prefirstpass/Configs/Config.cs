@@ -1,0 +1,9 @@
+namespace Quavibex.Configs
+{
+	/// <summary>
+	/// 設定の基底クラス
+	/// </summary>
+	public class Config
+	{
+	}
+}

@@ -1,0 +1,9 @@
+namespace Quavibex
+{
+	/// <summary>
+	/// マスターデータのテーブルの基底クラス
+	/// </summary>
+	public abstract class Query
+	{
+	}
+}

@@ -1,0 +1,19 @@
+namespace Quavibex.Models
+{
+	/// <summary>
+	/// サーバーから受け取ったデータのモデルの基底クラス
+	/// </summary>
+	public abstract class Model
+	{
+		protected Model()
+		{
+		}
+
+		protected Model(JsonDictionary raw)
+		{
+			Initialize(raw);
+		}
+
+		protected abstract void Initialize(JsonDictionary raw);
+	}
+}
