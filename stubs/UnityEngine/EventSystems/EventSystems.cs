@@ -1,5 +1,6 @@
 // Stand-in for UnityEngine.EventSystems: the pointer handler interfaces, the event data the
-// game reads, and UIBehaviour, the base of the UI components.
+// game reads, UIBehaviour (the base of the UI components) and EventSystem (the current one
+// and its selected object).
 using System.Collections.Generic;
 
 namespace UnityEngine.EventSystems
@@ -76,12 +77,25 @@ namespace UnityEngine.EventSystems
 	public abstract class BaseInputModule : UIBehaviour { }
 	public abstract class BaseRaycaster : UIBehaviour { }
 
+	// The current EventSystem keeps the selected object: selecting another one sends
+	// OnDeselect to the old and OnSelect to the new (an InputField ends its edit on deselect).
 	public class EventSystem : UIBehaviour
 	{
+		bool m_Selecting;
 		public static EventSystem current { get; set; }
 		public GameObject currentSelectedGameObject { get; private set; }
-		public void SetSelectedGameObject(GameObject selected) { currentSelectedGameObject = selected; }
-		public void SetSelectedGameObject(GameObject selected, BaseEventData pointer) { currentSelectedGameObject = selected; }
+		public void SetSelectedGameObject(GameObject selected) { SetSelectedGameObject(selected, new BaseEventData(this)); }
+		public void SetSelectedGameObject(GameObject selected, BaseEventData pointer)
+		{
+			if (m_Selecting || selected == currentSelectedGameObject) return;
+			m_Selecting = true;
+			ExecuteEvents.Execute(currentSelectedGameObject, pointer, ExecuteEvents.deselectHandler);
+			currentSelectedGameObject = selected;
+			ExecuteEvents.Execute(selected, pointer, ExecuteEvents.selectHandler);
+			m_Selecting = false;
+		}
+		protected override void OnEnable() { if (current == null) current = this; }
+		protected override void OnDisable() { if (current == this) current = null; }
 		public bool IsPointerOverGameObject() { return false; }
 		public bool IsPointerOverGameObject(int pointerId) { return false; }
 	}

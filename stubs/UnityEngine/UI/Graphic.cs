@@ -18,7 +18,16 @@ namespace UnityEngine.UI
 		public virtual Material defaultMaterial { get { return null; } }
 		public virtual bool raycastTarget { get { return m_RaycastTarget; } set { m_RaycastTarget = value; } }
 		public RectTransform rectTransform { get { return (RectTransform)transform; } }
-		public Canvas canvas { get { return GetComponentInParent<Canvas>(); } }
+		public Canvas canvas
+		{
+			get {
+				for (var t = transform; t != null; t = t.parent) {
+					var c = t.gameObject.GetComponentNoAdd(typeof(Canvas)) as Canvas;
+					if (c != null) return c;
+				}
+				return null;
+			}
+		}
 		public CanvasRenderer canvasRenderer { get { return GetComponent<CanvasRenderer>(); } }
 		public virtual Texture mainTexture { get { return null; } }
 		public int depth { get { return transform.GetSiblingIndex(); } }
@@ -29,7 +38,12 @@ namespace UnityEngine.UI
 		public virtual void SetMaterialDirty() { }
 		public virtual void SetNativeSize() { }
 		public virtual void Rebuild(CanvasUpdate update) { }
-		public virtual void CrossFadeColor(Color targetColor, float duration, bool ignoreTimeScale, bool useAlpha) { color = targetColor; }
+		// Fades reach their end at once: the CanvasRenderer takes the target (the Graphic's colour stays).
+		public virtual void CrossFadeColor(Color targetColor, float duration, bool ignoreTimeScale, bool useAlpha)
+		{
+			if (!useAlpha) targetColor.a = canvasRenderer.GetColor().a;
+			canvasRenderer.SetColor(targetColor);
+		}
 		public virtual void CrossFadeAlpha(float alpha, float duration, bool ignoreTimeScale) { canvasRenderer.SetAlpha(alpha); }
 	}
 

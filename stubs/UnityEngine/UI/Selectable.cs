@@ -74,14 +74,42 @@ namespace UnityEngine.UI
 				return m_Inside ? SelectionState.Highlighted : SelectionState.Normal;
 			}
 		}
-		protected virtual void DoStateTransition(SelectionState state, bool instant) { }
+		// Tints the target graphic (its CanvasRenderer, not its colour) or swaps the Image's
+		// override sprite for the state; Animation transitions are not played.
+		protected virtual void DoStateTransition(SelectionState state, bool instant)
+		{
+			if (!gameObject.activeInHierarchy) return;
+			Color tint; Sprite sprite;
+			switch (state) {
+				case SelectionState.Highlighted: tint = m_Colors.highlightedColor; sprite = m_SpriteState.highlightedSprite; break;
+				case SelectionState.Pressed: tint = m_Colors.pressedColor; sprite = m_SpriteState.pressedSprite; break;
+				case SelectionState.Disabled: tint = m_Colors.disabledColor; sprite = m_SpriteState.disabledSprite; break;
+				default: tint = m_Colors.normalColor; sprite = null; break;
+			}
+			if (m_Transition == Transition.ColorTint && m_TargetGraphic != null)
+				m_TargetGraphic.CrossFadeColor(tint * m_Colors.colorMultiplier, instant ? 0f : m_Colors.fadeDuration, true, true);
+			else if (m_Transition == Transition.SpriteSwap && m_TargetGraphic is Image img)
+				img.overrideSprite = sprite;
+		}
 		protected bool IsPressed() { return IsActive() && m_Pressed; }
 		protected bool IsHighlighted(BaseEventData eventData) { return IsActive() && m_Inside; }
 
 		protected override void OnEnable() { DoStateTransition(currentSelectionState, true); }
+		protected override void OnDisable() { m_Pressed = m_Inside = false; }
 		public virtual void Select() { EventSystem.current?.SetSelectedGameObject(gameObject); }
-		public virtual void OnPointerDown(PointerEventData eventData) { if (!IsInteractable()) return; m_Pressed = true; DoStateTransition(currentSelectionState, false); }
-		public virtual void OnPointerUp(PointerEventData eventData) { m_Pressed = false; DoStateTransition(currentSelectionState, false); }
+		public virtual void OnPointerDown(PointerEventData eventData)
+		{
+			if (eventData.button != PointerEventData.InputButton.Left || !IsInteractable()) return;
+			EventSystem.current?.SetSelectedGameObject(gameObject, eventData);
+			m_Pressed = true;
+			DoStateTransition(currentSelectionState, false);
+		}
+		public virtual void OnPointerUp(PointerEventData eventData)
+		{
+			if (eventData.button != PointerEventData.InputButton.Left) return;
+			m_Pressed = false;
+			DoStateTransition(currentSelectionState, false);
+		}
 		public virtual void OnPointerEnter(PointerEventData eventData) { m_Inside = true; DoStateTransition(currentSelectionState, false); }
 		public virtual void OnPointerExit(PointerEventData eventData) { m_Inside = false; DoStateTransition(currentSelectionState, false); }
 		public virtual void OnSelect(BaseEventData eventData) { }
