@@ -195,9 +195,11 @@ namespace UnityEngine
 			bool wasActive = activeInHierarchy;
 			if (wasActive) Deactivate();
 			foreach (Transform child in transform.Children().ToArray()) child.gameObject.DestroyNow();
-			foreach (var c in m_components.ToArray()) c.DestroyNow();
-			if (transform.parent != null) transform.parent.m_children.Remove(transform);
+			var t = transform;
+			foreach (var c in m_components.ToArray()) if (c != t) c.DestroyNow();
+			if (t.parent != null) t.parent.m_children.Remove(t);
 			base.DestroyNow();
+			t.DestroyNow();   // last: with the GameObject gone it no longer forwards to it
 		}
 	}
 
