@@ -66,11 +66,11 @@ namespace UnityEngine
 		internal override void DestroyNow()
 		{
 			if (m_destroyed) return;
-			if (this is Transform && !gameObject.m_destroyed) { gameObject.DestroyNow(); return; }
+			if (this is Transform && !gameObject.m_destroying) { gameObject.DestroyNow(); return; }
 			OnBecameInactive();
 			if (m_awoken) Messages.Send(this, "OnDestroy");
 			(this as MonoBehaviour)?.StopAllCoroutines();
-			gameObject?.m_components.Remove(this);
+			if (!(this is Transform)) gameObject?.m_components.Remove(this);
 			base.DestroyNow();
 		}
 	}

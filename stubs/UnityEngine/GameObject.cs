@@ -14,6 +14,7 @@ namespace UnityEngine
 		bool m_activeSelf = true;
 		internal Scene m_scene;
 		internal bool IsStandIn;
+		internal bool m_destroying;
 
 		public GameObject() : this("New Game Object") { }
 		public GameObject(string name) : this(name, new Type[0]) { }
@@ -192,6 +193,7 @@ namespace UnityEngine
 		internal override void DestroyNow()
 		{
 			if (m_destroyed) return;
+			m_destroying = true;
 			bool wasActive = activeInHierarchy;
 			if (wasActive) Deactivate();
 			foreach (Transform child in transform.Children().ToArray()) child.gameObject.DestroyNow();
