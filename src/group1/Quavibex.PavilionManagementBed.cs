@@ -1,7 +1,7 @@
 namespace Quavibex
 {
     using Quavibex.Models;
-    using Quavibex.Models.FacilityPavilion;
+    using static Quavibex.Models.FacilityPavilion;
     using System;
     using UniRx;
     using UnityEngine;

@@ -95,9 +95,3 @@ namespace UniRx
 		}
 	}
 }
-
-namespace UniRx.Toolkit
-{
-	// The game imports this namespace (UniRx's object pools) but uses nothing from it.
-	static class Namespace { }
-}

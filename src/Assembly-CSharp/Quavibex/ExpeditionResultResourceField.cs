@@ -1,4 +1,4 @@
-using Quavibex.Models.ExpeditionFinish;
+using static Quavibex.Models.ExpeditionFinish;
 using UnityEngine;
 using UnityEngine.UI;
 

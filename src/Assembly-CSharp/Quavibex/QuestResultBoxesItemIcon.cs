@@ -1,5 +1,5 @@
 using System;
-using Quavibex.Models.QuestFinish;
+using static Quavibex.Models.QuestFinish;
 using UniRx;
 using UnityEngine;
 using UnityEngine.EventSystems;

@@ -116,10 +116,3 @@ namespace UnityEngine.UI
 	[RequireComponent(typeof(Canvas))]
 	public class GraphicRaycaster : BaseRaycaster { }
 }
-
-// The game imports this namespace (from the "Unity UI Extensions" package) but uses none of its
-// types; this empty class only makes the namespace exist.
-namespace UnityEngine.UI.Extensions
-{
-	public static class UIExtensionsNamespace { }
-}

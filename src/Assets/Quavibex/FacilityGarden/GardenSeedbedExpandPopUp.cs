@@ -3,7 +3,7 @@ namespace Quavibex
     using System.Collections;
     using Quavibex.Commands;
     using Quavibex.Models;
-    using Quavibex.Models.FacilityGarden;
+    using static Quavibex.Models.FacilityGarden;
     using UnityEngine;
     using UnityEngine.UI;
     using UniRx;

@@ -3,7 +3,7 @@ namespace Quavibex
     using System.Collections;
     using System.Collections.Generic;
     using Quavibex.Commands;
-    using Quavibex.Models.FacilityGarden;
+    using static Quavibex.Models.FacilityGarden;
     using UnityEngine;
     using UnityEngine.UI;
     using UniRx;

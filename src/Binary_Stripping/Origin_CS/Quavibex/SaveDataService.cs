@@ -14,10 +14,10 @@ namespace Quavibex
 			
 			// サーバーのデータと重複しないように、「-」「,」を基本的に使わない。使う場合はここから指定する
 			spLocalKeys = new List<string> ();
-			spLocalKeys.Add(SaveDataKeys.BGM_VOLUME);
-			spLocalKeys.Add(SaveDataKeys.SE_VOLUME);
-			spLocalKeys.Add(SaveDataKeys.VOICE_VOLUME);
-			spLocalKeys.Add(SaveDataKeys.ENABLE_SOUND);
+			spLocalKeys.Add(SaveDataKeys.BgmVolume);
+			spLocalKeys.Add(SaveDataKeys.SeVolume);
+			spLocalKeys.Add(SaveDataKeys.VoiceVolume);
+			spLocalKeys.Add(SaveDataKeys.EnableSound);
 		}
 
 		protected override void OnInitialize()

@@ -4,7 +4,6 @@ using Quavibex.Models;
 using UniRx;
 using UnityEngine;
 using UnityEngine.EventSystems;
-using UnityEngine.Serialization;
 using UnityEngine.UI;
 
 namespace Quavibex

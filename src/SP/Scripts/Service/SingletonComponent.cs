@@ -30,9 +30,7 @@ namespace Quavibex
 			get {
 				if (!Valid) {
 					var go = new GameObject(typeof(T).Name);
-					if (SingletonComponent<Engine>.Valid) {
-						go.transform.SetParent(SingletonComponent<Engine>.Instance.transform, false);
-					}
+					DontDestroyOnLoad(go);
 					instance = go.AddComponent<T>();
 				}
 				return instance;

@@ -1,5 +1,5 @@
 using Quavibex.Models;
-using Quavibex.Models.ExpeditionModel;
+using static Quavibex.Models.ExpeditionModel;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;

@@ -152,7 +152,7 @@ namespace Quavibex
             this.Logout();
         }
 
-        public IEnumerator Create(UnityAction<ResponseCreate> onCreate)
+        public IEnumerator Create(UnityAction<ResponseCreate> onCreate = null)
         {
             var handler = this.OnCreate(onCreate);
             var uri = this.GetUri("create");
@@ -196,7 +196,7 @@ namespace Quavibex
             };
         }
 
-        public IEnumerator Login(UnityAction<ResponseLogin> onLogin)
+        public IEnumerator Login(UnityAction<ResponseLogin> onLogin = null)
         {
             var handler = this.OnLogin(onLogin);
             var uri = this.GetUri("login");

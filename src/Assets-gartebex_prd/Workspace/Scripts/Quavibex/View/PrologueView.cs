@@ -1,4 +1,4 @@
-using Quavibex.Models.QuestStage;
+using static Quavibex.Models.QuestStage;
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -1,4 +1,4 @@
-using Quavibex.Models.QuestStage;
+using static Quavibex.Models.QuestStage;
 using UnityEngine;
 using UnityEngine.UI;
 

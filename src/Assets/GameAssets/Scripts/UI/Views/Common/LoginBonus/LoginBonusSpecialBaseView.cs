@@ -1,6 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
-using Quavibex.Models.LoginBonus;
+using static Quavibex.Models.LoginBonus;
 using UnityEngine;
 using UnityEngine.UI;
 using UniRx;

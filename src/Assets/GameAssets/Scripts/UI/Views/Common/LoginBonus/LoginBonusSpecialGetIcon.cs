@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using Quavibex.Models.LoginBonus;
+using static Quavibex.Models.LoginBonus;
 using UnityEngine;
 using UnityEngine.UI;
 using LWF;

@@ -1,4 +1,4 @@
-using Quavibex.Models.LoginBonus;
+using static Quavibex.Models.LoginBonus;
 using UnityEngine;
 using UnityEngine.UI;
 using LWF;

@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using UniRx;
-using Quavibex.Models.HomeReport;
+using static Quavibex.Models.HomeReport;
 
 namespace Quavibex
 {
