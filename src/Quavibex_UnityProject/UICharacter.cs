@@ -11,7 +11,6 @@ namespace Quavibex
 
     private RawImage image;
 
-    [SerializeField]
     private RawImage Image
     {
       get

@@ -541,6 +541,14 @@ namespace Quavibex
 			SoundManager.setMasterVolumeVoice((float)save.GetValue("VoiceVolume "));
 		}
 
+		/// <summary>
+		/// タイトルコールを流す
+		/// </summary>
+		public void LoadAndPlay_Voice(long cardId)
+		{
+			LoadAndPlay_Voice(cardId, 10010002L);
+		}
+
 		public void LoadAndPlay_Voice(long cardId, long key)
 		{
 			LoadAndPlay_Voice(cardId, string.Format("_{0}", key));

@@ -259,7 +259,7 @@ namespace Quavibex
 			public SpriteSheet(Texture2D texture, string json)
 			{
 				this.texture = texture;
-				this.json = Json.Deserialize(json) as JsonDictionary;
+				this.json = (JsonDictionary)Json.Deserialize(json);
 			}
 
 			public void Dispose()

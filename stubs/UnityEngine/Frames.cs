@@ -95,6 +95,13 @@ namespace UnityEngine
 			s_behaviours.RemoveAll(b => b.m_destroyed);
 		}
 
+		/// <summary>A press of the screen at a point: the mouse button is down during the next frame and up in the one after.</summary>
+		public static void Press(Vector2 position)
+		{
+			Input.mousePosition = position;
+			Input.s_downFrame = FrameCount + 1;
+		}
+
 		/// <summary>Runs frames for the given game time.</summary>
 		public static void Run(float seconds)
 		{
@@ -124,6 +131,7 @@ namespace UnityEngine
 			SceneManagement.SceneManager.ResetScenes();
 			Time.Reset();
 			FrameCount = 0;
+			Input.s_downFrame = -1;
 			Debug.ClearErrors();
 		}
 

@@ -112,18 +112,20 @@ namespace UnityEngine
 
 	public static class Input
 	{
+		// A press the host made (Frames.Press): down on the next frame, up on the one after.
+		internal static int s_downFrame = -1;
 		public static Vector3 mousePosition { get; set; }
 		public static bool multiTouchEnabled { get; set; } = true;
 		public static int touchCount { get { return 0; } }
 		public static Touch GetTouch(int index) { throw new ArgumentOutOfRangeException("index", "Index out of bounds."); }
-		public static bool GetMouseButton(int button) { return false; }
-		public static bool GetMouseButtonDown(int button) { return false; }
-		public static bool GetMouseButtonUp(int button) { return false; }
+		public static bool GetMouseButton(int button) { return button == 0 && Frames.FrameCount == s_downFrame; }
+		public static bool GetMouseButtonDown(int button) { return button == 0 && Frames.FrameCount == s_downFrame; }
+		public static bool GetMouseButtonUp(int button) { return button == 0 && Frames.FrameCount == s_downFrame + 1; }
 		public static bool GetKey(KeyCode key) { return false; }
 		public static bool GetKeyDown(KeyCode key) { return false; }
 		public static bool GetKeyUp(KeyCode key) { return false; }
-		public static bool GetButtonDown(string name) { return false; }
-		public static bool GetButton(string name) { return false; }
+		public static bool GetButtonDown(string name) { return name == "Fire1" && GetMouseButtonDown(0); }
+		public static bool GetButton(string name) { return name == "Fire1" && GetMouseButton(0); }
 		public static float GetAxis(string name) { return 0f; }
 	}
 
@@ -168,5 +170,21 @@ namespace UnityEngine
 			if (Directory.Exists(p)) Directory.Delete(p, true);
 			return true;
 		}
+	}
+}
+
+namespace UnityEngine
+{
+	// Stand-in for Unity's bridge to the device's Java plugins (here the local notification
+	// plugin). There is no device: a call is logged and answers nothing.
+	public class AndroidJavaObject : IDisposable
+	{
+		readonly string m_className;
+		public AndroidJavaObject(string className, params object[] args) { m_className = className; }
+		public void Call(string methodName, params object[] args)
+		{
+			Debug.Log(m_className + "." + methodName + "(" + string.Join(", ", args) + ")");
+		}
+		public void Dispose() { }
 	}
 }

@@ -2,6 +2,7 @@ using System;
 using UnityEngine;
 using LWF;
 using LWF.Format;
+using LWF.UnityRenderer;
 
 namespace Quavibex
 {

@@ -1,4 +1,5 @@
 using LWF;
+using LWF.UnityRenderer;
 using System;
 using UnityEngine;
 

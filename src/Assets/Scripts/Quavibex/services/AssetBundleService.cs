@@ -88,7 +88,7 @@ namespace Quavibex
 			};
 
 			//ロード開始
-			request.Request (path, onSuccess, onFail, 60f, onTimeOut: onTimeOut);
+			request.Request (path, onSuccess, onFail, 60f, onTimeout: onTimeOut);
 
 			while (request.isDone == false) {
 				yield return null;
@@ -397,7 +397,7 @@ namespace Quavibex
 					hash,
                     this,
 					context.force,
-                    onFail : OnAssetLoadFail
+                    fail : OnAssetLoadFail
                 );
 			}
 

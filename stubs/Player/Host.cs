@@ -1,0 +1,167 @@
+// Stand-in for the Unity player host: it builds the boot scene (a root GameObject "Engine"
+// carrying Quavibex.Engine, its serialized fields filled like any scene), runs frames, and lets
+// a player look at the screen and touch it. The Player program and the tests both drive the
+// game through this class.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using System.Text;
+using Quavibex;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+
+namespace Quavibex.Player
+{
+	public class Host
+	{
+		/// <summary>The address that the shipped settings asset names for the server.</summary>
+		public const string SettingsServer = "http://127.0.0.1:8410";
+
+		int m_errorsShown;
+
+		/// <summary>Starts a new run of the game: everything from an earlier run is destroyed.</summary>
+		/// <param name="server">The server's address, when it isn't the settings asset's.</param>
+		/// <param name="dataRoot">The device's storage (PlayerPrefs, saved guest account); a folder under the temp directory by default.</param>
+		/// <param name="settingsFolder">A folder holding another settings asset (ConfigService.json).</param>
+		public Host(string server = null, string dataRoot = null, string settingsFolder = null)
+		{
+			Frames.Reset();
+			if (dataRoot != null) Application.DataRoot = dataRoot;
+			if (settingsFolder != null) Resources.SettingsFolder = settingsFolder;
+			typeof(ConfigService).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+			Engine.IsFirst = true;
+			if (server != null && server.TrimEnd('/') != SettingsServer) {
+				var general = ConfigService.Instance.General;
+				foreach (var f in general.GetType().GetFields().Where(f => f.FieldType == typeof(string))) {
+					var value = (string)f.GetValue(general);
+					if (value != null && value.StartsWith(SettingsServer)) f.SetValue(general, server.TrimEnd('/') + value.Substring(SettingsServer.Length));
+				}
+			}
+			SceneManager.LoadScene("Engine");
+		}
+
+		/// <summary>Runs frames until nothing is loading or waiting on the server and the screen has settled, or the bound passes.</summary>
+		public void RunUntilIdle(float maxSeconds = 120f)
+		{
+			string last = null;
+			int stable = 0;
+			var end = Time.time + maxSeconds;
+			while (Time.time < end) {
+				for (int i = 0; i < 10; i++) Frames.Step();
+				var now = Screen();
+				stable = !Frames.NetworkBusy && now == last ? stable + 1 : 0;
+				last = now;
+				if (stable >= 3) return;
+			}
+		}
+
+		/// <summary>Runs the game for the given game time.</summary>
+		public void Wait(float seconds) { Frames.Run(seconds); }
+
+		/// <summary>The views on the screen now, and what each shows.</summary>
+		public string Screen()
+		{
+			var sb = new StringBuilder();
+			foreach (var view in Views()) {
+				sb.Append("== ").Append(view.name).Append('\n');
+				Describe(view.transform, view.name, sb);
+			}
+			return sb.ToString();
+		}
+
+		/// <summary>Errors and exceptions the game logged since the last call.</summary>
+		public IList<string> NewErrors()
+		{
+			var errors = UnityEngine.Debug.Errors.Skip(m_errorsShown).ToList();
+			m_errorsShown += errors.Count;
+			return errors;
+		}
+
+		static IEnumerable<ViewBase> Views()
+		{
+			return Resources.FindObjectsOfTypeAll<ViewBase>().Where(v => v.gameObject.activeInHierarchy && v.gameObject.scene.IsValid() && v.GetComponentInParent<ViewBase>() == v);
+		}
+
+		static void Describe(Transform t, string path, StringBuilder sb)
+		{
+			var go = t.gameObject;
+			foreach (var c in go.GetComponents<Component>()) {
+				switch (c) {
+					case Text text when text.enabled && text.text != "": sb.Append(path).Append(": \"").Append(text.text.Replace("\n", "\\n")).Append("\"\n"); break;
+					case Button button: sb.Append(path).Append(" [button]").Append(button.IsInteractable() ? "" : " [disabled]").Append('\n'); break;
+					case Toggle toggle: sb.Append(path).Append(toggle.isOn ? " [toggle on]" : " [toggle off]").Append(toggle.IsInteractable() ? "" : " [disabled]").Append('\n'); break;
+					case InputField input: sb.Append(path).Append(" [input] \"").Append(input.text).Append("\"\n"); break;
+					case Slider slider: sb.Append(path).Append(" [slider ").Append(slider.value).Append('/').Append(slider.maxValue).Append("]\n"); break;
+					case Image image when image.enabled && image.sprite != null: sb.Append(path).Append(" (").Append(image.sprite.name).Append(")\n"); break;
+				}
+			}
+			foreach (Transform child in t) {
+				if (child.gameObject.activeSelf) Describe(child, path + "/" + child.name, sb);
+			}
+		}
+
+		/// <summary>
+		/// Touches the first active, interactable button whose label text equals the given text or
+		/// whose path ends with it (else any active object whose path ends with it), through the
+		/// handlers a touch reaches. False when there is nothing to touch.
+		/// </summary>
+		public bool Tap(string labelOrPath)
+		{
+			var target = Find(labelOrPath);
+			if (target == null) return false;
+			Frames.Press(Vector2.zero);
+			var data = new PointerEventData(EventSystem.current) { button = PointerEventData.InputButton.Left, eligibleForClick = true, clickCount = 1 };
+			data.pointerEnter = ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.pointerEnterHandler);
+			data.pointerPress = ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.pointerDownHandler);
+			ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.pointerUpHandler);
+			ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.pointerClickHandler);
+			ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.pointerExitHandler);
+			return true;
+		}
+
+		/// <summary>Enters text into the InputField whose path ends with the given path.</summary>
+		public bool Type(string path, string text)
+		{
+			var input = Objects().Select(o => o.Key.GetComponent<InputField>()).FirstOrDefault(i => i != null && Matches(PathOf(i.gameObject), path));
+			if (input == null) return false;
+			input.ActivateInputField();
+			input.text = text;
+			input.DeactivateInputField();
+			return true;
+		}
+
+		static bool Matches(string path, string end) { return path == end || path.EndsWith("/" + end); }
+		static string PathOf(GameObject go) { return Objects().FirstOrDefault(o => o.Key == go).Value; }
+
+		// Every active object under the views, with its path, in screen order (later views on top).
+		static IEnumerable<KeyValuePair<GameObject, string>> Objects()
+		{
+			foreach (var view in Views().Reverse()) {
+				foreach (var o in Walk(view.transform, view.name)) yield return o;
+			}
+		}
+
+		static IEnumerable<KeyValuePair<GameObject, string>> Walk(Transform t, string path)
+		{
+			yield return new KeyValuePair<GameObject, string>(t.gameObject, path);
+			foreach (Transform child in t) {
+				if (!child.gameObject.activeSelf) continue;
+				foreach (var o in Walk(child, path + "/" + child.name)) yield return o;
+			}
+		}
+
+		static GameObject Find(string labelOrPath)
+		{
+			var objects = Objects().ToList();
+			foreach (var o in objects) {
+				var button = o.Key.GetComponent<Selectable>();
+				if (button == null || !button.enabled || !button.IsInteractable()) continue;
+				if (Matches(o.Value, labelOrPath) || button.GetComponentsInChildren<Text>().Any(t => t.text == labelOrPath)) return o.Key;
+			}
+			return objects.Where(o => Matches(o.Value, labelOrPath)).Select(o => o.Key).FirstOrDefault();
+		}
+	}
+}

@@ -1,0 +1,73 @@
+// The Player's command line: dotnet run --project stubs/Player [--script FILE] [--server URL]
+// [--data DIR] [--settings DIR]. Commands, one a line: screen, tap LABEL-OR-PATH,
+// type PATH TEXT, wait SECONDS, quit. After each command it runs frames until the game is idle
+// and prints what changed on the screen (+ new lines, - gone lines) and any error the game logged.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+
+namespace Quavibex.Player
+{
+	public static class Program
+	{
+		public static int Main(string[] args)
+		{
+			string script = null, server = null, data = null, settings = null;
+			for (int i = 0; i < args.Length; i++) {
+				switch (args[i]) {
+					case "--script": script = args[++i]; break;
+					case "--server": server = args[++i]; break;
+					case "--data": data = args[++i]; break;
+					case "--settings": settings = args[++i]; break;
+				}
+			}
+			var input = script != null ? new StringReader(File.ReadAllText(script)) : Console.In;
+			var host = new Host(server, data, settings);
+			host.RunUntilIdle();
+			var before = host.Screen();
+			Console.Write(before);
+			PrintErrors(host);
+			string line;
+			while ((line = input.ReadLine()) != null) {
+				line = line.Trim();
+				if (line == "" || line.StartsWith("#")) continue;
+				Console.WriteLine("> " + line);
+				var parts = line.Split(new[] { ' ' }, 2);
+				var arg = parts.Length > 1 ? parts[1].Trim() : "";
+				switch (parts[0]) {
+					case "quit": return 0;
+					case "screen": Console.Write(host.Screen()); continue;
+					case "tap": if (!host.Tap(arg)) Console.WriteLine("nothing to tap: " + arg); break;
+					case "type": {
+						var p = arg.Split(new[] { ' ' }, 2);
+						if (!host.Type(p[0], p.Length > 1 ? p[1] : "")) Console.WriteLine("no input field: " + p[0]);
+						break;
+					}
+					case "wait": host.Wait(float.Parse(arg, CultureInfo.InvariantCulture)); break;
+					default: Console.WriteLine("unknown command: " + parts[0]); continue;
+				}
+				host.RunUntilIdle();
+				var after = host.Screen();
+				PrintChanges(before, after);
+				PrintErrors(host);
+				before = after;
+			}
+			return 0;
+		}
+
+		static void PrintChanges(string before, string after)
+		{
+			var old = before.Split('\n').Where(l => l != "").ToList();
+			var now = after.Split('\n').Where(l => l != "").ToList();
+			foreach (var l in old.Except(now)) Console.WriteLine("- " + l);
+			foreach (var l in now.Except(old)) Console.WriteLine("+ " + l);
+		}
+
+		static void PrintErrors(Host host)
+		{
+			foreach (var e in host.NewErrors()) Console.WriteLine("! " + e.Split('\n')[0]);
+		}
+	}
+}
