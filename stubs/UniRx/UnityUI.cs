@@ -1,6 +1,7 @@
 // Stand-in for UniRx's UnityUIComponentExtensions: streams of the uGUI events the game listens to.
 extern alias SystemReactive;
 using System;
+using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
 using Rx = SystemReactive::System.Reactive.Linq.Observable;
@@ -26,6 +27,12 @@ namespace UniRx
 				observer.OnNext(toggle.isOn);
 				return Listen(toggle.onValueChanged, observer);
 			}));
+		}
+
+		/// <summary>Each normalized position the scroll rect's onValueChanged carries.</summary>
+		public static IObservable<Vector2> OnValueChangedAsObservable(this ScrollRect scrollRect)
+		{
+			return Observable.Wrap(Rx.Create<Vector2>(observer => Listen(scrollRect.onValueChanged, observer)));
 		}
 
 		/// <summary>Sends the event's values to the observer until the returned action is called.</summary>
