@@ -3,7 +3,7 @@ namespace Quavibex.Models
 	/// <summary>
 	/// サーバーから受け取ったデータのモデルの基底クラス
 	/// </summary>
-	public abstract class Model
+	public abstract partial class Model
 	{
 		protected Model()
 		{

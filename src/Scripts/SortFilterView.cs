@@ -222,12 +222,12 @@ namespace Quavibex
 			{
 				case EquipmentShowFilterType.NotJob:
 				{
-					equipmentFilterButtons.Where( i => i.type >= FilterEquipment.eFilterType.Job_01 && i.type <= FilterEquipment.eFilterType.Job_08 ).ToList().ForEach( i => i.toggle.gameObject.SetActive(false) );
+					equipmentFilterButtons.Where( i => i.type >= FilterEquipment.eFilterType.TypeKenshi && i.type <= FilterEquipment.eFilterType.TypeShinobi ).ToList().ForEach( i => i.toggle.gameObject.SetActive(false) );
 					break;
 				}
 				case EquipmentShowFilterType.NotJobNotZero:
 				{
-					equipmentFilterButtons.Where( i => ( i.type >= FilterEquipment.eFilterType.Job_01 && i.type <= FilterEquipment.eFilterType.Job_08 ) || i.type == FilterEquipment.eFilterType.Level_00 ).ToList().ForEach( i => i.toggle.gameObject.SetActive(false) );
+					equipmentFilterButtons.Where( i => ( i.type >= FilterEquipment.eFilterType.TypeKenshi && i.type <= FilterEquipment.eFilterType.TypeShinobi ) || i.type == FilterEquipment.eFilterType.Level_00 ).ToList().ForEach( i => i.toggle.gameObject.SetActive(false) );
 					break;
 				}
 			}

@@ -277,7 +277,7 @@ namespace Quavibex
 		/// シナリオ中に再生するAudio.memoを読み込み、AudioSourceにセットする
 		/// </summary>
 		/// <param name="keys">Keys.</param>
-		public void AddLoadSe(string[] keys = null)
+		public void AddLoadSe(params string[] keys)
 		{
 			if (AudioPlayers == null)
 			{

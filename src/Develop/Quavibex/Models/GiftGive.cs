@@ -13,6 +13,15 @@ namespace Quavibex.Models
         public EventMessageInfo eventMessageInfo;
         public Card card;
         
+        /// <summary>好き嫌いの種類</summary>
+        public static class LikeType
+        {
+            public const long Dislike = 0;  // きらい
+            public const long Hate = 1;     // 激しく嫌い
+            public const long Like = 2;     // 好き
+            public const long Supprise = 3; // 激しく好き
+        }
+        
         public GiftGive(JsonDictionary jsonDictionary)
         {
             if (jsonDictionary == null)

@@ -6,6 +6,7 @@ using UnityEngine.UI;
 using Quavibex;
 using Quavibex.Commands;
 using Quavibex.Models;
+using Skill = Quavibex.Models.Skill;
 using UniRx;
 using LWF;
 

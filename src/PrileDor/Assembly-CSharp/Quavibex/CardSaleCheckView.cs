@@ -28,8 +28,8 @@ namespace Quavibex
         private void Initialized()
         {
             SingletonComponent<SoundService>.Instance.AddLoadSe(new string[] { "_10490002" });
-            ObservableExtensions.Subscribe<Unit>(UnityUIComponentExtensions.OnClickAsObservable(this.saleButton), _ => this.OnClickSaleButton());
-            ObservableExtensions.Subscribe<Unit>(UnityUIComponentExtensions.OnClickAsObservable(this.cancelButton), _ => this.OnClickCancelButton());
+            ObservableExtensions.Subscribe<UniRx.Unit>(UnityUIComponentExtensions.OnClickAsObservable(this.saleButton), _ => this.OnClickSaleButton());
+            ObservableExtensions.Subscribe<UniRx.Unit>(UnityUIComponentExtensions.OnClickAsObservable(this.cancelButton), _ => this.OnClickCancelButton());
             this.priceText.text = this.m_cardInfo.price.ToString();
             this.effect.SetupCardInfo(this.m_cardInfo);
             foreach (Transform transform in this.particle.transform)

@@ -32,7 +32,7 @@ namespace Quavibex
 
         private void Awake()
         {
-            ObservableExtensions.Subscribe<Unit>(UnityUIComponentExtensions.OnClickAsObservable(this.cardButton), _ => this.OnClickButton());
+            ObservableExtensions.Subscribe<UniRx.Unit>(UnityUIComponentExtensions.OnClickAsObservable(this.cardButton), _ => this.OnClickButton());
         }
 
         public Card GetCardInfo()

@@ -186,7 +186,7 @@ namespace Quavibex
             var defenceList = AllUnitComponet.GetEquipmentsDefenceAttribute(icon.GetEquipmentsInfo()); ;
             var index = icon.GetIndex() ;
 
-            if (AllUnitComponet.eEquipmentsAttributeType.NONE != attack.type)
+            if (AllUnitComponet.eAttributeType.TypeNone != attack.type)
             {
                 if (0 < defenceList.Count)
                 {

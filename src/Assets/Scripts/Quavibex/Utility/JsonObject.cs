@@ -250,6 +250,15 @@ namespace Quavibex
                 return defaultValue;
             return this[key];
         }
+
+        public T GetValue<T>(string key, T defaultValue)
+        {
+            if (typeof(T) == typeof(bool))
+                return (T)(object)GetValue(key, (bool)(object)defaultValue);
+            if (!ContainsKey(key) || this[key] == null)
+                return defaultValue;
+            return (T)Convert.ChangeType(this[key].value, typeof(T));
+        }
     }
 
     public class JsonCollection : List<JsonObject>

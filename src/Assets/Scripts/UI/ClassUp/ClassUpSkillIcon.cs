@@ -14,12 +14,12 @@ namespace Quavibex
             if(skillInfo.active != null)
             {
                 nameText.text = skillInfo.active.activeSkillName;
-                iconImage.sprite = SingletonComponent<AssetBundleService>.Instance.LoadAsset<Sprite>(ImageHelper.GetActiveSkillIconPath(skillInfo.active.activeSkillIconId));
+                iconImage.sprite = SingletonComponent<AssetBundleService>.Instance.LoadAsset<Sprite>(ImageHelper.GetActiveSkillIconPath((int)skillInfo.active.activeSkillIconId));
             }
             else if(skillInfo.passive != null)
             {
                 nameText.text = skillInfo.passive.passiveSkillName;
-                iconImage.sprite = SingletonComponent<AssetBundleService>.Instance.LoadAsset<Sprite>(ImageHelper.GetPassiveSkillIconPath(skillInfo.passive.passiveSkillIconId));
+                iconImage.sprite = SingletonComponent<AssetBundleService>.Instance.LoadAsset<Sprite>(ImageHelper.GetPassiveSkillIconPath((int)skillInfo.passive.passiveSkillIconId));
             }
         }
     }

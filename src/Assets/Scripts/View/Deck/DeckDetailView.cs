@@ -110,7 +110,7 @@ namespace Quavibex
             //部隊情報の取得
             RpcService rpc = SingletonComponent<RpcService>.Instance;
             RpcService.Response responce = rpc.ObtainResponse();
-            yield return rpc.CallWait(Deck.Get(deckIndex), responce);
+            yield return rpc.CallWait(Commands.Deck.Get(deckIndex), responce);
             if (responce.result.IsPrimitive)
             {
                 SingletonComponent<ErrorService>.Instance.ShowError(-1, "部隊情報の取得に失敗しました。");
@@ -273,7 +273,7 @@ namespace Quavibex
         {
             RpcService rpc = SingletonComponent<RpcService>.Instance;
             RpcService.Response responce = rpc.ObtainResponse();
-            yield return rpc.CallWait(Deck.SetStrategy(deckIndex, strategyId), responce);
+            yield return rpc.CallWait(Commands.Deck.SetStrategy(deckIndex, strategyId), responce);
             if (responce.result.IsPrimitive)
             {
                 SingletonComponent<ErrorService>.Instance.ShowError(-1, "戦術変更に失敗しました。");
@@ -326,7 +326,7 @@ namespace Quavibex
         {
             RpcService rpc = SingletonComponent<RpcService>.Instance;
             RpcService.Response responce = rpc.ObtainResponse();
-            yield return rpc.CallWait(Deck.SetLeader(deckIndex, slot), responce);
+            yield return rpc.CallWait(Commands.Deck.SetLeader(deckIndex, slot), responce);
             if ((this.cards = (JsonCollection)responce.result.dictionary.GetObject("cards")) == null)
             {
                 SingletonComponent<ErrorService>.Instance.ShowError(-1, "部隊情報の取得に失敗しました。");

@@ -5,7 +5,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using Quavibex.Models;
 using LWF;
-using Quavibex.UI;
 
 namespace Quavibex
 {
@@ -464,7 +463,7 @@ namespace Quavibex
 			{
 				var data = AllUnitComponet.GetCardAttackAttribute(m_cardInfo);
 				// 武器に属性が付いているか
-				if (data.type != eElementalAttribute.NONE)
+				if (data.type != AllUnitComponet.eAttributeType.TypeNone)
 				{
 					attributeAttackText.text = data.num.ToString();
 					attackIconBase.SetActive(true);
@@ -538,7 +537,7 @@ namespace Quavibex
 		{
 			// 攻撃属性
 			var data = AllUnitComponet.GetEquipmentsAttackAttribute(equipments);
-			if (data.type != eElementalAttribute.NONE)
+			if (data.type != AllUnitComponet.eAttributeType.TypeNone)
 			{
 				changeAttackIconBase.SetActive(true);
 				changeAttributeAttackText.text = data.num.ToString();

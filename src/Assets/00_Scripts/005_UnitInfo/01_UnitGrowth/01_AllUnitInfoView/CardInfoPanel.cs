@@ -977,7 +977,7 @@ namespace Quavibex
 
             var iconIndex = icon.GetIndex() % 4;
 
-            if (attackAttribute.type != AllUnitComponet.AttributeData.Attribute.None)
+            if (attackAttribute.type != AllUnitComponet.eAttributeType.TypeNone)
             {
                 if (0 < defenceAttribute.Count)
                 {

@@ -97,7 +97,7 @@ namespace Quavibex
 			var response = service.ObtainResponse();
             if (isTutorial)
             {
-                service.Call(Tutorial.GetNeedMagic(), (result) =>
+                service.Call(Commands.Tutorial.GetNeedMagic(), (result) =>
                 {
                     OnGetNeedMagic(result);
                 });
@@ -417,11 +417,11 @@ namespace Quavibex
                 }
                 if (stage == 1)
                 {
-                    service.Call(Tutorial.DrawTutorial_1(this.m_selectCard1.cardId, this.m_selectCard2.cardId), OnGachaSindaiDraw);
+                    service.Call(Commands.Tutorial.DrawTutorial_1(this.m_selectCard1.cardId, this.m_selectCard2.cardId), OnGachaSindaiDraw);
                 }
                 else
                 {
-                    service.Call(Tutorial.DrawTutorial_2(this.m_selectCard1.cardId, this.m_selectCard2.cardId), OnGachaSindaiDraw);
+                    service.Call(Commands.Tutorial.DrawTutorial_2(this.m_selectCard1.cardId, this.m_selectCard2.cardId), OnGachaSindaiDraw);
                 }
             }
         }

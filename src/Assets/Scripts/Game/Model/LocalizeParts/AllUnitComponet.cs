@@ -10,6 +10,7 @@ namespace Quavibex
 		public enum eAttributeType
 		{
 			TypeNone = 0,
+			NONE = TypeNone,
 			TypeFire,
 			TypeWater,
 			TypeWind,

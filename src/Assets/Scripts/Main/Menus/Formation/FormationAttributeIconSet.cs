@@ -28,7 +28,7 @@ public class FormationAttributeIconSet : MonoBehaviour {
     /// <param name="data">補正値データ</param>
     public void Setup(AA.AttributeData data,bool equipments = true)
     {
-        if (data.type != Quavibex.Const.AttributeType.NONE&&equipments)
+        if (data.type != AA.eAttributeType.TypeNone&&equipments)
         {
             // タイプがNONEでない場合のみ表示
             numText.text = data.num.ToString();

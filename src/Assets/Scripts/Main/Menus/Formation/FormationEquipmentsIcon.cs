@@ -71,12 +71,12 @@ public class FormationEquipmentsIcon : MonoBehaviour,IPointerEnterHandler, IPoin
 		// 名前の作成
 		nameText.text = m_equipmentsInfo.equipmentName;
 
-		if(m_equipmentsInfo.partType == (long)Const.EquipmentsPartType.WEAPON) {
+		if(m_equipmentsInfo.partType == Equipments.Constants.PartTypeWeapon) {
 
 			// 武器の場合は能力情報をセットアップする
 			var data = AA.GetEquipmentsAttackAttribute (equipmentsInfo);
 
-			if (data.type != Quavibex.Const.AttributeType.NONE) {
+			if (data.type != AA.eAttributeType.TypeNone) {
 				// タイプがNONEでない場合のみ表示
 				attributeIconBase.SetActive(true);
 				AttributeIcon obj = Instantiate(attributeIconPrefab);

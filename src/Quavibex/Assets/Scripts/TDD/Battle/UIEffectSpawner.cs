@@ -181,7 +181,7 @@ namespace Quavibex.Battle
 
         public IEnumerator SpawnSpecialSkillEffect(long cardId, long skillId)
         {
-            cardId = Models.CardHelper.ConvertGeneration1(cardId);
+            cardId = CardHelper.ConvertGeneration1(cardId);
 
             var battleResource = BattleEngine.Instance.Resources;
             battleResource.LoadAndPlayVoice(cardId, BattleRules.GetSpecialSkillVoice(skillId));

@@ -18,7 +18,7 @@ public class GachaAttributeIconSet : MonoBehaviour {
 
 	public void Setup(AllUnitComponet.AttributeData data, bool equipments = true){
 
-		if(data.type != AllUnitComponet.AttributeType.None && equipments == true){
+		if(data.type != AllUnitComponet.eAttributeType.TypeNone && equipments == true){
 			numText.text = data.num.ToString();
 
 			var attributeIcon = UnityEngine.Object.Instantiate(attributeIconPrefab);

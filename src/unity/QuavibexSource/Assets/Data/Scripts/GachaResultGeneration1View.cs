@@ -72,7 +72,7 @@ namespace Quavibex
 		/// </summary>
 		private void OnClickOkButton(){
 			var service = SingletonComponent<RpcService>.Instance;
-			service.Call(Commands.Tutorial.DecideTutorial_2(), OnRpcResult: (result) => {
+			service.Call(Commands.Tutorial.DecideTutorial_2(), onSucceed: (result) => {
 				SingletonComponent<TutorialService>.Instance.ResumeTutorial();
 			});
 

@@ -52,7 +52,7 @@ namespace Quavibex
             }
             
             var attackInfo = AllUnitComponet.GetSkillAttackAttribute(skillInfo);
-            if( attackInfo.type != AttributeType.none )
+            if( attackInfo.type != AllUnitComponet.eAttributeType.TypeNone )
             {
                attributeIcon.ChangeTexture( AllUnitComponet.GetAttributeIconName( attackInfo.type ) );
             }

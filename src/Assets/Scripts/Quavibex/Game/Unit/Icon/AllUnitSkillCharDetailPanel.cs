@@ -3,6 +3,7 @@ using UnityEngine.UI;
 using System;
 using Quavibex.Models;
 using Quavibex.Commands;
+using Skill = Quavibex.Models.Skill;
 
 namespace Quavibex
 {

@@ -6,6 +6,7 @@ using UnityEngine.UI;
 using UniRx;
 using Quavibex.Commands;
 using Quavibex.Models;
+using Skill = Quavibex.Models.Skill;
 
 namespace Quavibex
 {
@@ -215,7 +216,7 @@ namespace Quavibex
                     // 装備しているスキルと同じ時
                     if (skill.equipStatus == 1 && skill.skillSeqId == skillInfo.skillSeqId)
                     {
-                        JsonObject json = Quavibex.Commands.Skill.UnsetSkill(m_cardInfo.cardSeqId, skillInfo.skillSeqId);
+                        RpcCommand json = Quavibex.Commands.Skill.UnsetSkill(m_cardInfo.cardSeqId, skillInfo.skillSeqId);
                         var rpc = SingletonComponent<RpcService>.Instance;
                         rpc.Call(json, (JsonObject result) => OnSkillChange(result));
                         return;
@@ -414,7 +415,7 @@ namespace Quavibex
         // 変更
         private void OnClickChangeButton()
         {
-            JsonObject json = Quavibex.Commands.Skill.SetSkill(m_cardInfo.cardSeqId, m_selectSkillSeq);
+            RpcCommand json = Quavibex.Commands.Skill.SetSkill(m_cardInfo.cardSeqId, m_selectSkillSeq);
             var rpc = SingletonComponent<RpcService>.Instance;
             rpc.Call(json, (JsonObject result) => OnSkillChange(result));
         }

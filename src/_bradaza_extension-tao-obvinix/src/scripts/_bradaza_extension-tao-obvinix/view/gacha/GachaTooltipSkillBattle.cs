@@ -101,7 +101,7 @@ namespace Quavibex
             /// アタックスキルかサポートスキルかで属性の出所が変わる.
             var attackAttribute = AllUnitComponet.GetSkillAttackAttribute(skillInfo);
             /// 属性アイコンのテクスチャ変更
-            if(attackAttribute.type != AllUnitComponet.AttributeType.NON)
+            if(attackAttribute.type != AllUnitComponet.eAttributeType.TypeNone)
             {
                 this.attributeIcon.ChangeTexture(AllUnitComponet.GetAttributeIconName(attackAttribute.type));
             }

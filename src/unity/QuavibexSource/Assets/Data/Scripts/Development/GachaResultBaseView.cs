@@ -226,7 +226,7 @@ namespace Quavibex{
                 ImageHelper.GetCharacterFullPath(
                     context.drawCard.cardId,
                     FacePattern.Base));
-            SingletonComponent<AssetBundleService>.Instance.UnloadAsset(bundleName, isUnloadAllLoadedObjects: true);
+            SingletonComponent<AssetBundleService>.Instance.UnloadAsset(bundleName, unloadAllLoadedObjects: true);
         }
 
         /// <summary>

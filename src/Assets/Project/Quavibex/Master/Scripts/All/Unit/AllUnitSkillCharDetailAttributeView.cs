@@ -89,7 +89,7 @@ namespace Quavibex
             {
                 var atkAttribute =AllUnitComponet.GetCardAttackAttribute(m_cardInfo);
                
-                if ( atkAttribute.type != AllUnitComponet.eAttributeType.TypeNothing)
+                if ( atkAttribute.type != AllUnitComponet.eAttributeType.TypeNone)
                 {
                     attributeAttackText.text = atkAttribute.num.ToString();
                     attackIconBase.SetActive(true);
