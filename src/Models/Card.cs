@@ -225,5 +225,15 @@ namespace Quavibex.Models
 
 		}
 
+		public enum eLocationType
+		{
+			Kitchen = 2,
+			Workshop = 3,
+			Jiro = 4,
+			Wakaba = 5,
+			Recuperation = 6,
+			Expedition = 7,
+		}
+
 	}
 }

@@ -357,7 +357,7 @@ namespace Quavibex
 			battleMoneyRoot.gameObject.SetActive(m_questFinishInfo.battleCoin != 0);
 
 			//デイリークエストだったら
-			if (m_questFinishInfo.questType == (int)QuestType.Daily)
+			if (m_questFinishInfo.questType == QuestFinish.Constants.QuestTypeWeek)
 			{
 				moneyBetCountIcon.gameObject.SetActive(true);
 				expBetCountIcon.gameObject.SetActive(true);
@@ -712,25 +712,25 @@ namespace Quavibex
 			rankPrizeTooltip.gameObject.SetActive(true);
 			switch (frame.Prize.prizeType)
 			{
-				case (long)QuestFinish.RankPrize.Type.Money:
+				case QuestFinish.RankPrize.Constants.PrizeTypeMoney:
 					rankPrizeTooltip.SetItem("界貨×" + frame.Prize.money);
 					break;
-				case (long)QuestFinish.RankPrize.Type.BattleCoin:
+				case QuestFinish.RankPrize.Constants.PrizeTypeBattleCoin:
 					rankPrizeTooltip.SetItem("戦貨×" + frame.Prize.battleCoin);
 					break;
-				case (long)QuestFinish.RankPrize.Type.Magic:
+				case QuestFinish.RankPrize.Constants.PrizeTypeMagic:
 					rankPrizeTooltip.SetItem("御統珠×" + frame.Prize.magic);
 					break;
-				case (long)QuestFinish.RankPrize.Type.Item:
+				case QuestFinish.RankPrize.Constants.PrizeTypeItem:
 					rankPrizeTooltip.SetItem(frame.Prize.itemName);
 					break;
-				case (long)QuestFinish.RankPrize.Type.Equipment:
+				case QuestFinish.RankPrize.Constants.PrizeTypeEquipments:
 					rankPrizeTooltip.SetItem(frame.Prize.itemName);
 					break;
-				case (long)QuestFinish.RankPrize.Type.Card:
+				case QuestFinish.RankPrize.Constants.PrizeTypeCard:
 					rankPrizeTooltip.SetItem(frame.Prize.cardName);
 					break;
-				case (long)QuestFinish.RankPrize.Type.Recipe:
+				case QuestFinish.RankPrize.Constants.PrizeTypeRecipe:
 					rankPrizeTooltip.SetItem(frame.Prize.recipeName);
 					break;
 			}

@@ -5,7 +5,7 @@ using UnityEngine.UI;
 using UniRx;
 using UniRx.Triggers;
 using Quavibex.Models;
-using ServerSelect = QuestView.ServerSelect;
+using ServerSelect = Quavibex.QuestView.ServerSelect;
 
 namespace Quavibex {
 public class QuestFailedPopup : ViewBase

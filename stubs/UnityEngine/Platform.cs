@@ -1,6 +1,7 @@
 // Stand-in for Unity's platform classes: Application (an Android player, not the editor),
 // PlayerPrefs (a file under the data folder), Screen, Input (no touches unless the host
-// gives one), SystemInfo, Random, Handheld and Caching.
+// gives one), SystemInfo, Random, Handheld, Caching and AndroidJavaObject (no Java VM: each call is
+// kept in AndroidJavaObject.Calls and reaches no plugin).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -157,6 +158,21 @@ namespace UnityEngine
 		public static bool PlayFullScreenMovie(string path, Color bgColor, FullScreenMovieControlMode controlMode) { Debug.Log("PlayFullScreenMovie " + path); return true; }
 		public static bool PlayFullScreenMovie(string path, Color bgColor, FullScreenMovieControlMode controlMode, FullScreenMovieScalingMode scalingMode) { return PlayFullScreenMovie(path, bgColor, controlMode); }
 		public static void Vibrate() { }
+	}
+
+	public class AndroidJavaObject
+	{
+		/// <summary>Every call made through an AndroidJavaObject, as "class.method(arg, ...)".</summary>
+		public static readonly List<string> Calls = new List<string>();
+
+		readonly string m_className;
+
+		public AndroidJavaObject(string className, params object[] args) { m_className = className; }
+
+		public void Call(string methodName, params object[] args)
+		{
+			Calls.Add(m_className + "." + methodName + "(" + string.Join(", ", args.Select(a => Convert.ToString(a))) + ")");
+		}
 	}
 
 	public static class Caching

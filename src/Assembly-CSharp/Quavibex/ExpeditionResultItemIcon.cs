@@ -106,7 +106,7 @@ namespace Quavibex
 
 		public void OnPointerUp(PointerEventData eventData)
 		{
-			if (!global::ConfigService.Instance.General.IsSP())
+			if (!global::Quavibex.ConfigService.Instance.General.IsSP())
 			{
 				return;
 			}

@@ -11,13 +11,13 @@ namespace Quavibex
 {
 	public class ExpeditionResultView : ViewBase
 	{
-		public delegate void OnCloseEvent(QuestResultDeckView view, Quavibex.Models.ExpeditionFinish.ExpeditionFinish finish);
+		public delegate void OnCloseEvent(QuestResultDeckView view, Quavibex.Models.ExpeditionFinish finish);
 
 		public class Context : ViewContext
 		{
 			public ExpeditionResultView.OnCloseEvent onCloseEvent;
 
-			public Quavibex.Models.ExpeditionFinish.ExpeditionFinish expeditionFinish;
+			public Quavibex.Models.ExpeditionFinish expeditionFinish;
 		}
 
 		[SerializeField]
@@ -53,7 +53,7 @@ namespace Quavibex
 		[SerializeField]
 		private UnityEngine.UI.Button nextBottomButton;
 
-		private Quavibex.Models.ExpeditionFinish.ExpeditionFinish expeditionFinish;
+		private Quavibex.Models.ExpeditionFinish expeditionFinish;
 
 		private ExpeditionResultView.Context context;
 

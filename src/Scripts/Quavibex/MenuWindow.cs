@@ -10,7 +10,7 @@ using UniRx;
 using Quavibex.Models;
 using Quavibex.Commands;
 
-using ServerSelect = QuestView.ServerSelect;
+using ServerSelect = Quavibex.QuestView.ServerSelect;
 
 namespace Quavibex {
 	public class MenuWindow : MonoBehaviour {

@@ -96,17 +96,17 @@ namespace Quavibex
 
 				if (selectQuest == null) {
 					RemoveMemory();
-					windowType = (int)QuestView.ViewType.Lv0;
+					windowType = QuestView.Constants.QuestIdTypePart;
 				} else {
 					//クエストが選択している場合はクエスト情報を表示
 					if (changeMapEvent != null)
 						changeMapEvent(true, selectQuest);
 				}
 			} else if(selectChapterId != null) {
-				windowType = (windowType == (int)QuestView.ViewType.Chapter ? (int)QuestView.ViewType.Chapter : windowType);
+				windowType = (windowType == QuestView.Constants.QuestIdTypeChapter ? QuestView.Constants.QuestIdTypeChapter : windowType);
 			} else {
-				windowType = (int)QuestView.ViewType.Lv0;
-				SingletonComponent<SaveDataService>.Instance.SetValue("SelectKeyFestivalWindow", (int)QuestView.ViewType.Lv0);
+				windowType = QuestView.Constants.QuestIdTypePart;
+				SingletonComponent<SaveDataService>.Instance.SetValue("SelectKeyFestivalWindow", QuestView.Constants.QuestIdTypePart);
 			}
 
 			CreateWindow();
@@ -131,7 +131,7 @@ namespace Quavibex
 		#endregion
 
 		#region Analysis Json
-		void AnalysisJson(Json jsonObj, eRequestType type) {
+		void AnalysisJson(JsonObject jsonObj, eRequestType type) {
 			switch (type) {
 			case eRequestType.GetQuests:
 				//ここで新規作成
@@ -151,7 +151,7 @@ namespace Quavibex
 			SingletonComponent<SaveDataService>.Instance.SetValue("SelectKeyFestivalPart", null);
 			SingletonComponent<SaveDataService>.Instance.SetValue("SelectKeyFestivalChapter", null);
 			SingletonComponent<SaveDataService>.Instance.SetValue("SelectKeyFestivalStage", null);
-			SingletonComponent<SaveDataService>.Instance.SetValue("SelectKeyFestivalWindow", (int)QuestView.ViewType.Lv0);
+			SingletonComponent<SaveDataService>.Instance.SetValue("SelectKeyFestivalWindow", QuestView.Constants.QuestIdTypePart);
 		}
 
 		#region Create Window
@@ -159,7 +159,7 @@ namespace Quavibex
 			this.destroyWindow();
 
 			switch (this.windowType) {
-			case (int)QuestView.ViewType.Lv0:
+			case QuestView.Constants.QuestIdTypePart:
 				{
 					FestivalPartWindow part = Instantiate(this.partPrefub);
 					part.transform.SetParent(gameObject.transform, false);
@@ -167,7 +167,7 @@ namespace Quavibex
 					part.onClickEvent += this.OnClickSectionButton; 
 				}
 				break;
-			case (int)QuestView.ViewType.Chapter:
+			case QuestView.Constants.QuestIdTypeChapter:
 				{
 					FestivalChapterWindow chapter = Instantiate(this.chapterPrefub);
 					chapter.transform.SetParent(gameObject.transform, false);
@@ -176,12 +176,12 @@ namespace Quavibex
 					chapter.onClickReturnEvent += this.OnClickReturnButton;
 				}
 				break;
-			case (int)QuestView.ViewType.Lv1:
+			case QuestView.Constants.QuestIdTypeStage:
 				QuestChapter chapterIndo = festivalInfo.getChapter(this.selectPartId, this.selectChapterId);
 				List<QuestStage> stageList = festivalInfo.getStages(this.selectPartId, this.selectChapterId);
 				if (chapterIndo == null || stageList == null) {
 					//このパートやほかのパートに受けられるクエストがない場合はパートに戻る
-					this.windowType = (int)QuestView.ViewType.Lv0;
+					this.windowType = QuestView.Constants.QuestIdTypePart;
 					CreateWindow();
 					return;
 				} else {
@@ -203,7 +203,7 @@ namespace Quavibex
 			this.selectPartId = info.partId;
 			SingletonComponent<SaveDataService>.Instance.SetValue("SelectKeyFestivalPart", this.selectPartId);
 
-			windowType = (int)QuestView.ViewType.Lv1;
+			windowType = QuestView.Constants.QuestIdTypeStage;
 			var chapterList = festivalInfo.getChapters(this.selectPartId);
 			if (chapterList.Count > 0) {
 				this.selectChapterId = chapterList[0].chapterId;
@@ -212,7 +212,7 @@ namespace Quavibex
 			}
 			
 			if (long.Parse(this.selectChapterId) > 0L) {
-				this.windowType = (int)QuestView.ViewType.Chapter;
+				this.windowType = QuestView.Constants.QuestIdTypeChapter;
 			} else {
 				var stageList = festivalInfo.getStages(this.selectPartId, selectChapterId);
 				if (stageList.Count > 0) {
@@ -232,7 +232,7 @@ namespace Quavibex
 		}
 
 		private void OnClickChapterButton(QuestChapter chapter) {
-			this.windowType = (int)QuestView.ViewType.Lv1;
+			this.windowType = QuestView.Constants.QuestIdTypeStage;
 			SingletonComponent<SaveDataService>.Instance.SetValue("SelectKeyFestivalWindow", this.windowType);
 
 			this.selectChapterId = chapter.chapterId;
@@ -268,20 +268,20 @@ namespace Quavibex
 
 		private void OnClickReturnButton() {
 			switch (this.windowType) {
-			case (int)QuestView.ViewType.Chapter:
-				this.windowType = (int)QuestView.ViewType.Lv0;
+			case QuestView.Constants.QuestIdTypeChapter:
+				this.windowType = QuestView.Constants.QuestIdTypePart;
 
 				this.selectChapterId = null;
 
 				SingletonComponent<SaveDataService>.Instance.SetValue("SelectKeyFestivalChapter", null);
 				SingletonComponent<SaveDataService>.Instance.SetValue("SelectKeyFestivalWindow", this.windowType);
 				break;
-			case (int)QuestView.ViewType.Lv1:
+			case QuestView.Constants.QuestIdTypeStage:
 				if (long.Parse(this.selectChapterId) > 0L) {
-					this.windowType = (int)QuestView.ViewType.Chapter;
+					this.windowType = QuestView.Constants.QuestIdTypeChapter;
 					this.selectQuestId = null;
 				} else {
-					this.windowType = (int)QuestView.ViewType.Lv0;
+					this.windowType = QuestView.Constants.QuestIdTypePart;
 					this.selectChapterId = null;
 					this.selectQuestId = null;
 					SingletonComponent<SaveDataService>.Instance.SetValue("SelectKeyFestivalChapter", null);

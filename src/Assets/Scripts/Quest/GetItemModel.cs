@@ -34,7 +34,7 @@ namespace Quavibex
 			this.drop  = drop;
 			treasureNameText.text = this.drop.itemName;
 			
-			if (drop.treasureType == (int)QuestStage.eDropType.Drop_Card && drop.rarity == (int)QuestStage.eDropRarity.Legend)
+			if (drop.treasureType == (int)QuestStage.Constants.TypeTreasureRecipe && drop.rarity == (int)QuestStage.Constants.TypeRearityBlack)
 			{
 				if(drop.acquired == 1){
 					compImage.gameObject.SetActive(true);
@@ -48,12 +48,12 @@ namespace Quavibex
 				ti.ChangeTexture (TreasureImageName [drop.rarity]);
 			}
 			switch (drop.treasureType) {
-			case (int)QuestStage.eDropType.Drop_Treasure:
+			case (int)QuestStage.Constants.TypeTreasureItem:
 					itemImage.sprite = SingletonComponent<AssetBundleService>.Instance.LoadAsset<Sprite>(
 						ImageHelper.GetItemIconPath(long.Parse(drop.iconId)), BundleCacheLevel.MIN);
 				break;
-			case (int)QuestStage.eDropType.Drop_Card:
-				if(drop.rarity >= (int)QuestStage.eDropRarity.Super){
+			case (int)QuestStage.Constants.TypeTreasureRecipe:
+				if(drop.rarity >= (int)QuestStage.Constants.TypeRearityGold){
 					itemImage.sprite = rareSprite;
 				}else{
 					itemImage.sprite = normalSprite;

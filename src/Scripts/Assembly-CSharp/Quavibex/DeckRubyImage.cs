@@ -34,19 +34,19 @@ namespace Quavibex
 
             switch (this.jewel.status)
             {
-                case QuestJewel.Status.Lock:
+                case QuestJewel.Constants.JewelTypeNon:
                     rubyImage.sprite = nonImage;
                     break;
 
-                case QuestJewel.Status.Empty:
+                case QuestJewel.Constants.JewelTypeBlack:
                     rubyImage.sprite = blackImage;
                     break;
 
-                case QuestJewel.Status.NotCondition:
+                case QuestJewel.Constants.JewelTypeSmall:
                     rubyImage.sprite = smallJewelImage;
                     break;
 
-                case QuestJewel.Status.Condition:
+                case QuestJewel.Constants.JewelTypeFull:
                     rubyImage.sprite = jewelImage;
                     setRubyFlag = true;
                     break;

@@ -145,7 +145,7 @@ namespace Quavibex
       {
         SingletonComponent<UserService>.Instance.status.tutorialIds.ForEach(i =>
         {
-          if (i.tutorialId == (int)TutorialType.SCENARIO_SKIP_TUTORIAL)
+          if (i.tutorialId == Quavibex.Tutorial.ModalTutorial.Constants.IdTutorialRecollection)
             SingletonComponent<TutorialService>.Instance.TutorialStart(i.tutorialId);
         });
       }

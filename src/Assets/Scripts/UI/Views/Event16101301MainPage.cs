@@ -144,7 +144,7 @@ namespace Quavibex
             QuestView.SelectMemory selectMemory = new QuestView.SelectMemory();
             selectMemory.partId = "6";
             selectMemory.questId = null;
-            selectMemory.selectIdType = (byte)QuestView.SelectType.EventId;
+            selectMemory.selectIdType = (byte)QuestView.Constants.QuestIdTypePart;
             selectMemory.tabId = 2;
             QuestView.Context context = new QuestView.Context();
             context.memory = selectMemory;

@@ -67,8 +67,8 @@ namespace Quavibex
 
         public override IEnumerator OnViewDidLoad(ViewLoadEvent viewLoadEvent)
         {
-            SingletonComponent<SoundService>.Instance.AddLoadSe("_10130001");
-            SingletonComponent<SoundService>.Instance.AddLoadSe("_10350001");
+            SingletonComponent<SoundService>.Instance.AddLoadSe(new[] { "_10130001" });
+            SingletonComponent<SoundService>.Instance.AddLoadSe(new[] { "_10350001" });
 
             yield return GetEventData();
 

@@ -103,9 +103,9 @@ namespace Quavibex
 				skipBattleButton.onSkipEvent += OnBattleSkipClick;
 				skipBattleButton.Setup(questData.needBattleSkipBet, questData.needDeckLv);
 
-				if (questData.rank != (int)Models.QuestStage.eQuestRank.Rank3)
+				if (questData.rank != Models.QuestInfo.Constants.typeRankMatu)
 				{
-					skipBattleButton.SetCondition(eBattleSkipCondtion.RANK3);
+					skipBattleButton.SetCondition(SkipBattleButton.Constants.ConditionScore);
 				}
 				else
 				{
@@ -128,7 +128,7 @@ namespace Quavibex
 			{
 				SingletonComponent<UserService>.Instance.status.tutorialIds.ForEach(i =>
 				{
-					if (i.tutorialId == (int)Quavibex.TutorialService.TutorialID.BATTLE_SELECT)
+					if (i.tutorialId == Quavibex.Tutorial.ModalTutorial.Constants.IdTutorialQuestSelect)
 					{
 						SingletonComponent<TutorialService>.Instance.TutorialStart(i.tutorialId);
 					}
@@ -160,7 +160,7 @@ namespace Quavibex
 			jewelCount += deckSelectJewel.GetTotalSetJewelCount();
 			if (skipBattleButton.gameObject.activeSelf && isBattleSkipSave)
 			{
-				if (skipBattleButton.GetBattleButtonState() == eBattleSkipState.CAN_USE)
+				if (skipBattleButton.GetBattleButtonState() == SkipBattleButton.Constants.ConditionOk)
 				{
 					needRuby += 2;
 					skipSetFlag = true;
@@ -336,11 +336,11 @@ namespace Quavibex
 			{
 				if (averageLevel < (double)(questData.needDeckLv))
 				{
-					skipBattleButton.SetCondition(eBattleSkipCondtion.DECK_LEVEL);
+					skipBattleButton.SetCondition(SkipBattleButton.Constants.ConditionLevel);
 				}
 				else
 				{
-					skipBattleButton.UnSetCondition(eBattleSkipCondtion.DECK_LEVEL);
+					skipBattleButton.UnSetCondition(SkipBattleButton.Constants.ConditionLevel);
 				}
 			}
 
@@ -438,11 +438,11 @@ namespace Quavibex
 
 			if (deckSelectJewel.GetUseJewel() < questData.needBattleSkipBet)
 			{
-				skipBattleButton.SetCondition(eBattleSkipCondtion.RUBY);
+				skipBattleButton.SetCondition(SkipBattleButton.Constants.ConditionJewel);
 			}
 			else
 			{
-				skipBattleButton.UnSetCondition(eBattleSkipCondtion.RUBY);
+				skipBattleButton.UnSetCondition(SkipBattleButton.Constants.ConditionJewel);
 			}
 		}
 

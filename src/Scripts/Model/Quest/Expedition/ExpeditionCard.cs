@@ -133,7 +133,7 @@ public class ExpeditionCard : MonoBehaviour
             }
         }
 
-        if(this.status.state == QuestExpedition.State.Completed)
+        if(this.status.state == QuestExpedition.Constants.StateTypeEnd)
         {
             endImage.SetActive(true);
 
@@ -161,7 +161,7 @@ public class ExpeditionCard : MonoBehaviour
         isEnd = true;
         timeText.text = completeTime;
         timeText.color = Color.yellow;
-        status.state = QuestExpedition.State.Completed;
+        status.state = QuestExpedition.Constants.StateTypeEnd;
         endImage.SetActive(true);
         status.restTime = 0;
     }
@@ -204,7 +204,7 @@ public class ExpeditionCard : MonoBehaviour
             isEnd = true;
             timeText.text = completeTime;
             timeText.color = Color.yellow;
-            status.state = QuestExpedition.State.Completed;
+            status.state = QuestExpedition.Constants.StateTypeEnd;
             endImage.SetActive(true);
         }
         return isEnd;

@@ -150,7 +150,7 @@ namespace Quavibex
 			memory.partId = "19";
 			memory.questId = null;
 			memory.selectIdType = 0;
-			memory.tabId = QuestView.TAB_EVENT;
+			memory.tabId = MenuWindow.Constants.TabType3;
 			
 			var context = new QuestView.Context();
 			context.memory = memory;

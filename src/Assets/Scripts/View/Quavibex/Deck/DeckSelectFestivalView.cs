@@ -256,11 +256,11 @@ namespace Quavibex
 			{
 				if(averageLevel < questData.needDeckLv)
 				{
-					skipBattleButton.SetCondition(Quavibex.SkipBattleButton.Conditions.Condition02);
+					skipBattleButton.SetCondition(Quavibex.SkipBattleButton.Constants.ConditionLevel);
 				}
 				else
 				{
-					skipBattleButton.UnSetCondition(Quavibex.SkipBattleButton.Conditions.Condition02);
+					skipBattleButton.UnSetCondition(Quavibex.SkipBattleButton.Constants.ConditionLevel);
 				}
 			}
 

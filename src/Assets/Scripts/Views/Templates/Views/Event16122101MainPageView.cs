@@ -131,7 +131,7 @@ namespace Quavibex
 			memory.partId = "20";
 			memory.questId = null;
 			memory.selectIdType = 0;
-			memory.tabId = QuestView.TAB_EVENT;
+			memory.tabId = MenuWindow.Constants.TabType3;
 			
 			var context = new QuestView.Context();
 			context.memory = memory;

@@ -294,6 +294,13 @@ namespace Quavibex.Models
 			
 			// 目標情報クリア.
 			public long targetClear;
+
+			// 目標情報クリアの状態 (0 は未クリア).
+			public enum TargetClear
+			{
+				first = 1,
+				Cleared = 2,
+			}
 			
 			// コンストラクタ.
 			public Target(JsonDictionary jsonDictionary)

@@ -119,7 +119,7 @@ namespace Quavibex
                     // ??撹孔楕軍鯉
                     haveRubys[i].Setup(i, jewelData.jewels[i]);
 
-                    if (jewelData.jewels[i].status != (int)Quavibex.Models.QuestJewel.eJewelStatus.can)
+                    if (jewelData.jewels[i].status != (int)Quavibex.Models.QuestJewel.Constants.JewelTypeFull)
                     {
                         isJewelMax = false;
                     }
@@ -139,7 +139,7 @@ namespace Quavibex
 
                     Quavibex.Models.QuestJewel.Jewel lockJewel = new Quavibex.Models.QuestJewel.Jewel();
                     lockJewel.position = i;
-                    lockJewel.status = (int)Quavibex.Models.QuestJewel.eJewelStatus.ng;
+                    lockJewel.status = (int)Quavibex.Models.QuestJewel.Constants.JewelTypeNon;
 
                     // Setup
                     haveRubys[i].Setup(i, lockJewel);
@@ -162,7 +162,7 @@ namespace Quavibex
                     for (int i = 0; i < questStage.needQuestBet; i++)
                     {
                         riseSortieRubys[i].Setup(i);
-                        if (jewelData.jewels.Count <= i || jewelData.jewels[i].status != (int)Quavibex.Models.QuestJewel.eJewelStatus.can)
+                        if (jewelData.jewels.Count <= i || jewelData.jewels[i].status != (int)Quavibex.Models.QuestJewel.Constants.JewelTypeFull)
                         {
                             continue;
                         }

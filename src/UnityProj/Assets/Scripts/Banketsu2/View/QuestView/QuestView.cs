@@ -50,6 +50,10 @@ namespace Quavibex
             public string loreCardId;
         }
 
+        public class ServerSelect
+        {
+        }
+
         private enum WindowType
         {
             NormalWindow = 0,

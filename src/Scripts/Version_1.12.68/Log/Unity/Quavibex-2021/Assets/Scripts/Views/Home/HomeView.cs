@@ -123,7 +123,7 @@ namespace Quavibex
         private System.Random rnd = new System.Random();
         private long mainCardId;
         private Quavibex.Models.HomeReport homeReport;
-        private List<Poster> posterList;
+        private List<Models.Poster> posterList;
         private bool isAnimation;
         private MenuState menuState;
         private int count;
@@ -558,14 +558,14 @@ namespace Quavibex
                         isDuringQuest = (bool)hasQuest;
                     }
 
-                    posterList = new List<Poster>();
+                    posterList = new List<Models.Poster>();
                     var poster = jsonObj.dictionary.GetObject("poster");
                     if(poster != null)
                     {
                         var collections = poster.collection;
                         collections.ForEach((dictionary) =>
                         {
-                            var item = new Poster((JsonDictionary)dictionary);
+                            var item = new Models.Poster((JsonDictionary)dictionary);
                             posterList.Add(item);
                         });
                     }
