@@ -11,6 +11,19 @@ namespace Quavibex
     /// </summary>
     public class UVAnimator : UVAnimatorBase
     {
+        /// <summary>
+        /// ループタイプ (JobAnimation.loop の値)
+        /// </summary>
+        public enum Type
+        {
+            /// <summary>1回再生して止まる</summary>
+            Once = 0,
+            /// <summary>ループ</summary>
+            Loop = 1,
+            /// <summary>送りフレームを再生してからループへ切り替え</summary>
+            Stand = 2,
+        }
+
         /// <summary>MeshRenderer</summary>
         [SerializeField]
         private MeshRenderer meshRenderer = null;
@@ -215,6 +228,13 @@ namespace Quavibex
             currentFrame = startFrame;
             this.offsetFrame = offsetFrame;
             this.stop = stop;
+        }
+        /// <summary>
+        /// ループタイプを指定して再生
+        /// </summary>
+        public void Play(Type type, int startFrame = 0, int offsetFrame = 0, bool stop = false)
+        {
+            Play((int)type, startFrame, offsetFrame, stop);
         }
         /// <summary>
         /// リセット

@@ -82,7 +82,7 @@ namespace LWF
 		public float multiRed, multiGreen, multiBlue, multiAlpha;
 		public float addRed, addGreen, addBlue, addAlpha;
 
-		public ColorTransform(float multiRed, float multiGreen, float multiBlue, float multiAlpha, float addRed, float addGreen, float addBlue, float addAlpha)
+		public ColorTransform(float multiRed = 1f, float multiGreen = 1f, float multiBlue = 1f, float multiAlpha = 1f, float addRed = 0f, float addGreen = 0f, float addBlue = 0f, float addAlpha = 0f)
 		{
 			this.multiRed = multiRed; this.multiGreen = multiGreen; this.multiBlue = multiBlue; this.multiAlpha = multiAlpha;
 			this.addRed = addRed; this.addGreen = addGreen; this.addBlue = addBlue; this.addAlpha = addAlpha;

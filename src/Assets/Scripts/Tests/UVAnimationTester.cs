@@ -35,9 +35,9 @@ namespace Quavibex.Development
             Play(card.cardId, card.jobRank, card.jobType, card.gender, card.weaponImageId, side, motionName, startFrame, frames);
         }
 
-        public void DebugPlay(long cardId, long jobRank, long jobType, long gender, string weaponImageId, int side, string motionName, int offsetFrame, int frames)
+        public void DebugPlay(long cardId, long rarity, long weaponRarity, long gender, string weaponProficiency, int weaponCcMode, string animationName, int beforeFrames, int afterFrames)
         {
-            Play(cardId, jobRank, jobType, gender, weaponImageId, side, motionName, offsetFrame, frames, true);
+            Play(cardId, rarity, weaponRarity, gender, weaponProficiency, weaponCcMode, animationName, beforeFrames, afterFrames, true);
         }
 
         IEnumerator InnerPlay(long cardId, long jobRank, long jobType, long gender, string weaponImageId, string side, string motionName, int offsetFrame, int frames, bool debug = false)
@@ -114,7 +114,7 @@ namespace Quavibex.Development
             var spriteSheet = SingletonComponent<SpriteSheetService>.Instance.GetSpriteSheet(dir, motionName, suffix);
             if (spriteSheet == null || spriteSheet.texture == null) return;
 
-            animator.SetTexture(spriteSheet.texture);
+            animator.SetTexture(spriteSheet.texture, frames);
             animator.SetSpritesJson(spriteSheet.json, frames);
         }
 

@@ -37,7 +37,7 @@ namespace Quavibex
 			Uween.TweenCA.Add(gameObject, requiredSeconds, new Color(r, g, b, a));
 		}
 		// サブ色を変更し、メイン色と掛け合わせた色にする
-		public void ChangeSubColor(Color color, float requiredSeconds)
+		public void ChangeSubColor(Color color, float requiredSeconds = 0f)
 		{
 			SubColor = color;
 

@@ -85,21 +85,21 @@ namespace Quavibex.Battle
 				{
 					battleGroup100.gameObject.SetActive(true);
 					int num2 = Mathf.FloorToInt((float)(num / 100));
-					battleGroup100.sprite = SingletonComponent<AssetBundleService>.Instance.LoadAsset<Sprite>(string.Format("BattleImages/Images/Raw/font/title_number{0:D2}.png", num2), BundleCacheLevel.MIN);
+					battleGroup100.sprite = SingletonComponent<AssetBundleService>.Instance.LoadAsset<UnityEngine.Sprite>(string.Format("BattleImages/Images/Raw/font/title_number{0:D2}.png", num2), BundleCacheLevel.MIN);
 					num -= num2 * 100;
 				}
 				if(num >= 10)
 				{
 					battleGroup010.gameObject.SetActive(true);
 					int num3 = Mathf.FloorToInt((float)(num / 10));
-					battleGroup010.sprite = SingletonComponent<AssetBundleService>.Instance.LoadAsset<Sprite>(string.Format("BattleImages/Images/Raw/font/title_number{0:D2}.png", num3), BundleCacheLevel.MIN);
+					battleGroup010.sprite = SingletonComponent<AssetBundleService>.Instance.LoadAsset<UnityEngine.Sprite>(string.Format("BattleImages/Images/Raw/font/title_number{0:D2}.png", num3), BundleCacheLevel.MIN);
 					num -= num3 * 10;
 				}
 				if(num >= 0)
 				{
 					battleGroup001.gameObject.SetActive(true);
 					int num4 = Mathf.FloorToInt((float)(num / 1));
-					battleGroup001.sprite = SingletonComponent<AssetBundleService>.Instance.LoadAsset<Sprite>(string.Format("BattleImages/Images/Raw/font/title_number{0:D2}.png", num4), BundleCacheLevel.MIN);
+					battleGroup001.sprite = SingletonComponent<AssetBundleService>.Instance.LoadAsset<UnityEngine.Sprite>(string.Format("BattleImages/Images/Raw/font/title_number{0:D2}.png", num4), BundleCacheLevel.MIN);
 				}
 			}
 		}

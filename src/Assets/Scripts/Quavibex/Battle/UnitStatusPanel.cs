@@ -70,7 +70,7 @@ namespace Quavibex.Battle
             stateIndicator.ResetStates(model.buffs, model.debuffs, model.badStates);
 
             // カードアイコンの更新
-            image.sprite = AssetBundleService.Instance.LoadAsset<Sprite>(ImageHelper.GetCardIconSPath(model.cardId), BundleCacheLevel.MIN, false);
+            image.sprite = AssetBundleService.Instance.LoadAsset<UnityEngine.Sprite>(ImageHelper.GetCardIconSPath(model.cardId), BundleCacheLevel.MIN, false);
         }
 
         /// <summary>

@@ -22,7 +22,7 @@ namespace Quavibex.Battle.InnerCommands
 
             var unit = BattleEngine.Instance.UnitManager.Get(charaIndex);
 
-            var commands = new CommandSet(Json.Deserialize("{}") as JsonDictionary);
+            var commands = new CommandSet(Json.Deserialize("{}").dictionary);
 
             if (!isHit)
             {

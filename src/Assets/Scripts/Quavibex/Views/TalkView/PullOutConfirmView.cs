@@ -38,7 +38,7 @@ public class PullOutConfirmView : ViewBase
 			if(context.endCallback == null)
 			{
 				var rpc = SingletonComponent<RpcService>.Instance;
-				rpc.Call(Commands.Quest.GiveUp(),
+				rpc.Call(Quavibex.Commands.Quest.GiveUp(),
 					(JsonObject result) =>
 					{
 						SingletonComponent<ViewService>.Instance.ChangeView(new HomeView.Context());

@@ -8,7 +8,7 @@ namespace Quavibex
 	{
 		public static JsonCollection Dictionary2Collection(JsonDictionary dictionary)
 		{
-			var result = Json.Deserialize("[]") as JsonCollection;
+			var result = Json.Deserialize("[]").collection;
 			foreach( KeyValuePair<string, JsonObject> pair in dictionary ){
 				result.AddObject(pair.Value);
 			}

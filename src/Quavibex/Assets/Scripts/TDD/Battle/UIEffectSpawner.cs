@@ -161,7 +161,7 @@ namespace Quavibex.Battle
             const    float second         = 28f;
 
             var textImage = new GameObject().AddComponent<Image>();
-            textImage.sprite = SingletonComponent<AssetBundleService>.Instance.LoadAsset<Sprite>(ImageHelper.GetActiveSkillNameImage(skillId, isLeft));
+            textImage.sprite = SingletonComponent<AssetBundleService>.Instance.LoadAsset<UnityEngine.Sprite>(ImageHelper.GetActiveSkillNameImage(skillId, isLeft));
             textImage.transform.SetParent(transform, false);
             textImage.transform.transform.localPosition = new Vector2(x, y);
             textImage.SetNativeSize();
@@ -181,7 +181,7 @@ namespace Quavibex.Battle
 
         public IEnumerator SpawnSpecialSkillEffect(long cardId, long skillId)
         {
-            cardId = Models.CardHelper.ConvertGeneration1(cardId);
+            cardId = CardHelper.ConvertGeneration1(cardId);
 
             var battleResource = BattleEngine.Instance.Resources;
             battleResource.LoadAndPlayVoice(cardId, BattleRules.GetSpecialSkillVoice(skillId));
@@ -289,7 +289,7 @@ namespace Quavibex.Battle
         Image GetImage(Transform parent, string path)
         {
             var image = new GameObject().AddComponent<Image>();
-            image.sprite = SingletonComponent<AssetBundleService>.Instance.LoadAsset<Sprite>(path);
+            image.sprite = SingletonComponent<AssetBundleService>.Instance.LoadAsset<UnityEngine.Sprite>(path);
             image.transform.SetParent(parent, false);
             image.SetNativeSize();
             return image;

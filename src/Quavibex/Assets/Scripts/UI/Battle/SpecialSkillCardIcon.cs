@@ -32,16 +32,16 @@ namespace Quavibex
         [SerializeField] private Text usedText;
         [SerializeField] private JobIconManager jobIcon;
 
-        public bool Initialize(Unit unit, long vitality, JsonDictionary specialSkills, Action<long> onClick)
+        public bool Initialize(Models.Unit unit, long vitality, JsonDictionary specialSkills, Action<long> onClick)
         {
             var service = SingletonComponent<AssetBundleService>.Instance;
 
-            this.cardImage.sprite = service.LoadAsset<Sprite>(ImageHelper.GetCardIconLPath(unit.cardId));
+            this.cardImage.sprite = service.LoadAsset<UnityEngine.Sprite>(ImageHelper.GetCardIconLPath(unit.cardId));
             this.squadIcon.ChangeTexture((unit.slot + 1).ToString());
 
             var specialSkill = SingletonComponent<MasterService>.Instance.Get<Queries.SpecialSkills>();
             var skill = specialSkill.rows.Find(i => i.specialSkillId == unit.specialSkillId);
-            this.textImage.sprite = service.LoadAsset<Sprite>(ImageHelper.GetSpecialSkillNameSPath(unit.specialSkillId));
+            this.textImage.sprite = service.LoadAsset<UnityEngine.Sprite>(ImageHelper.GetSpecialSkillNameSPath(unit.specialSkillId));
             this.descriptionText.text = skill.description;
             this.valueText.text = $"秘術力：<color=yellow>{skill.specialSkillPoint}</color>";
             this.button.OnClickAsObservable().Subscribe(_ => onClick(unit.slot));

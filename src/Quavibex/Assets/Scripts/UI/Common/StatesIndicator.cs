@@ -11,7 +11,7 @@ namespace Quavibex.Battle
 
         public void SetState(string type, string state)
         {
-            image.sprite = SingletonComponent<AssetBundleService>.Instance.LoadAsset<Sprite>(ImageHelper.GetStateIcon(type, state));
+            image.sprite = SingletonComponent<AssetBundleService>.Instance.LoadAsset<UnityEngine.Sprite>(ImageHelper.GetStateIcon(type, state));
         }
     }
 

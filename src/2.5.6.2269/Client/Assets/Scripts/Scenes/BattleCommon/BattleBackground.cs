@@ -33,7 +33,7 @@ namespace Quavibex.Battle
 
 		public void SetImage(string backgroundName)
 		{
-			image.sprite = SingletonComponent<AssetBundleService>.Instance.LoadAsset<Sprite>( string.Format( "AnimateBG/{0}/{0}.png", backgroundName ), BundleCacheLevel.MIN, false);
+			image.sprite = SingletonComponent<AssetBundleService>.Instance.LoadAsset<UnityEngine.Sprite>( string.Format( "AnimateBG/{0}/{0}.png", backgroundName ), BundleCacheLevel.MIN, false);
 
 			var dir = string.Format( "AnimateBG/{0}/{0}", backgroundName );
 			background.Load( dir, string.Format( "{0}_under", backgroundName) );
