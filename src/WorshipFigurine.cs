@@ -32,6 +32,26 @@ namespace Quavibex
 			public const int StateCanSet = 2;
 
 			public const int StateNoCanSet = 3;
+
+			public const int WindowStateNormal = StateNormal;
+
+			public const int WindowStateSelect = StateSelect;
+
+			public const int WindowStateVisible = StateCanSet;
+
+			public const int WindowStateInVisible = StateNoCanSet;
+
+			public const int FigurineTypeCarpet = WorshipGridData.Constants.TypeCarpet;
+
+			public const int FigurineTypeFurniture = WorshipGridData.Constants.TypeFurniture;
+
+			public const int Reversed = Figurine.Constants.TypeReversedMirror;
+
+			public const int FurnitureTypeFurniture = Figurine.Constants.TypeFigurinePossess;
+
+			public const int FurnitureTypePutFunriture = Figurine.Constants.TypeFigurinePut;
+
+			public const int FurnitureTypeMove = Figurine.Constants.TypeFigurineMove;
 		}
 
 		protected Image image;

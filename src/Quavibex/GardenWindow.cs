@@ -3,8 +3,6 @@ namespace Quavibex
     using System;
     using System.Collections;
     using System.Linq;
-    using UI.Button;
-    using UI.PopUp;
     using UniRx;
     using UnityEngine;
     using ServerModelGarden = Quavibex.Models.FacilityGarden;

@@ -1,7 +1,6 @@
 namespace Quavibex
 {
     using System;
-    using UI.Button;
     using UniRx;
     using UnityEngine;
     using Quavibex.Models;

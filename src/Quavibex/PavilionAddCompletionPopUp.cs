@@ -3,7 +3,6 @@ namespace Quavibex
     using System;
     using System.Collections;
     using LWF;
-    using UI.Button;
     using UniRx;
     using UnityEngine;
     using ServerModel = Quavibex.Models.FacilityBuilding;

@@ -7,6 +7,7 @@ using UniRx;
 
 using Quavibex.Models;
 using Quavibex.Commands;
+using ItemBox = Quavibex.Models.ItemBox;
 
 namespace Quavibex
 {

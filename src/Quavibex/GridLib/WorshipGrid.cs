@@ -1063,7 +1063,7 @@ namespace Quavibex {
                 furnitureList.Add(null);
                 this.room.furnitures.Add(null);
 
-            } else if (objectType == (int)Definition.FigurineData.Constants.TypeFurniture) {
+            } else if (objectType == Models.Ornament.Constants.objectTypeFigurine) {
                 GameObject funitureObj = new GameObject("furnitureObj");
 
                 WorshipFurniture worshipFunirture = funitureObj.AddComponent<WorshipFurniture>();
@@ -1081,7 +1081,7 @@ namespace Quavibex {
                 ChangeWindowState(Constants.WindowStateMove);
                 CheckSetFigurine();
                 this.room.furnitures.Add(null);
-            } else if (objectType == (int)Definition.FigurineData.Constants.TypeCarpet) {
+            } else if (objectType == Models.Ornament.Constants.ObjectTypeCarpet) {
                 GameObject carpetObj = new GameObject("carpetObj");
                 WorshipCarpet worshipCarpet = carpetObj.AddComponent<WorshipCarpet>();
                 RectTransform rct = carpetObj.AddComponent<RectTransform>();

@@ -91,7 +91,7 @@ namespace Quavibex
                 case eRequestType.GetSeeds:
                     if (this.isTutorial) {
                         
-                        yield return rpc.CallWait(Tutorial.GetSeeds(), response);
+                        yield return rpc.CallWait(Commands.Tutorial.GetSeeds(), response);
                     } else {
                         yield return rpc.CallWait(Facility.GetSeeds(), response);
                     }

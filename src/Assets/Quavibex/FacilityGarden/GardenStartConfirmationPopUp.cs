@@ -99,7 +99,7 @@ namespace Quavibex
             }
             var rpc = SingletonComponent<RpcService>.Instance;
             if (isTutorial) {
-                rpc.Call(Tutorial.StartPlant(this.seedbed.seedbedNumber, this.seed.itemId, resource), this.AnalysisJson);
+                rpc.Call(Commands.Tutorial.StartPlant(this.seedbed.seedbedNumber, this.seed.itemId, resource), this.AnalysisJson);
             } else {
                 rpc.Call(Facility.StartPlant(this.seedbed.seedbedNumber, this.seed.itemId, resource), this.AnalysisJson);
             }

@@ -4,6 +4,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using UniRx;
 using Quavibex.Commands;
+using ItemBox = Quavibex.Models.ItemBox;
 using Quavibex.Models;
 
 namespace Quavibex

@@ -5,6 +5,7 @@ using UnityEngine.UI;
 using UniRx;
 using Quavibex.Models;
 using Quavibex.Commands;
+using ItemBox = Quavibex.Models.ItemBox;
 
 namespace Quavibex
 {

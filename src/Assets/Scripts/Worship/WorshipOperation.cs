@@ -16,6 +16,7 @@ namespace Quavibex {
 			public const int ButtonTypeReversal = 4;
 			public const int ButtonTypeStop = 5;
 			public const int ButtonTypeInformation = 6;
+			public const int TypeDetail = ButtonTypeInformation;
 		}
 
 		private const int RoomTypeWorship = 0;

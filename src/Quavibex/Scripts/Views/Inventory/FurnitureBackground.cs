@@ -113,7 +113,7 @@ namespace Quavibex
             scrollPager.SetForcePageOne();
 
             //ソート＆フィルターの保存
-            int value = (int)sortFilterButton.ItemOrderType + (int)(sortFilterButton.ItemConditionType * 10) + (int)(sortFilterButton.ItemFilterType * 1000);
+            int value = (int)sortFilterButton.ItemOrderType + (int)sortFilterButton.ItemConditionType * 10 + (int)sortFilterButton.ItemFilterType * 1000;
             SingletonComponent<SaveDataService>.Instance.SetValue("SelectFilterSortInventoryFurniture", value);
             SingletonComponent<SaveDataService>.Instance.Save();
         }

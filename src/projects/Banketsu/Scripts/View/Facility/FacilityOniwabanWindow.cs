@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using Quavibex.Models;
-using Helper;
 using LWF;
 using UniRx;
 using UnityEngine;
@@ -633,7 +632,7 @@ namespace Quavibex
         }
         void OnTalkCloseClick()
         {
-            SingletonComponent<SoundService>.Instance.Play(Helper.BgmKeys.MainTheme, string.Empty);
+            SingletonComponent<SoundService>.Instance.Play(BgmKeys.MainTheme, string.Empty);
             if (this.context.onCloseEvent != null)
             {
                 this.context.onCloseEvent(this.info);

@@ -1,6 +1,5 @@
 using System.Collections;
 using Quavibex.Models;
-using Helper;
 using UniRx;
 using UnityEngine;
 using UnityEngine.UI;
