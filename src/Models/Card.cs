@@ -225,6 +225,16 @@ namespace Quavibex.Models
 
 		}
 
+		/// <summary>
+		/// 療養所で選べる居場所 (しまわれている・編成中・入院中)
+		/// </summary>
+		public enum LocationType
+		{
+			Box = (int)Constants.LocationTypeNon,
+			Prev = (int)Constants.LocationTypeFormation,
+			Record = (int)Constants.LocationTypeHospital,
+		}
+
 		public enum eLocationType
 		{
 			Kitchen = 2,

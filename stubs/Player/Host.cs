@@ -52,10 +52,16 @@ namespace Quavibex.Player
 			while (Time.time < end) {
 				for (int i = 0; i < 10; i++) Frames.Step();
 				var now = Screen();
-				stable = !Frames.NetworkBusy && now == last ? stable + 1 : 0;
+				stable = !Frames.NetworkBusy && !Animating() && now == last ? stable + 1 : 0;
 				last = now;
-				if (stable >= 3) return;
+				if (stable >= 9) return;
 			}
+		}
+
+		// A tween still running (an animation the player watches before the screen takes input).
+		static bool Animating()
+		{
+			return Resources.FindObjectsOfTypeAll<Uween.Tween>().Any(t => t.isActiveAndEnabled && !t.IsComplete);
 		}
 
 		/// <summary>Runs the game for the given game time.</summary>
@@ -82,7 +88,7 @@ namespace Quavibex.Player
 
 		static IEnumerable<ViewBase> Views()
 		{
-			return Resources.FindObjectsOfTypeAll<ViewBase>().Where(v => v.gameObject.activeInHierarchy && v.gameObject.scene.IsValid() && v.GetComponentInParent<ViewBase>() == v);
+			return Resources.FindObjectsOfTypeAll<ViewBase>().Where(v => v.gameObject.activeInHierarchy && v.gameObject.scene.IsValid() && v.GetComponentsInParent<ViewBase>().Last() == v);
 		}
 
 		static void Describe(Transform t, string path, StringBuilder sb)
@@ -125,7 +131,7 @@ namespace Quavibex.Player
 		/// <summary>Enters text into the InputField whose path ends with the given path.</summary>
 		public bool Type(string path, string text)
 		{
-			var input = Objects().Select(o => o.Key.GetComponent<InputField>()).FirstOrDefault(i => i != null && Matches(PathOf(i.gameObject), path));
+			var input = Objects().Select(o => o.Key.GetComponents<InputField>().FirstOrDefault()).FirstOrDefault(i => i != null && Matches(PathOf(i.gameObject), path));
 			if (input == null) return false;
 			input.ActivateInputField();
 			input.text = text;
@@ -157,7 +163,7 @@ namespace Quavibex.Player
 		{
 			var objects = Objects().ToList();
 			foreach (var o in objects) {
-				var button = o.Key.GetComponent<Selectable>();
+				var button = o.Key.GetComponents<Selectable>().FirstOrDefault();
 				if (button == null || !button.enabled || !button.IsInteractable()) continue;
 				if (Matches(o.Value, labelOrPath) || button.GetComponentsInChildren<Text>().Any(t => t.text == labelOrPath)) return o.Key;
 			}

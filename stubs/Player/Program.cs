@@ -24,6 +24,7 @@ namespace Quavibex.Player
 				}
 			}
 			var input = script != null ? new StringReader(File.ReadAllText(script)) : Console.In;
+			if (Environment.GetEnvironmentVariable("QUAVIBEX_TRACE") != null) UnityEngine.Debug.Logged += (type, message) => Console.WriteLine("  [" + type + "] " + message.Split('\n')[0]);
 			var host = new Host(server, data, settings);
 			host.RunUntilIdle();
 			var before = host.Screen();
@@ -67,7 +68,7 @@ namespace Quavibex.Player
 
 		static void PrintErrors(Host host)
 		{
-			foreach (var e in host.NewErrors()) Console.WriteLine("! " + e.Split('\n')[0]);
+			foreach (var e in host.NewErrors()) Console.WriteLine("! " + (Environment.GetEnvironmentVariable("QUAVIBEX_TRACE") != null ? e : e.Split('\n')[0]));
 		}
 	}
 }

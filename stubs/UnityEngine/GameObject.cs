@@ -106,7 +106,10 @@ namespace UnityEngine
 		internal Component GetOrAdd(Type type)
 		{
 			var c = GetComponentNoAdd(type);
-			if (c == null && IsStandIn && CanAdd(type)) c = AddComponent(type);
+			if (c == null && IsStandIn) {
+				var concrete = CanAdd(type) ? type : type.IsInterface ? SceneBuilder.OnlyImplementation(type) : null;
+				if (concrete != null) c = SceneBuilder.AddSaved(this, concrete);
+			}
 			return c;
 		}
 

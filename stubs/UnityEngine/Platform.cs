@@ -188,19 +188,3 @@ namespace UnityEngine
 		}
 	}
 }
-
-namespace UnityEngine
-{
-	// Stand-in for Unity's bridge to the device's Java plugins (here the local notification
-	// plugin). There is no device: a call is logged and answers nothing.
-	public class AndroidJavaObject : IDisposable
-	{
-		readonly string m_className;
-		public AndroidJavaObject(string className, params object[] args) { m_className = className; }
-		public void Call(string methodName, params object[] args)
-		{
-			Debug.Log(m_className + "." + methodName + "(" + string.Join(", ", args) + ")");
-		}
-		public void Dispose() { }
-	}
-}

@@ -15,9 +15,9 @@ namespace UnityEngine
 {
 	internal static class SceneBuilder
 	{
-		const int MaxDepth = 3;
-		const int ArrayLength = 3;
-		const int ObjectBudget = 4000;
+		const int MaxDepth = 6;
+		const int ArrayLength = 8;
+		const int ObjectBudget = 20000;
 		static int s_made;
 		static readonly Dictionary<string, Type> s_types = new Dictionary<string, Type>();
 
@@ -36,7 +36,10 @@ namespace UnityEngine
 			return t;
 		}
 
-		internal static Type FindType(string name) { return AllTypes().FirstOrDefault(x => x.Name == name || x.FullName == name); }
+		internal static Type FindType(string name)
+		{
+			return AllTypes().Where(x => x.Name == name || x.FullName == name).OrderBy(x => x.Assembly == typeof(Object).Assembly ? 0 : 1).FirstOrDefault();
+		}
 
 		public static void Build(string name, Scene scene)
 		{
@@ -47,11 +50,31 @@ namespace UnityEngine
 				root = new GameObject(name) { IsStandIn = true };
 				root.MoveToScene(scene);
 				var type = FindComponentType(name);
-				if (type != null) Fill(root.AddComponent(type), root, 0);
+				if (type != null) {
+					var component = root.AddComponent(type);
+					Fill(component, root, 0);
+					SceneValues.Apply(name, root, component);
+				}
 			} finally {
 				Frames.Resume();
 			}
 			root.Activate();
+		}
+
+		/// <summary>Adds a component to a stand-in object as saved data would have held it: its serialized fields filled.</summary>
+		internal static Component AddSaved(GameObject go, Type type)
+		{
+			Component c;
+			Frames.Suspend();
+			try {
+				s_made = 0;
+				c = go.AddComponent(type);
+				Fill(c, go, 1);
+			} finally {
+				Frames.Resume();
+			}
+			go.Activate();
+			return c;
 		}
 
 		/// <summary>A blank placeholder object standing for a prefab or a loaded asset of the given type.</summary>
@@ -104,6 +127,13 @@ namespace UnityEngine
 			if (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type)) {
 				var ct = ConcreteComponent(type);
 				if (type != typeof(GameObject) && ct == null) return null;
+				// A reference to a component of an object above it (saved data points back at its parents).
+				if (type != typeof(GameObject) && !prefab) {
+					for (var t = owner != null ? owner.transform : null; t != null; t = t.parent) {
+						var up = t.gameObject.GetComponentNoAdd(type);
+						if (up != null) return up;
+					}
+				}
 				s_made++;
 				var go = new GameObject(name) { IsStandIn = true };
 				if (prefab || owner == null) go.MoveToScene(default(Scene));
@@ -133,6 +163,15 @@ namespace UnityEngine
 		static bool Fillable(Type et)
 		{
 			return et == typeof(GameObject) || typeof(Object).IsAssignableFrom(et) || SerializedFields.IsSerializableClass(et);
+		}
+
+		static readonly Dictionary<Type, Type> s_only = new Dictionary<Type, Type>();
+		/// <summary>The one component class that implements an interface, or null when there are none or several.</summary>
+		internal static Type OnlyImplementation(Type type)
+		{
+			if (s_only.TryGetValue(type, out var c)) return c;
+			var all = AllTypes().Where(x => type.IsAssignableFrom(x) && GameObject.CanAdd(x)).Take(2).ToList();
+			return s_only[type] = all.Count == 1 ? all[0] : null;
 		}
 
 		static readonly Dictionary<Type, Type> s_concrete = new Dictionary<Type, Type>();

@@ -20,7 +20,6 @@ namespace Quavibex
 		[SerializeField] CameraService cameraService;
 		[SerializeField] SoundService soundService;
 		[SerializeField] AssetBundleService assetBundleService;
-		[SerializeField] LanguageService languageService;
 		[SerializeField] HttpRequester httpRequester;
 		[SerializeField] TapEffectService tapEffectService;
 
