@@ -1,0 +1,67 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using Quavibex.GameServer;
+using Quavibex.Player;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Quavibex.Tests
+{
+	/// <summary>
+	/// The server stand-in on a free loopback port and a fresh device, with the game booted
+	/// through the Player's host. Each test gets its own.
+	/// </summary>
+	public sealed class Game : IDisposable
+	{
+		public readonly Server Server;
+		public readonly Host Host;
+		readonly string m_device;
+
+		public Game()
+		{
+			Server = new Server(FreePort());
+			Server.Start();
+			m_device = Path.Combine(Path.GetTempPath(), "quavibex-test-" + Guid.NewGuid().ToString("N"));
+			Host = new Host(Server.BaseUrl, m_device);
+			Host.RunUntilIdle();
+		}
+
+		public static int FreePort()
+		{
+			var listener = new TcpListener(IPAddress.Loopback, 0);
+			listener.Start();
+			int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+			listener.Stop();
+			return port;
+		}
+
+		public string Screen { get { return Host.Screen(); } }
+
+		/// <summary>Taps and waits until the game is idle; fails when there is nothing to tap.</summary>
+		public void Tap(string labelOrPath)
+		{
+			Assert.True(Host.Tap(labelOrPath), "nothing to tap: " + labelOrPath + "\n" + Screen);
+			Host.RunUntilIdle();
+		}
+
+		/// <summary>From the first start of a new player to Home.</summary>
+		public void StartToHome()
+		{
+			Tap("background");
+			Tap("ボイスON");
+			Tap("startButton");
+		}
+
+		public bool Sent(string method) { return Server.Received.Any(r => (string)r["method"] == method); }
+
+		public void Dispose()
+		{
+			Server.Dispose();
+			try { Directory.Delete(m_device, true); } catch (IOException) { }
+		}
+	}
+}

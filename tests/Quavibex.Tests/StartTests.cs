@@ -1,0 +1,47 @@
+using Xunit;
+
+namespace Quavibex.Tests
+{
+	public class StartTests
+	{
+		[Fact]
+		public void WarningTitleAndStartReachHomeWithThePlayersData()
+		{
+			using (var game = new Game()) {
+				Assert.Contains("== WarningView", game.Screen);
+				game.Tap("background");
+				game.Tap("ボイスON");
+				Assert.Contains("== TitleView", game.Screen);
+				Assert.Contains("versionText: \"Ver.1.12.68\"", game.Screen);
+
+				game.Tap("startButton");
+
+				var home = game.Screen;
+				Assert.Contains("== HomeView", home);
+				Assert.Contains("nameText: \"Hikari\"", home);
+				Assert.Contains("lvText: \"12\"", home);
+				Assert.Contains("moneyText: \"12000\"", home);
+				Assert.True(game.Sent("General.AppInit") && game.Sent("Home.Get"));
+				var errors = game.Host.NewErrors();
+				Assert.True(errors.Count == 0, string.Join("\n", errors));
+			}
+		}
+
+		[Fact]
+		public void AServerErrorShowsItsMessageAndATapRestartsWithoutTheTitle()
+		{
+			using (var game = new Game()) {
+				game.Server.Failures["Home.Get"] = 500;
+				game.StartToHome();
+				Assert.Contains("== ErrorPopupView", game.Screen);
+				Assert.Contains("通信エラーが発生しました。（E02001）", game.Screen);
+
+				game.Server.Failures.Clear();
+				game.Tap("ErrorPopupView");
+
+				Assert.Contains("== HomeView", game.Screen);
+				Assert.DoesNotContain("TitleView", game.Screen);
+			}
+		}
+	}
+}
