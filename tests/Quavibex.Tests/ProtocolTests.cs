@@ -21,11 +21,11 @@ namespace Quavibex.Tests
 		}
 
 		[Fact]
-		public void TheMainIndexFindsEachViewsBundleFromItsScenePath()
+		public async System.Threading.Tasks.Task TheMainIndexFindsEachViewsBundleFromItsScenePath()
 		{
 			using (var server = new GameServer.Server(Game.FreePort())) {
 				server.Start();
-				var bytes = new HttpClient().GetByteArrayAsync(server.BaseUrl + "/assets/android/" + Engine.MainIndexName + "?1").Result;
+				var bytes = await new HttpClient().GetByteArrayAsync(server.BaseUrl + "/assets/android/" + Engine.MainIndexName + "?1");
 				var indices = new AssetIndices();
 				indices.Add(AssetIndex.ConvertByEncryptByte(bytes));
 
