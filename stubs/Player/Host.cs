@@ -7,6 +7,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using System.Text;
+using System.Text.RegularExpressions;
 using Quavibex;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -43,7 +44,10 @@ namespace Quavibex.Player
 			SceneManager.LoadScene("Engine");
 		}
 
-		/// <summary>Runs frames until nothing is loading or waiting on the server and the screen has settled, or the bound passes.</summary>
+		/// <summary>
+		/// Runs frames until nothing is loading or waiting on the server and the screen has settled
+		/// (a clock counting down, h:mm:ss, doesn't keep it from settling), or the bound passes.
+		/// </summary>
 		public void RunUntilIdle(float maxSeconds = 120f)
 		{
 			string last = null;
@@ -51,7 +55,7 @@ namespace Quavibex.Player
 			var end = Time.time + maxSeconds;
 			while (Time.time < end) {
 				for (int i = 0; i < 10; i++) Frames.Step();
-				var now = Screen();
+				var now = Regex.Replace(Screen(), @"\d+:\d\d(:\d\d)?", "#");
 				stable = !Frames.NetworkBusy && !Animating() && now == last ? stable + 1 : 0;
 				last = now;
 				if (stable >= 9) return;
