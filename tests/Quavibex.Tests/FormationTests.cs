@@ -1,0 +1,32 @@
+using System.Collections.Generic;
+using System.Linq;
+using Xunit;
+
+namespace Quavibex.Tests
+{
+	public class FormationTests
+	{
+		[Fact]
+		public void ACardPutIntoAnEmptySlotJoinsTheDeckOnTheServersWord()
+		{
+			using (var game = new Game()) {
+				game.StartToHome();
+				game.Tap("formationButton/subButton");
+				Assert.Contains("FormationView/strategyName: \"鶴翼の陣\"", game.Screen);
+				Assert.Contains("FormationView/deckLevelSum: \"38\"", game.Screen);
+				Assert.True(game.Sent("Deck.GetAll") && game.Sent("CardBox.GetCardsAll"));
+
+				game.Tap("12");
+				Assert.Contains("cardInfoPopUpList/charNameText: \"ミナト\"", game.Screen);
+				game.Tap("panels2");
+
+				var setSlot = game.Server.Received.Last(r => (string)r["method"] == "Deck.SetSlot");
+				Assert.Equal(new long[] { 0, 2, 104 }, ((List<object>)setSlot["args"]).Select(a => (long)a));
+				Assert.Contains("FormationView/deckLevelSum: \"50\"", game.Screen);
+				Assert.Contains("FormationView/deckLevelAvg: \"16\"", game.Screen);
+				var errors = game.Host.NewErrors();
+				Assert.True(errors.Count == 0, string.Join("\n", errors));
+			}
+		}
+	}
+}
