@@ -110,6 +110,7 @@ namespace UnityEngine
 				clone.name = original.name + "(Clone)";
 				return clone;
 			}
+			if (sourceObject.IsStandIn) SceneBuilder.Complete(sourceObject);
 			var map = new Dictionary<Object, Object>();
 			var copy = Cloner.CloneHierarchy(sourceObject, map);
 			copy.name = sourceObject.name + "(Clone)";

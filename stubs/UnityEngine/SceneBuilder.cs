@@ -77,6 +77,26 @@ namespace UnityEngine
 			return c;
 		}
 
+		/// <summary>
+		/// Completes a stand-in object that is about to be copied: the serialized fields left empty
+		/// below the build depth are filled, as the saved prefab would have held them.
+		/// </summary>
+		internal static void Complete(GameObject go)
+		{
+			Frames.Suspend();
+			try {
+				s_made = 0;
+				foreach (var g in go.Descendants(true, true).Where(g => g.IsStandIn).ToList()) {
+					foreach (var c in g.m_components.ToArray()) {
+						if (!(c is Transform) && !c.m_destroyed) Fill(c, g, 1);
+					}
+				}
+			} finally {
+				Frames.Resume();
+			}
+			go.Activate();
+		}
+
 		/// <summary>A blank placeholder object standing for a prefab or a loaded asset of the given type.</summary>
 		internal static Object Placeholder(Type type, string name)
 		{

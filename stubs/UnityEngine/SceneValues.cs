@@ -2,8 +2,11 @@
 // texts and the listeners wired in the editor. For a scene N, the file Scenes/N.json in the
 // settings folder (src/Resources) is applied to the built scene: a key names a serialized field
 // or property of the object at hand ("waitTime": 3, "charaCountData": {...}), a component on it
-// ("Text": {"text": "..."}), its child objects ("children": {"name": {...}}), or, for an event,
-// the root component's method the editor wired to it ("onClick": "ChangeLoadingView(false)").
+// ("Text": {"text": "..."}), its child objects ("children": {"name": {...}}), an object of the
+// scene it refers to, by its path from the root ("group": "sortToggleGroup"), or an asset, by name
+// ("sprite": "leader"), the elements of an array as saved ("panels": [{}, {}, ...]: that many,
+// each given its values), or, for an event, the root component's method the editor wired to it
+// ("onClick": "ChangeLoadingView(false)").
 using System;
 using System.IO;
 using System.Linq;
@@ -51,6 +54,10 @@ namespace UnityEngine
 				var current = member is FieldInfo ff ? ff.GetValue(target) : ((PropertyInfo)member).GetValue(target);
 				if (typeof(UnityEventBase).IsAssignableFrom(type)) {
 					Wire((UnityEventBase)current, p.Value.GetString(), root);
+				} else if (type.IsArray && p.Value.ValueKind == JsonValueKind.Array) {
+					Set(member, target, Elements(go, (Array)current, type.GetElementType(), p.Name, p.Value, root));
+				} else if (typeof(Object).IsAssignableFrom(type) && p.Value.ValueKind == JsonValueKind.String) {
+					Set(member, target, Reference(type, p.Value.GetString(), root));
 				} else if (current is GameObject g) {
 					Apply(g, null, p.Value, root);
 				} else if (current is Component component) {
@@ -63,6 +70,51 @@ namespace UnityEngine
 					Set(member, target, Convert(p.Value, type));
 				}
 			}
+		}
+
+		// A saved reference: to an object of the scene by its path from the root, or to an asset by name.
+		static Object Reference(Type type, string name, Component root)
+		{
+			if (type != typeof(GameObject) && !typeof(Component).IsAssignableFrom(type)) return SceneBuilder.Placeholder(type, name);
+			var found = root.transform.Find(name);
+			if (found == null) throw new ArgumentException("Scene values: no object " + name);
+			return type == typeof(GameObject) ? found.gameObject : (Object)found.GetComponent(type);
+		}
+
+		// The array the scene saved: the built elements kept up to its length (the rest made for this
+		// array are removed), more made as copies of the last one, each given its values.
+		static Array Elements(GameObject go, Array built, Type elementType, string name, JsonElement spec, Component root)
+		{
+			var items = spec.EnumerateArray().ToArray();
+			var array = Array.CreateInstance(elementType, items.Length);
+			var last = built != null && built.Length > 0 ? built.GetValue(built.Length - 1) as Object : null;
+			var lastObject = last is Component lc ? lc.gameObject : last as GameObject;
+			for (int i = 0; i < items.Length; i++) {
+				object element = built != null && i < built.Length ? built.GetValue(i) : null;
+				if (element == null && last != null) {
+					var copy = Object.Instantiate(last, lastObject != null ? lastObject.transform.parent : null);
+					copy.name = name + i;
+					element = copy;
+				}
+				if (items[i].ValueKind != JsonValueKind.Object) element = Convert(items[i], elementType);
+				else if (element is GameObject eg) Apply(eg, null, items[i], root);
+				else if (element is Component ec) Apply(ec.gameObject, ec, items[i], root);
+				else if (element != null) Apply(go, element, items[i], root);
+				array.SetValue(element, i);
+			}
+			for (int i = items.Length; built != null && i < built.Length; i++) {
+				var extra = built.GetValue(i);
+				if (extra is Object) Remove(extra, name + i, null);
+				else if (extra != null) foreach (var f in SerializedFields.Fields(extra.GetType())) Remove(f.GetValue(extra), f.Name, go);
+			}
+			return array;
+		}
+
+		// Removes an object that was made for a dropped element: named after it (and under its owner).
+		static void Remove(object made, string name, GameObject owner)
+		{
+			var o = made is Component c ? c.gameObject : made as GameObject;
+			if (o != null && o.name == name && (owner == null || o.transform.parent == owner.transform)) Object.Destroy(o);
 		}
 
 		static MemberInfo Member(Type type, string name)

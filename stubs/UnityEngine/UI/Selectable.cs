@@ -46,7 +46,7 @@ namespace UnityEngine.UI
 			get { return m_Interactable; }
 			set { if (m_Interactable == value) return; m_Interactable = value; DoStateTransition(currentSelectionState, false); }
 		}
-		public Graphic targetGraphic { get { return m_TargetGraphic; } set { m_TargetGraphic = value; } }
+		public Graphic targetGraphic { get { return m_TargetGraphic != null ? m_TargetGraphic : image; } set { m_TargetGraphic = value; } }
 		public Image image { get { return m_TargetGraphic as Image ?? GetComponent<Image>(); } set { m_TargetGraphic = value; } }
 		public Transition transition { get { return m_Transition; } set { m_Transition = value; } }
 		public SpriteState spriteState { get { return m_SpriteState; } set { m_SpriteState = value; } }

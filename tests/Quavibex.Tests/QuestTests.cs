@@ -1,0 +1,81 @@
+using System.Collections.Generic;
+using System.Linq;
+using Xunit;
+
+namespace Quavibex.Tests
+{
+	public class QuestTests
+	{
+		// Home -> quest -> part -> chapter -> the first stage's deck screen.
+		static void ToDeckSelect(Game game)
+		{
+			game.StartToHome();
+			game.Tap("HomeView/questButton/subButton");
+			game.Tap("questButton");
+			game.Tap("m_partButtonPrefab(Clone)/button");
+			game.Tap("chaterButtonPrefab(Clone)/button");
+			Assert.Contains("informationWindow/titleText: \"桶狭間の戦い\"", game.Screen);
+			game.Tap("informationWindow/unitButton");
+		}
+
+		static List<object> Args(Game game, string method)
+		{
+			return (List<object>)game.Server.Received.Last(r => (string)r["method"] == method)["args"];
+		}
+
+		[Fact]
+		public void TheStageStoryPlaysItsScriptThroughASelectionToItsEnd()
+		{
+			using (var game = new Game()) {
+				ToDeckSelect(game);
+				Assert.Contains("warningText: \"出撃の準備ができています！\"", game.Screen);
+				game.Tap("deckSelectCommon/startButton");
+
+				Assert.Equal(new object[] { 10101L, 0L, false, 0L, 0L, 0L, false }, Args(game, "Quest.MainEnter"));
+				Assert.Contains("textManager/characterName: \"織田信長\"", game.Screen);
+				Assert.Contains("textManager/scriptText: \"皆の者、出陣の時だ！\"", game.Screen);
+				game.Tap("clickableArea");
+				Assert.Contains("scriptText: \"今川の大軍、侮れぬぞ。\"", game.Screen);
+				game.Tap("clickableArea");
+				Assert.Contains("characterName: \"豊臣秀吉\"", game.Screen);
+				// sound, shake, foreground, colour, rain, a wait: they run on to the narration
+				game.Tap("clickableArea");
+				Assert.Contains("scriptText: \"――雨が上がった。\"", game.Screen);
+				game.Tap("clickableArea");
+				Assert.Contains("selectionText: \"正面から攻める\"", game.Screen);
+
+				game.Tap("奇襲をかける");
+				Assert.Equal(new object[] { 2L, true, "19" }, Args(game, "Quest.NextScenario"));
+				Assert.Contains("scriptText: \"敵の本陣は手薄にございます。\"", game.Screen);
+				game.Tap("clickableArea");
+				game.Tap("clickableArea");
+				Assert.Contains("scriptText: \"――こうして尾張の危機は去った。\"", game.Screen);
+				Assert.False(game.Sent("Quest.Finish"));
+				game.Tap("clickableArea");
+
+				Assert.True(game.Sent("Quest.Finish"));
+				Assert.Contains("== QuestResultView", game.Screen);
+				var errors = game.Host.NewErrors();
+				Assert.True(errors.Count == 0, string.Join("\n", errors));
+			}
+		}
+
+		[Fact]
+		public void ADeckWithoutSoulIsRefusedAndTooFewJewelsBarTheBattleSkip()
+		{
+			using (var game = new Game()) {
+				ToDeckSelect(game);
+				game.Tap("deckButtons1");
+				Assert.Contains("warningText: \"魂が残っていない英傑が含まれています！\"", game.Screen);
+				Assert.Contains("deckSelectCommon/startButton [button] [disabled]", game.Screen);
+				game.Tap("deckSelectCommon/startButton");
+				Assert.False(game.Sent("Quest.MainEnter"));
+
+				game.Tap("deckButtons0");
+				foreach (var ruby in new[] { "riseMoneyRubys0", "riseMoneyRubys1", "riseExpRubys0", "riseGetRubys0" }) game.Tap(ruby + "/riseButton");
+				Assert.Contains("tooltipWindow/message: \"紫玉が不足しております\"", game.Screen);
+				Assert.Contains("skipBattleButton/skipButton/toggle [toggle off] [disabled]", game.Screen);
+			}
+		}
+	}
+}
