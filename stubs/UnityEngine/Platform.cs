@@ -157,7 +157,22 @@ namespace UnityEngine
 	public enum FullScreenMovieScalingMode { None, AspectFit, AspectFill, Fill }
 	public static class Handheld
 	{
-		public static bool PlayFullScreenMovie(string path, Color bgColor, FullScreenMovieControlMode controlMode) { Debug.Log("PlayFullScreenMovie " + path); return true; }
+		// The player pauses while the movie plays (not drawn: it ends at once), so every script hears
+		// OnApplicationPause(true) and then OnApplicationPause(false).
+		public static bool PlayFullScreenMovie(string path, Color bgColor, FullScreenMovieControlMode controlMode)
+		{
+			Debug.Log("PlayFullScreenMovie " + path);
+			Pause(true);
+			Pause(false);
+			return true;
+		}
+		static void Pause(bool paused)
+		{
+			foreach (var script in Object.FindObjectsOfType<MonoBehaviour>()) {
+				var m = Messages.Find(script.GetType(), "OnApplicationPause", 1);
+				if (m != null && script.isActiveAndEnabled) Messages.Call(script, m, new object[] { paused });
+			}
+		}
 		public static bool PlayFullScreenMovie(string path, Color bgColor, FullScreenMovieControlMode controlMode, FullScreenMovieScalingMode scalingMode) { return PlayFullScreenMovie(path, bgColor, controlMode); }
 		public static void Vibrate() { }
 	}
