@@ -58,7 +58,7 @@ namespace UnityEngine
 				} else if (type.IsArray && p.Value.ValueKind == JsonValueKind.Array) {
 					Set(member, target, Elements(go, (Array)current, type.GetElementType(), p.Name, p.Value, root));
 				} else if (typeof(Object).IsAssignableFrom(type) && p.Value.ValueKind == JsonValueKind.String) {
-					var reference = Reference(type, p.Value.GetString(), go, root);
+					var reference = Reference(type, p.Value.GetString(), go, root, current);
 					Set(member, target, reference);
 					if (current != null && current != reference) Remove(current, p.Name, go);
 				} else if (current is GameObject g) {
@@ -76,11 +76,14 @@ namespace UnityEngine
 		}
 
 		// A saved reference: to an object by its path from the object at hand ("" for itself) or else
-		// from the scene's root, or to an asset by name.
-		static Object Reference(Type type, string name, GameObject go, Component root)
+		// from the scene's root (also when the path leads to the very object the builder made for the
+		// field), or to an asset by name.
+		static Object Reference(Type type, string name, GameObject go, Component root, object made)
 		{
 			if (type != typeof(GameObject) && !typeof(Component).IsAssignableFrom(type)) return SceneBuilder.Placeholder(type, name);
-			var found = name == "" ? go.transform : go.transform.Find(name) ?? root.transform.Find(name);
+			var found = name == "" ? go.transform : go.transform.Find(name);
+			var madeObject = made is Component mc ? mc.gameObject : made as GameObject;
+			if (found == null || (madeObject != null && found.gameObject == madeObject)) found = root.transform.Find(name);
 			if (found == null) throw new ArgumentException("Scene values: no object " + name);
 			return type == typeof(GameObject) ? found.gameObject : (Object)found.GetComponent(type);
 		}
