@@ -84,7 +84,7 @@ namespace Quavibex.GameServer
 				string type = "application/json";
 				lock (m_gate) {
 					var platform = Setting("OSPlatformPath").Trim('/');
-					if (path == "initialize") body = Text(MJson.Serialize(Initialize()));
+					if (path == "initialize") body = Text(MJson.Serialize(Initialize(ctx.Request.QueryString["version"])));
 					else if (path == platform + "/" + Setting("ApiPath").Trim('/')) { body = Text(Rpc(ReadBody(ctx.Request))); type = "text/plain"; }
 					else if (path.StartsWith(platform + "/guest/")) body = Text(MJson.Serialize(Guest(path.Substring(platform.Length + 7), ReadForm(ctx.Request))));
 					else if (path == platform + "/crash-report") body = Text(MJson.Serialize(new Dictionary<string, object> { { "result", "OK" } }));
@@ -120,9 +120,10 @@ namespace Quavibex.GameServer
 
 		// Start-up ----------------------------------------------------------------
 
-		Dictionary<string, object> Initialize()
+		Dictionary<string, object> Initialize(string version)
 		{
 			var result = new Dictionary<string, object> { { "status_code", 200 }, { "maintenance", false } };
+			if (RequiredVersion != null && RequiredVersion != version) { result["status_code"] = 1002; return result; }
 			if (Maintenance != null) { result["status_code"] = 2000; result["maintenance"] = Maintenance; return result; }
 			result["app_uri"] = BaseUrl;
 			result["asset_uri"] = BaseUrl + "/assets";

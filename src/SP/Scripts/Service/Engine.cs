@@ -46,6 +46,20 @@ namespace Quavibex
 			SingletonComponent<ModalService>.Instance.CloseLoadingFirst(true);
 
 			var status = initialize != null && initialize.IsDictionary ? (int)initialize["status_code"] : RpcStatusCode.ERROR;
+			if (status != RpcStatusCode.OK && status != RpcStatusCode.VERSION_ERROR && status != RpcStatusCode.MAINTENANCE) {
+				SingletonComponent<ErrorService>.Instance.ShowError(ErrorCode.Default);
+				yield break;
+			}
+
+			// 接続先の指定が無ければ設定のまま (バージョンアップ・メンテナンス画面もアセットから読む)
+			var uri = initialize.dictionary;
+			ConfigService.Instance.SetupUri(uri.GetValue("app_uri", string.Empty), uri.GetValue("asset_uri", string.Empty), uri.GetValue("img_uri", string.Empty), uri.GetValue("temporary_uri", string.Empty));
+			SingletonComponent<RpcService>.Instance.SetupUri();
+			SpriteSheetService.SetupUri();
+			LWFBundleLoader.SetupUri();
+
+			yield return SingletonComponent<AssetBundleService>.Instance.GetIndex(MainIndexName);
+
 			if (status == RpcStatusCode.VERSION_ERROR) {
 				SingletonComponent<ViewService>.Instance.ChangeView(new VersionUpView.Context());
 				yield break;
@@ -54,18 +68,6 @@ namespace Quavibex
 				SingletonComponent<ViewService>.Instance.ChangeView(new MaintenanceView.Context { Maintenance = initialize.dictionary.GetObject("maintenance") });
 				yield break;
 			}
-			if (status != RpcStatusCode.OK) {
-				SingletonComponent<ErrorService>.Instance.ShowError(ErrorCode.Default);
-				yield break;
-			}
-
-			var uri = initialize.dictionary;
-			ConfigService.Instance.SetupUri(uri.GetValue("app_uri", string.Empty), uri.GetValue("asset_uri", string.Empty), uri.GetValue("img_uri", string.Empty), uri.GetValue("temporary_uri", string.Empty));
-			SingletonComponent<RpcService>.Instance.SetupUri();
-			SpriteSheetService.SetupUri();
-			LWFBundleLoader.SetupUri();
-
-			yield return SingletonComponent<AssetBundleService>.Instance.GetIndex(MainIndexName);
 
 			if (IsFirst) {
 				SingletonComponent<ViewService>.Instance.ChangeView(new WarningView.Context());
