@@ -1,5 +1,5 @@
 // The server stand-in's command line: dotnet run --project stubs/GameServer [--port N]
-// [--state FILE] [--maintenance] [--version V] [--fail Command=Code]...
+// [--state FILE] [--data DIR] [--maintenance] [--version V] [--fail Command=Code]...
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -12,6 +12,7 @@ namespace Quavibex.GameServer
 		{
 			int port = Server.DefaultPort;
 			string state = Path.Combine(Path.GetTempPath(), "Quavibex", "server-state.json");
+			string data = null;
 			var failures = new Dictionary<string, int>();
 			bool maintenance = false;
 			string version = null;
@@ -19,13 +20,14 @@ namespace Quavibex.GameServer
 				switch (args[i]) {
 					case "--port": port = int.Parse(args[++i]); break;
 					case "--state": state = args[++i]; break;
+					case "--data": data = args[++i]; break;
 					case "--maintenance": maintenance = true; break;
 					case "--version": version = args[++i]; break;
 					case "--fail": { var p = args[++i].Split('='); failures[p[0]] = int.Parse(p[1]); break; }
 				}
 			}
 			Directory.CreateDirectory(Path.GetDirectoryName(state));
-			using (var server = new Server(port, null, state)) {
+			using (var server = new Server(port, data, state)) {
 				if (maintenance) {
 					var now = DateTimeOffset.Now.ToUnixTimeSeconds();
 					server.Maintenance = new Dictionary<string, object> { { "begin_at", now - 3600 }, { "end_at", now + 3600 } };

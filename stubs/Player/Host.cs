@@ -43,18 +43,24 @@ namespace Quavibex.Player
 			SceneManager.LoadScene("Engine");
 		}
 
-		/// <summary>Runs frames until nothing is loading or waiting on the server and the screen has settled, or the bound passes.</summary>
+		/// <summary>
+		/// Runs frames until nothing is loading or waiting on the server and the screen has settled, or the bound passes.
+		/// Tweens that go on while the screen shows the same lines for 30 seconds are a loop (a rotating banner), not an animation to wait for.
+		/// </summary>
 		public void RunUntilIdle(float maxSeconds = 120f)
 		{
-			string last = null;
-			int stable = 0;
+			string last = null, lastLines = null;
+			int stable = 0, looping = 0;
 			var end = Time.time + maxSeconds;
 			while (Time.time < end) {
 				for (int i = 0; i < 10; i++) Frames.Step();
 				var now = Screen();
+				var lines = string.Join("\n", now.Split('\n').OrderBy(l => l, StringComparer.Ordinal));
 				stable = !Frames.NetworkBusy && !Animating() && now == last ? stable + 1 : 0;
+				looping = !Frames.NetworkBusy && lines == lastLines ? looping + 1 : 0;
 				last = now;
-				if (stable >= 9) return;
+				lastLines = lines;
+				if (stable >= 9 || looping >= 90) return;
 			}
 		}
 
@@ -136,6 +142,15 @@ namespace Quavibex.Player
 			input.ActivateInputField();
 			input.text = text;
 			input.DeactivateInputField();
+			return true;
+		}
+
+		/// <summary>Moves the Slider whose path ends with the given path to the value, as a drag would.</summary>
+		public bool Slide(string path, float value)
+		{
+			var slider = Objects().Select(o => o.Key.GetComponents<Slider>().FirstOrDefault()).FirstOrDefault(s => s != null && s.IsInteractable() && Matches(PathOf(s.gameObject), path));
+			if (slider == null) return false;
+			slider.value = value;
 			return true;
 		}
 

@@ -1,7 +1,8 @@
 // The Player's command line: dotnet run --project stubs/Player [--script FILE] [--server URL]
 // [--data DIR] [--settings DIR]. Commands, one a line: screen, tap LABEL-OR-PATH,
-// type PATH TEXT, wait SECONDS, quit. After each command it runs frames until the game is idle
-// and prints what changed on the screen (+ new lines, - gone lines) and any error the game logged.
+// type PATH TEXT, slide PATH VALUE, wait SECONDS, quit. After each command it runs frames until
+// the game is idle and prints what changed on the screen (+ new lines, - gone lines) and any
+// error the game logged.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -44,6 +45,11 @@ namespace Quavibex.Player
 					case "type": {
 						var p = arg.Split(new[] { ' ' }, 2);
 						if (!host.Type(p[0], p.Length > 1 ? p[1] : "")) Console.WriteLine("no input field: " + p[0]);
+						break;
+					}
+					case "slide": {
+						var p = arg.Split(new[] { ' ' }, 2);
+						if (p.Length < 2 || !host.Slide(p[0], float.Parse(p[1], CultureInfo.InvariantCulture))) Console.WriteLine("no slider: " + p[0]);
 						break;
 					}
 					case "wait": host.Wait(float.Parse(arg, CultureInfo.InvariantCulture)); break;

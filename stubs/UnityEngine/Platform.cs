@@ -79,10 +79,11 @@ namespace UnityEngine
 		{
 			return Values.TryGetValue(key, out var v) && float.TryParse(v, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out var f) ? f : defaultValue;
 		}
-		public static void SetString(string key, string value) { Values[key] = value; }
-		public static void SetInt(string key, int value) { Values[key] = value.ToString(); }
-		public static void SetFloat(string key, float value) { Values[key] = value.ToString(System.Globalization.CultureInfo.InvariantCulture); }
-		public static void DeleteKey(string key) { Values.Remove(key); }
+		// Unity writes the values to disk when the player quits; here each change is written at once.
+		public static void SetString(string key, string value) { Values[key] = value; Save(); }
+		public static void SetInt(string key, int value) { Values[key] = value.ToString(); Save(); }
+		public static void SetFloat(string key, float value) { Values[key] = value.ToString(System.Globalization.CultureInfo.InvariantCulture); Save(); }
+		public static void DeleteKey(string key) { Values.Remove(key); Save(); }
 		public static void DeleteAll() { Values.Clear(); Save(); }
 		public static void Save()
 		{

@@ -2,8 +2,10 @@
 // texts and the listeners wired in the editor. For a scene N, the file Scenes/N.json in the
 // settings folder (src/Resources) is applied to the built scene: a key names a serialized field
 // or property of the object at hand ("waitTime": 3, "charaCountData": {...}), a component on it
-// ("Text": {"text": "..."}), its child objects ("children": {"name": {...}}), or, for an event,
-// the root component's method the editor wired to it ("onClick": "ChangeLoadingView(false)").
+// ("Text": {"text": "..."}), its child objects ("children": {"name": {...}}), whether it is saved
+// active ("active": false), an object that the root component's field holds ("content":
+// "scrollContent"), or, for an event, the root component's method the editor wired to it
+// ("onClick": "ChangeLoadingView(false)"; "SettingSlider.ChangeSlider": a component's above it).
 using System;
 using System.IO;
 using System.Linq;
@@ -41,6 +43,10 @@ namespace UnityEngine
 					continue;
 				}
 				var member = target == null ? null : Member(target.GetType(), p.Name);
+				if (member == null && p.Name == "active") {
+					go.SetActive(p.Value.GetBoolean());
+					continue;
+				}
 				if (member == null) {
 					var componentType = SceneBuilder.FindType(p.Name);
 					if (componentType == null || !typeof(Component).IsAssignableFrom(componentType)) throw new ArgumentException("Scene values: no member or component " + p.Name);
@@ -50,7 +56,9 @@ namespace UnityEngine
 				var type = member is FieldInfo f ? f.FieldType : ((PropertyInfo)member).PropertyType;
 				var current = member is FieldInfo ff ? ff.GetValue(target) : ((PropertyInfo)member).GetValue(target);
 				if (typeof(UnityEventBase).IsAssignableFrom(type)) {
-					Wire((UnityEventBase)current, p.Value.GetString(), root);
+					Wire((UnityEventBase)current, p.Value.GetString(), root, go);
+				} else if (p.Value.ValueKind == JsonValueKind.String && typeof(Object).IsAssignableFrom(type)) {
+					Set(member, target, Reference(root, p.Value.GetString(), type));
 				} else if (current is GameObject g) {
 					Apply(g, null, p.Value, root);
 				} else if (current is Component component) {
@@ -63,6 +71,14 @@ namespace UnityEngine
 					Set(member, target, Convert(p.Value, type));
 				}
 			}
+		}
+
+		// The object that the root component's field of that name holds, as the type asked for.
+		static Object Reference(Component root, string field, Type type)
+		{
+			var value = (Object)((FieldInfo)Member(root.GetType(), field)).GetValue(root);
+			var go = value as GameObject ?? ((Component)value).gameObject;
+			return type == typeof(GameObject) ? go : go.GetComponent(type);
 		}
 
 		static MemberInfo Member(Type type, string name)
@@ -89,19 +105,26 @@ namespace UnityEngine
 			return System.Convert.ChangeType(e.GetDouble(), type, System.Globalization.CultureInfo.InvariantCulture);
 		}
 
-		// "Method" or "Method(literal)": the root component's method, called with the literal, or
-		// with the event's own argument when the method takes one and no literal is given.
-		static void Wire(UnityEventBase unityEvent, string call, Component root)
+		// "Method" or "Method(literal)": the root component's method ("Type.Method": that of the
+		// component Type on the event's object or above it), called with the literal, or with the
+		// event's own argument when the method takes one and no literal is given.
+		static void Wire(UnityEventBase unityEvent, string call, Component root, GameObject go)
 		{
 			var open = call.IndexOf('(');
 			var name = open < 0 ? call : call.Substring(0, open);
 			var literal = open < 0 ? null : call.Substring(open + 1, call.Length - open - 2).Trim();
-			var method = root.GetType().GetMethods(Members).First(m => m.Name == name);
+			var owner = root;
+			var dot = name.IndexOf('.');
+			if (dot >= 0) {
+				owner = go.GetComponentInParent(SceneBuilder.FindComponentType(name.Substring(0, dot)));
+				name = name.Substring(dot + 1);
+			}
+			var method = owner.GetType().GetMethods(Members).First(m => m.Name == name);
 			var parameters = method.GetParameters();
 			Action<object> invoke = arg => {
 				object[] args = null;
 				if (parameters.Length == 1) args = new[] { literal != null ? System.Convert.ChangeType(literal.Trim('"'), parameters[0].ParameterType, System.Globalization.CultureInfo.InvariantCulture) : arg };
-				method.Invoke(root, args);
+				method.Invoke(owner, args);
 			};
 			var baseType = unityEvent.GetType();
 			while (baseType.BaseType != typeof(UnityEventBase)) baseType = baseType.BaseType;

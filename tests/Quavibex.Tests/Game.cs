@@ -21,9 +21,10 @@ namespace Quavibex.Tests
 		public readonly Host Host;
 		readonly string m_device;
 
-		public Game()
+		/// <param name="dataDir">A folder of server data to answer from instead of the server's own.</param>
+		public Game(string dataDir = null)
 		{
-			Server = new Server(FreePort());
+			Server = new Server(FreePort(), dataDir);
 			Server.Start();
 			m_device = Path.Combine(Path.GetTempPath(), "quavibex-test-" + Guid.NewGuid().ToString("N"));
 			Host = new Host(Server.BaseUrl, m_device);

@@ -151,7 +151,7 @@ namespace Quavibex
 		}
 
 		/// <summary>
-		/// マスターデータを読み込む
+		/// マスターデータと設定 (サーバーの user_settings と端末に保存した音量) を読み込む
 		/// </summary>
 		public Coroutine AppInit()
 		{
@@ -166,6 +166,7 @@ namespace Quavibex
 			var master = SingletonComponent<MasterService>.Instance;
 			master.Clear();
 			master.SetAppInit((JsonDictionary)response.result);
+			SingletonComponent<SaveDataService>.Instance.Load(response.result.dictionary.GetObject("user_settings"));
 		}
 
 		/// <summary>
