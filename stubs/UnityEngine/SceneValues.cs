@@ -8,6 +8,8 @@
 // an array as saved ("panels": [{}, {}, ...]: that many, each given its values), or, for an event,
 // the root component's method the editor wired to it ("onClick": "ChangeLoadingView(false)").
 // Objects the builder made for a reference or an element the scene replaces or drops are removed.
+// A listener may also call a component's method above the object ("SettingSlider.ChangeSlider"),
+// and an object may be saved inactive ("active": false).
 using System;
 using System.IO;
 using System.Linq;
@@ -45,6 +47,10 @@ namespace UnityEngine
 					continue;
 				}
 				var member = target == null ? null : Member(target.GetType(), p.Name);
+				if (member == null && p.Name == "active") {
+					go.SetActive(p.Value.GetBoolean());
+					continue;
+				}
 				if (member == null) {
 					var componentType = SceneBuilder.FindType(p.Name);
 					if (componentType == null || !typeof(Component).IsAssignableFrom(componentType)) throw new ArgumentException("Scene values: no member or component " + p.Name);
@@ -54,7 +60,7 @@ namespace UnityEngine
 				var type = member is FieldInfo f ? f.FieldType : ((PropertyInfo)member).PropertyType;
 				var current = member is FieldInfo ff ? ff.GetValue(target) : ((PropertyInfo)member).GetValue(target);
 				if (typeof(UnityEventBase).IsAssignableFrom(type)) {
-					Wire((UnityEventBase)current, p.Value.GetString(), root);
+					Wire((UnityEventBase)current, p.Value.GetString(), root, go);
 				} else if (type.IsArray && p.Value.ValueKind == JsonValueKind.Array) {
 					Set(member, target, Elements(go, (Array)current, type.GetElementType(), p.Name, p.Value, root));
 				} else if (typeof(Object).IsAssignableFrom(type) && p.Value.ValueKind == JsonValueKind.String) {
@@ -148,19 +154,26 @@ namespace UnityEngine
 			return System.Convert.ChangeType(e.GetDouble(), type, System.Globalization.CultureInfo.InvariantCulture);
 		}
 
-		// "Method" or "Method(literal)": the root component's method, called with the literal, or
-		// with the event's own argument when the method takes one and no literal is given.
-		static void Wire(UnityEventBase unityEvent, string call, Component root)
+		// "Method" or "Method(literal)": the root component's method ("Type.Method": that of the
+		// component Type on the event's object or above it), called with the literal, or with the
+		// event's own argument when the method takes one and no literal is given.
+		static void Wire(UnityEventBase unityEvent, string call, Component root, GameObject go)
 		{
 			var open = call.IndexOf('(');
 			var name = open < 0 ? call : call.Substring(0, open);
 			var literal = open < 0 ? null : call.Substring(open + 1, call.Length - open - 2).Trim();
-			var method = root.GetType().GetMethods(Members).First(m => m.Name == name);
+			var owner = root;
+			var dot = name.IndexOf('.');
+			if (dot >= 0) {
+				owner = go.GetComponentInParent(SceneBuilder.FindComponentType(name.Substring(0, dot)));
+				name = name.Substring(dot + 1);
+			}
+			var method = owner.GetType().GetMethods(Members).First(m => m.Name == name);
 			var parameters = method.GetParameters();
 			Action<object> invoke = arg => {
 				object[] args = null;
 				if (parameters.Length == 1) args = new[] { literal != null ? System.Convert.ChangeType(literal.Trim('"'), parameters[0].ParameterType, System.Globalization.CultureInfo.InvariantCulture) : arg };
-				method.Invoke(root, args);
+				method.Invoke(owner, args);
 			};
 			var baseType = unityEvent.GetType();
 			while (baseType.BaseType != typeof(UnityEventBase)) baseType = baseType.BaseType;
