@@ -112,7 +112,8 @@ namespace Quavibex.Player
 		/// <summary>
 		/// Touches the first active, interactable button whose label text equals the given text or
 		/// whose path ends with it (else any active object whose path ends with it), through the
-		/// handlers a touch reaches. False when there is nothing to touch.
+		/// handlers a touch reaches; "...#N" touches the Nth that matches. False when there is nothing
+		/// to touch.
 		/// </summary>
 		public bool Tap(string labelOrPath)
 		{
@@ -159,15 +160,19 @@ namespace Quavibex.Player
 			}
 		}
 
+		// "LABEL-OR-PATH#N" names the Nth of the objects that match (objects of the same name in a list).
 		static GameObject Find(string labelOrPath)
 		{
+			int n = 1, hash = labelOrPath.LastIndexOf('#');
+			if (hash > 0 && int.TryParse(labelOrPath.Substring(hash + 1), out n)) labelOrPath = labelOrPath.Substring(0, hash); else n = 1;
 			var objects = Objects().ToList();
-			foreach (var o in objects) {
+			var buttons = objects.Where(o => {
 				var button = o.Key.GetComponents<Selectable>().FirstOrDefault();
-				if (button == null || !button.enabled || !button.IsInteractable()) continue;
-				if (Matches(o.Value, labelOrPath) || button.GetComponentsInChildren<Text>().Any(t => t.text == labelOrPath)) return o.Key;
-			}
-			return objects.Where(o => Matches(o.Value, labelOrPath)).Select(o => o.Key).FirstOrDefault();
+				if (button == null || !button.enabled || !button.IsInteractable()) return false;
+				return Matches(o.Value, labelOrPath) || button.GetComponentsInChildren<Text>().Any(t => t.text == labelOrPath);
+			}).Select(o => o.Key).ToList();
+			if (buttons.Count >= n) return buttons[n - 1];
+			return objects.Where(o => Matches(o.Value, labelOrPath)).Select(o => o.Key).Skip(n - 1).FirstOrDefault();
 		}
 	}
 }

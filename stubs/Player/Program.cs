@@ -1,5 +1,5 @@
 // The Player's command line: dotnet run --project stubs/Player [--script FILE] [--server URL]
-// [--data DIR] [--settings DIR]. Commands, one a line: screen, tap LABEL-OR-PATH,
+// [--data DIR] [--settings DIR]. Commands, one a line: screen, tap LABEL-OR-PATH[#N],
 // type PATH TEXT, wait SECONDS, quit. After each command it runs frames until the game is idle
 // and prints what changed on the screen (+ new lines, - gone lines) and any error the game logged.
 using System;

@@ -2,8 +2,11 @@
 // texts and the listeners wired in the editor. For a scene N, the file Scenes/N.json in the
 // settings folder (src/Resources) is applied to the built scene: a key names a serialized field
 // or property of the object at hand ("waitTime": 3, "charaCountData": {...}), a component on it
-// ("Text": {"text": "..."}), its child objects ("children": {"name": {...}}), or, for an event,
-// the root component's method the editor wired to it ("onClick": "ChangeLoadingView(false)").
+// ("Text": {"text": "..."}), its child objects ("children": {"name": {...}}), whether it is active
+// ("active": false), or, for an event, the root component's method the editor wired to it
+// ("onClick": "ChangeLoadingView(false)"). An array takes a list whose objects apply to its
+// elements in order ("list": [{"key": "1"}]); a reference names the object under the root that
+// it points at ("group": "sortToggleGroup").
 using System;
 using System.IO;
 using System.Linq;
@@ -29,6 +32,10 @@ namespace UnityEngine
 		static void Apply(GameObject go, object target, JsonElement spec, Component root)
 		{
 			foreach (var p in spec.EnumerateObject()) {
+				if (p.Name == "active") {
+					go.SetActive(p.Value.GetBoolean());
+					continue;
+				}
 				if (p.Name == "children") {
 					foreach (var c in p.Value.EnumerateObject()) {
 						var child = go.transform.Find(c.Name)?.gameObject;
@@ -51,10 +58,14 @@ namespace UnityEngine
 				var current = member is FieldInfo ff ? ff.GetValue(target) : ((PropertyInfo)member).GetValue(target);
 				if (typeof(UnityEventBase).IsAssignableFrom(type)) {
 					Wire((UnityEventBase)current, p.Value.GetString(), root);
+				} else if (p.Value.ValueKind == JsonValueKind.String && typeof(Object).IsAssignableFrom(type)) {
+					Set(member, target, Reference(root, p.Value.GetString(), type));
 				} else if (current is GameObject g) {
 					Apply(g, null, p.Value, root);
 				} else if (current is Component component) {
 					Apply(component.gameObject, component, p.Value, root);
+				} else if (p.Value.ValueKind == JsonValueKind.Array && type.IsArray) {
+					Set(member, target, Elements((Array)current, type.GetElementType(), p.Value, go, root));
 				} else if (p.Value.ValueKind == JsonValueKind.Object) {
 					current = current ?? Activator.CreateInstance(type, true);
 					Apply(go, current, p.Value, root);
@@ -63,6 +74,30 @@ namespace UnityEngine
 					Set(member, target, Convert(p.Value, type));
 				}
 			}
+		}
+
+		// A reference saved in the scene: the object at that path under the root, or its component.
+		static Object Reference(Component root, string path, Type type)
+		{
+			var found = root.transform.Find(path)?.gameObject;
+			if (found == null) throw new ArgumentException("Scene values: no object " + path);
+			return type == typeof(GameObject) ? (Object)found : found.GetComponent(type);
+		}
+
+		// An array's elements in order; an object applies to the element already at its place (or a new one).
+		static Array Elements(Array current, Type type, JsonElement spec, GameObject go, Component root)
+		{
+			var array = Array.CreateInstance(type, spec.GetArrayLength());
+			int i = 0;
+			foreach (var e in spec.EnumerateArray()) {
+				var element = current != null && i < current.Length ? current.GetValue(i) : null;
+				if (e.ValueKind == JsonValueKind.String && typeof(Object).IsAssignableFrom(type)) element = Reference(root, e.GetString(), type);
+				else if (e.ValueKind != JsonValueKind.Object) element = Convert(e, type);
+				else if (element is Component c) Apply(c.gameObject, c, e, root);
+				else Apply(go, element = element ?? Activator.CreateInstance(type, true), e, root);
+				array.SetValue(element, i++);
+			}
+			return array;
 		}
 
 		static MemberInfo Member(Type type, string name)

@@ -237,6 +237,9 @@ namespace Quavibex {
                 return;
             }
             go.transform.SetParent ( removeParent != null ? removeParent.transform : null );
+            if ( childrenObject != null ) {
+                childrenObject.Remove ( go );
+            }
             m_childCount--;
 
             // ページ数
