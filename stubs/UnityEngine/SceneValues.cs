@@ -35,6 +35,10 @@ namespace UnityEngine
 		static void Apply(GameObject go, object target, JsonElement spec, Component root)
 		{
 			foreach (var p in spec.EnumerateObject()) {
+				if (p.Name == "active") {
+					go.SetActive(p.Value.GetBoolean());
+					continue;
+				}
 				if (p.Name == "children") {
 					foreach (var c in p.Value.EnumerateObject()) {
 						var child = go.transform.Find(c.Name)?.gameObject;
@@ -109,10 +113,11 @@ namespace UnityEngine
 					copy.name = name + i;
 					element = copy;
 				}
-				if (items[i].ValueKind != JsonValueKind.Object) element = Convert(items[i], elementType);
+				if (items[i].ValueKind == JsonValueKind.String && typeof(Object).IsAssignableFrom(elementType)) element = Reference(elementType, items[i].GetString(), go, root, element);
+				else if (items[i].ValueKind != JsonValueKind.Object) element = Convert(items[i], elementType);
 				else if (element is GameObject eg) Apply(eg, null, items[i], root);
 				else if (element is Component ec) Apply(ec.gameObject, ec, items[i], root);
-				else if (element != null) Apply(go, element, items[i], root);
+				else if (!typeof(Object).IsAssignableFrom(elementType)) Apply(go, element = element ?? Activator.CreateInstance(elementType, true), items[i], root);
 				array.SetValue(element, i);
 			}
 			for (int i = items.Length; built != null && i < built.Length; i++) {
