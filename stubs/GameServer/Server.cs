@@ -206,7 +206,8 @@ namespace Quavibex.GameServer
 			return userId;
 		}
 
-		Dictionary<string, object> Player(string userId) { return (Dictionary<string, object>)Table("players")[userId]; }
+		/// <summary>A player's saved data ({"status", "resources"}) by user id; a test may change it between requests.</summary>
+		public Dictionary<string, object> Player(string userId) { return (Dictionary<string, object>)Table("players")[userId]; }
 		Dictionary<string, object> Status(string userId) { return (Dictionary<string, object>)Player(userId)["status"]; }
 
 		Dictionary<string, object> DebugLogin(string platformId)

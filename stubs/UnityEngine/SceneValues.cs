@@ -2,8 +2,9 @@
 // texts and the listeners wired in the editor. For a scene N, the file Scenes/N.json in the
 // settings folder (src/Resources) is applied to the built scene: a key names a serialized field
 // or property of the object at hand ("waitTime": 3, "charaCountData": {...}), a component on it
-// ("Text": {"text": "..."}), its child objects ("children": {"name": {...}}), or, for an event,
-// the root component's method the editor wired to it ("onClick": "ChangeLoadingView(false)").
+// ("Text": {"text": "..."}), its child objects ("children": {"name": {...}}), whether it is saved
+// active ("active": false), or, for an event, the root component's method the editor wired to it
+// ("onClick": "ChangeLoadingView(false)").
 using System;
 using System.IO;
 using System.Linq;
@@ -41,6 +42,10 @@ namespace UnityEngine
 					continue;
 				}
 				var member = target == null ? null : Member(target.GetType(), p.Name);
+				if (member == null && p.Name == "active") {
+					go.SetActive(p.Value.GetBoolean());
+					continue;
+				}
 				if (member == null) {
 					var componentType = SceneBuilder.FindType(p.Name);
 					if (componentType == null || !typeof(Component).IsAssignableFrom(componentType)) throw new ArgumentException("Scene values: no member or component " + p.Name);
