@@ -89,10 +89,10 @@ namespace UnityEngine
 			}
 		}
 
-		static bool IsPrefabName(string n)
+		static bool IsPrefabName(string n, Type type)
 		{
 			var l = n.ToLowerInvariant();
-			return l.Contains("prefab") || l.Contains("prefub") || l.Contains("prefeb") || n.EndsWith("Resource");
+			return l.Contains("prefab") || l.Contains("prefub") || l.Contains("prefeb") || (n.EndsWith("Resource") && type == typeof(GameObject));
 		}
 
 		static void Fill(object target, GameObject owner, int depth)
@@ -102,7 +102,7 @@ namespace UnityEngine
 				if (f.DeclaringType.Assembly == typeof(Object).Assembly) continue;
 				var value = f.GetValue(target);
 				if (value is Object uo ? uo : value != null) continue;
-				var made = Make(f.FieldType, f.Name, owner, depth + 1, IsPrefabName(f.Name));
+				var made = Make(f.FieldType, f.Name, owner, depth + 1, IsPrefabName(f.Name, f.FieldType));
 				if (made != null) f.SetValue(target, made);
 			}
 		}

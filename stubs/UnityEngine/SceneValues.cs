@@ -4,7 +4,9 @@
 // or property of the object at hand ("waitTime": 3, "charaCountData": {...}), a component on it
 // ("Text": {"text": "..."}), its child objects ("children": {"name": {...}}), or, for an event,
 // the root component's method the editor wired to it ("onClick": "ChangeLoadingView(false)").
+// An array or list is given as a JSON array: its saved elements, in order.
 using System;
+using System.Collections;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -55,6 +57,8 @@ namespace UnityEngine
 					Apply(g, null, p.Value, root);
 				} else if (current is Component component) {
 					Apply(component.gameObject, component, p.Value, root);
+				} else if (p.Value.ValueKind == JsonValueKind.Array) {
+					Set(member, target, Elements(go, (IList)current, type, p.Value, root));
 				} else if (p.Value.ValueKind == JsonValueKind.Object) {
 					current = current ?? Activator.CreateInstance(type, true);
 					Apply(go, current, p.Value, root);
@@ -63,6 +67,29 @@ namespace UnityEngine
 					Set(member, target, Convert(p.Value, type));
 				}
 			}
+		}
+
+		// The saved elements of an array or list: element i is the built one at i (or a new one) with the JSON's i-th value applied.
+		static IList Elements(GameObject go, IList current, Type type, JsonElement spec, Component root)
+		{
+			var elementType = type.IsArray ? type.GetElementType() : type.GetGenericArguments()[0];
+			var items = spec.EnumerateArray().ToArray();
+			var result = type.IsArray ? (IList)Array.CreateInstance(elementType, items.Length) : (IList)Activator.CreateInstance(type);
+			for (int i = 0; i < items.Length; i++) {
+				object element;
+				if (items[i].ValueKind != JsonValueKind.Object) element = Convert(items[i], elementType);
+				else {
+					element = current != null && i < current.Count ? current[i] : null;
+					if (element is GameObject g) Apply(g, null, items[i], root);
+					else if (element is Component c) Apply(c.gameObject, c, items[i], root);
+					else {
+						element = element ?? Activator.CreateInstance(elementType, true);
+						Apply(go, element, items[i], root);
+					}
+				}
+				if (type.IsArray) result[i] = element; else result.Add(element);
+			}
+			return result;
 		}
 
 		static MemberInfo Member(Type type, string name)
