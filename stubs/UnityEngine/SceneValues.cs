@@ -5,12 +5,14 @@
 // ("Text": {"text": "..."}), its child objects ("children": {"name": {...}}), an object it refers
 // to, by its path from the object at hand or else from the scene's root ("group": "sortToggleGroup";
 // "" for the object itself), an asset it refers to, by name ("sprite": "leader"), the elements of
-// an array as saved ("panels": [{}, {}, ...]: that many, each given its values), or, for an event,
+// an array or list as saved ("panels": [{}, {}, ...]: that many, each given its values), or, for an event,
 // the root component's method the editor wired to it ("onClick": "ChangeLoadingView(false)").
 // Objects the builder made for a reference or an element the scene replaces or drops are removed.
 // A listener may also call a component's method above the object ("SettingSlider.ChangeSlider"),
 // and an object may be saved inactive ("active": false).
 using System;
+using System.Collections;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -67,6 +69,11 @@ namespace UnityEngine
 					Wire((UnityEventBase)current, p.Value.GetString(), root, go);
 				} else if (type.IsArray && p.Value.ValueKind == JsonValueKind.Array) {
 					Set(member, target, Elements(go, (Array)current, type.GetElementType(), p.Name, p.Value, root));
+				} else if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>) && p.Value.ValueKind == JsonValueKind.Array) {
+					var built = current == null ? null : ((IList)current).Cast<object>().ToArray();
+					var list = (IList)Activator.CreateInstance(type);
+					foreach (var element in Elements(go, built, type.GetGenericArguments()[0], p.Name, p.Value, root)) list.Add(element);
+					Set(member, target, list);
 				} else if (typeof(Object).IsAssignableFrom(type) && p.Value.ValueKind == JsonValueKind.String) {
 					var reference = Reference(type, p.Value.GetString(), go, root, current);
 					Set(member, target, reference);
