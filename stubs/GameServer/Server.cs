@@ -3,7 +3,8 @@
 // asset indices and blank bundles, and the RPC envelope {status_code, body, user}. Requests are
 // read with the game's own EncryptHelper and Json; each RPC command is answered from the file
 // data/<Command>.json ({"body": ..., "user": {"status": {...}, "resources": {...}}} merged into
-// the player, "status_code" optional), with the player's status and resources in every answer.
+// the player, "status_code" optional; "cases": [{"args": [...], "body", ...}] answers those args
+// instead), with the player's status and resources in every answer.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -262,6 +263,10 @@ namespace Quavibex.GameServer
 			var file = Path.Combine(m_dataDir, method + ".json");
 			if (!File.Exists(file)) return Envelope(404, "no data for " + method);
 			var answer = (Dictionary<string, object>)MJson.Deserialize(File.ReadAllText(file));
+			if (answer.TryGetValue("cases", out var cases)) {
+				var sent = MJson.Serialize(query["args"]);
+				answer = ((List<object>)cases).Cast<Dictionary<string, object>>().FirstOrDefault(c => MJson.Serialize(c["args"]) == sent) ?? answer;
+			}
 			if (answer.TryGetValue("user", out var change)) Merge(Player(userId), (Dictionary<string, object>)change);
 			var status = answer.TryGetValue("status_code", out var code) ? Convert.ToInt32(code) : 200;
 			return new Dictionary<string, object> {

@@ -102,6 +102,7 @@ namespace Quavibex.Player
 					case InputField input: sb.Append(path).Append(" [input] \"").Append(input.text).Append("\"\n"); break;
 					case Slider slider: sb.Append(path).Append(" [slider ").Append(slider.value).Append('/').Append(slider.maxValue).Append("]\n"); break;
 					case Image image when image.enabled && image.sprite != null: sb.Append(path).Append(" (").Append(image.sprite.name).Append(")\n"); break;
+					case WebViewObject web when web.visibility: sb.Append(path).Append(" [web view] ").Append(web.url).Append('\n'); break;
 				}
 			}
 			foreach (Transform child in t) {
@@ -112,7 +113,7 @@ namespace Quavibex.Player
 		/// <summary>
 		/// Touches the first active, interactable button whose label text equals the given text or
 		/// whose path ends with it (else any active object whose path ends with it), through the
-		/// handlers a touch reaches. False when there is nothing to touch.
+		/// handlers a touch reaches; "X#N" touches the Nth such. False when there is nothing to touch.
 		/// </summary>
 		public bool Tap(string labelOrPath)
 		{
@@ -127,6 +128,9 @@ namespace Quavibex.Player
 			ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.pointerExitHandler);
 			return true;
 		}
+
+		/// <summary>Presses the device's back key (Escape).</summary>
+		public void Back() { Frames.PressKey(KeyCode.Escape); }
 
 		/// <summary>Enters text into the InputField whose path ends with the given path.</summary>
 		public bool Type(string path, string text)
@@ -159,15 +163,22 @@ namespace Quavibex.Player
 			}
 		}
 
+		// "X#N" is the Nth of the matches of X (the items of a list carry the same names).
 		static GameObject Find(string labelOrPath)
 		{
-			var objects = Objects().ToList();
-			foreach (var o in objects) {
-				var button = o.Key.GetComponents<Selectable>().FirstOrDefault();
-				if (button == null || !button.enabled || !button.IsInteractable()) continue;
-				if (Matches(o.Value, labelOrPath) || button.GetComponentsInChildren<Text>().Any(t => t.text == labelOrPath)) return o.Key;
+			int skip = 0, hash = labelOrPath.LastIndexOf('#');
+			if (hash > 0 && int.TryParse(labelOrPath.Substring(hash + 1), out var nth) && nth > 0) {
+				skip = nth - 1;
+				labelOrPath = labelOrPath.Substring(0, hash);
 			}
-			return objects.Where(o => Matches(o.Value, labelOrPath)).Select(o => o.Key).FirstOrDefault();
+			var objects = Objects().ToList();
+			var buttons = objects.Where(o => {
+				var button = o.Key.GetComponents<Selectable>().FirstOrDefault();
+				if (button == null || !button.enabled || !button.IsInteractable()) return false;
+				return Matches(o.Value, labelOrPath) || button.GetComponentsInChildren<Text>().Any(t => t.text == labelOrPath);
+			}).ToList();
+			if (buttons.Count > 0) return buttons.Skip(skip).Select(o => o.Key).FirstOrDefault();
+			return objects.Where(o => Matches(o.Value, labelOrPath)).Skip(skip).Select(o => o.Key).FirstOrDefault();
 		}
 	}
 }

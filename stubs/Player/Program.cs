@@ -1,7 +1,8 @@
 // The Player's command line: dotnet run --project stubs/Player [--script FILE] [--server URL]
-// [--data DIR] [--settings DIR]. Commands, one a line: screen, tap LABEL-OR-PATH,
-// type PATH TEXT, wait SECONDS, quit. After each command it runs frames until the game is idle
-// and prints what changed on the screen (+ new lines, - gone lines) and any error the game logged.
+// [--data DIR] [--settings DIR]. Commands, one a line: screen, tap LABEL-OR-PATH[#N],
+// type PATH TEXT, back (the device's back key), wait SECONDS, quit. After each command it runs
+// frames until the game is idle and prints what changed on the screen (+ new lines, - gone
+// lines) and any error the game logged.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -46,6 +47,7 @@ namespace Quavibex.Player
 						if (!host.Type(p[0], p.Length > 1 ? p[1] : "")) Console.WriteLine("no input field: " + p[0]);
 						break;
 					}
+					case "back": host.Back(); break;
 					case "wait": host.Wait(float.Parse(arg, CultureInfo.InvariantCulture)); break;
 					default: Console.WriteLine("unknown command: " + parts[0]); continue;
 				}

@@ -102,6 +102,13 @@ namespace UnityEngine
 			Input.s_downFrame = FrameCount + 1;
 		}
 
+		/// <summary>A press of a key (the Android back key is Escape): held during the next frame, up in the one after.</summary>
+		public static void PressKey(KeyCode key)
+		{
+			Input.s_key = key;
+			Input.s_keyFrame = FrameCount + 1;
+		}
+
 		/// <summary>Runs frames for the given game time.</summary>
 		public static void Run(float seconds)
 		{
@@ -132,6 +139,7 @@ namespace UnityEngine
 			Time.Reset();
 			FrameCount = 0;
 			Input.s_downFrame = -1;
+			Input.s_keyFrame = -1;
 			Debug.ClearErrors();
 		}
 

@@ -115,6 +115,9 @@ namespace UnityEngine
 	{
 		// A press the host made (Frames.Press): down on the next frame, up on the one after.
 		internal static int s_downFrame = -1;
+		// A key the host pressed (Frames.PressKey), held during the next frame.
+		internal static KeyCode s_key;
+		internal static int s_keyFrame = -1;
 		public static Vector3 mousePosition { get; set; }
 		public static bool multiTouchEnabled { get; set; } = true;
 		public static int touchCount { get { return 0; } }
@@ -122,9 +125,9 @@ namespace UnityEngine
 		public static bool GetMouseButton(int button) { return button == 0 && Frames.FrameCount == s_downFrame; }
 		public static bool GetMouseButtonDown(int button) { return button == 0 && Frames.FrameCount == s_downFrame; }
 		public static bool GetMouseButtonUp(int button) { return button == 0 && Frames.FrameCount == s_downFrame + 1; }
-		public static bool GetKey(KeyCode key) { return false; }
-		public static bool GetKeyDown(KeyCode key) { return false; }
-		public static bool GetKeyUp(KeyCode key) { return false; }
+		public static bool GetKey(KeyCode key) { return key == s_key && Frames.FrameCount == s_keyFrame; }
+		public static bool GetKeyDown(KeyCode key) { return key == s_key && Frames.FrameCount == s_keyFrame; }
+		public static bool GetKeyUp(KeyCode key) { return key == s_key && Frames.FrameCount == s_keyFrame + 1; }
 		public static bool GetButtonDown(string name) { return name == "Fire1" && GetMouseButtonDown(0); }
 		public static bool GetButton(string name) { return name == "Fire1" && GetMouseButton(0); }
 		public static float GetAxis(string name) { return 0f; }

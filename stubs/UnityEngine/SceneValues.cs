@@ -2,8 +2,11 @@
 // texts and the listeners wired in the editor. For a scene N, the file Scenes/N.json in the
 // settings folder (src/Resources) is applied to the built scene: a key names a serialized field
 // or property of the object at hand ("waitTime": 3, "charaCountData": {...}), a component on it
-// ("Text": {"text": "..."}), its child objects ("children": {"name": {...}}), or, for an event,
-// the root component's method the editor wired to it ("onClick": "ChangeLoadingView(false)").
+// ("Text": {"text": "..."}), its child objects ("children": {"name": {...}}), for an object
+// reference the object at a path under the object at hand, made when missing ("pageNum":
+// "scrollPager/pageNumText"), for an array the elements given in a list (the others dropped),
+// or, for an event, the root component's method the editor wired to it ("onClick":
+// "ChangeLoadingView(false)").
 using System;
 using System.IO;
 using System.Linq;
@@ -51,18 +54,41 @@ namespace UnityEngine
 				var current = member is FieldInfo ff ? ff.GetValue(target) : ((PropertyInfo)member).GetValue(target);
 				if (typeof(UnityEventBase).IsAssignableFrom(type)) {
 					Wire((UnityEventBase)current, p.Value.GetString(), root);
-				} else if (current is GameObject g) {
-					Apply(g, null, p.Value, root);
-				} else if (current is Component component) {
-					Apply(component.gameObject, component, p.Value, root);
-				} else if (p.Value.ValueKind == JsonValueKind.Object) {
-					current = current ?? Activator.CreateInstance(type, true);
-					Apply(go, current, p.Value, root);
-					Set(member, target, current);
 				} else {
-					Set(member, target, Convert(p.Value, type));
+					Set(member, target, Value(go, current, type, p.Value, root));
 				}
 			}
+		}
+
+		static object Value(GameObject go, object current, Type type, JsonElement spec, Component root)
+		{
+			if (spec.ValueKind == JsonValueKind.String && (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))) return Reference(go, spec.GetString(), type);
+			if (spec.ValueKind == JsonValueKind.Array && type.IsArray) {
+				// the elements given, in order; the built objects of the others are dropped
+				var items = current as Array;
+				var kept = Array.CreateInstance(type.GetElementType(), spec.GetArrayLength());
+				int i = 0;
+				foreach (var e in spec.EnumerateArray()) {
+					kept.SetValue(Value(go, items != null && i < items.Length ? items.GetValue(i) : null, type.GetElementType(), e, root), i);
+					i++;
+				}
+				for (; items != null && i < items.Length; i++) {
+					var dropped = items.GetValue(i) is Component c ? c.gameObject : items.GetValue(i) as GameObject;
+					if (dropped != null && dropped != go && dropped.transform.IsChildOf(go.transform)) Object.DestroyImmediate(dropped);
+				}
+				return kept;
+			}
+			if (current is GameObject g) {
+				Apply(g, null, spec, root);
+			} else if (current is Component component) {
+				Apply(component.gameObject, component, spec, root);
+			} else if (spec.ValueKind == JsonValueKind.Object) {
+				current = current ?? Activator.CreateInstance(type, true);
+				Apply(go, current, spec, root);
+			} else {
+				return Convert(spec, type);
+			}
+			return current;
 		}
 
 		static MemberInfo Member(Type type, string name)
@@ -74,6 +100,20 @@ namespace UnityEngine
 				if (p != null && p.CanWrite) return p;
 			}
 			return null;
+		}
+
+		static object Reference(GameObject go, string path, Type type)
+		{
+			var t = go.transform;
+			foreach (var part in path.Split('/')) {
+				var child = t.Find(part);
+				if (child == null) {
+					child = new GameObject(part) { IsStandIn = true }.transform;
+					child.SetParent(t, false);
+				}
+				t = child;
+			}
+			return type == typeof(GameObject) ? (object)t.gameObject : t.gameObject.GetComponent(type);
 		}
 
 		static void Set(MemberInfo member, object target, object value)
