@@ -110,6 +110,7 @@ namespace Quavibex.Player
 					case InputField input: sb.Append(path).Append(" [input] \"").Append(input.text).Append("\"\n"); break;
 					case Slider slider: sb.Append(path).Append(" [slider ").Append(slider.value).Append('/').Append(slider.maxValue).Append("]\n"); break;
 					case Image image when image.enabled && image.sprite != null: sb.Append(path).Append(" (").Append(image.sprite.name).Append(")\n"); break;
+					case WebViewObject web when web.visibility: sb.Append(path).Append(" [web view] ").Append(web.url).Append('\n'); break;
 				}
 			}
 			foreach (Transform child in t) {
@@ -136,6 +137,9 @@ namespace Quavibex.Player
 			ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.pointerExitHandler);
 			return true;
 		}
+
+		/// <summary>Presses the device's back key (Escape).</summary>
+		public void Back() { Frames.PressKey(KeyCode.Escape); }
 
 		/// <summary>Enters text into the InputField whose path ends with the given path.</summary>
 		public bool Type(string path, string text)

@@ -1,6 +1,6 @@
 // The Player's command line: dotnet run --project stubs/Player [--script FILE] [--server URL]
 // [--data DIR] [--settings DIR]. Commands, one a line: screen, tap LABEL-OR-PATH[#N],
-// type PATH TEXT, slide PATH VALUE, wait SECONDS, quit. After each command it runs frames until
+// type PATH TEXT, slide PATH VALUE, back (the device's back key), wait SECONDS, quit. After each command it runs frames until
 // the game is idle and prints what changed on the screen (+ new lines, - gone lines) and any
 // error the game logged.
 using System;
@@ -52,6 +52,7 @@ namespace Quavibex.Player
 						if (p.Length < 2 || !host.Slide(p[0], float.Parse(p[1], CultureInfo.InvariantCulture))) Console.WriteLine("no slider: " + p[0]);
 						break;
 					}
+					case "back": host.Back(); break;
 					case "wait": host.Wait(float.Parse(arg, CultureInfo.InvariantCulture)); break;
 					default: Console.WriteLine("unknown command: " + parts[0]); continue;
 				}

@@ -3,7 +3,7 @@
 // settings folder (src/Resources) is applied to the built scene: a key names a serialized field
 // or property of the object at hand ("waitTime": 3, "charaCountData": {...}), a component on it
 // ("Text": {"text": "..."}), its child objects ("children": {"name": {...}}), an object it refers
-// to, by its path from the object at hand or else from the scene's root ("group": "sortToggleGroup";
+// to, by its path from the object at hand or else from the scene's root, made there when missing ("group": "sortToggleGroup";
 // "" for the object itself), an asset it refers to, by name ("sprite": "leader"), the elements of
 // an array or list as saved ("panels": [{}, {}, ...]: that many, each given its values), or, for an event,
 // the root component's method the editor wired to it ("onClick": "ChangeLoadingView(false)").
@@ -101,8 +101,22 @@ namespace UnityEngine
 			var found = name == "" ? go.transform : go.transform.Find(name);
 			var madeObject = made is Component mc ? mc.gameObject : made as GameObject;
 			if (found == null || (madeObject != null && found.gameObject == madeObject)) found = root.transform.Find(name);
-			if (found == null) throw new ArgumentException("Scene values: no object " + name);
+			if (found == null) found = Create(go.transform, name);
 			return type == typeof(GameObject) ? found.gameObject : (Object)found.GetComponent(type);
+		}
+
+		// A saved object that the builder didn't make: a new one at that path under the object at hand.
+		static Transform Create(Transform parent, string path)
+		{
+			foreach (var part in path.Split('/')) {
+				var child = parent.Find(part);
+				if (child == null) {
+					child = new GameObject(part) { IsStandIn = true }.transform;
+					child.SetParent(parent, false);
+				}
+				parent = child;
+			}
+			return parent;
 		}
 
 		// The array the scene saved: the built elements kept up to its length (the rest made for this

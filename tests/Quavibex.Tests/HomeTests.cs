@@ -18,7 +18,7 @@ namespace Quavibex.Tests
 				Assert.Contains("_headerSp/playerLevelUI/lvText: \"12\"", home);
 				Assert.Contains("_headerSp/resourceslUI/magicText: \"300\"", home);
 				Assert.Contains("_headerSp/resourceslUI/indicators0/resourceText: \"500\"", home);
-				Assert.Contains("_headerSp/noticeButton/m_informationText: \"2\"", home);
+				Assert.Contains("_headerSp/noticeButton/m_information/m_informationText: \"2\"", home);
 				Assert.Contains("HomeView/kaakunText: \"部隊の編成を見直してみませんか？\"", home);
 				Assert.Contains("eventBannerPrefab(Clone)/image (quest_week_2b6f0e11)", home);
 				Assert.Contains("eventFixBanner/eventBanner/image (gacha_5e02b7c9)", home);
