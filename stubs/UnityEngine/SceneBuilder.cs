@@ -147,8 +147,8 @@ namespace UnityEngine
 			if (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type)) {
 				var ct = ConcreteComponent(type);
 				if (type != typeof(GameObject) && ct == null) return null;
-				// A reference to a component of an object above it (saved data points back at its parents).
-				if (type != typeof(GameObject) && !prefab) {
+				// A reference to a game script on an object above it (saved data points back at its parents).
+				if (type != typeof(GameObject) && !prefab && type.Assembly != typeof(Object).Assembly) {
 					for (var t = owner != null ? owner.transform : null; t != null; t = t.parent) {
 						var up = t.gameObject.GetComponentNoAdd(type);
 						if (up != null) return up;
