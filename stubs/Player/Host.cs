@@ -94,9 +94,12 @@ namespace Quavibex.Player
 			return errors;
 		}
 
-		static IEnumerable<ViewBase> Views()
+		// The views, and above them the tutorial's overlay (its guide's words and the guard a touch goes to) while one is open.
+		static IEnumerable<MonoBehaviour> Views()
 		{
-			return Resources.FindObjectsOfTypeAll<ViewBase>().Where(v => v.gameObject.activeInHierarchy && v.gameObject.scene.IsValid() && v.GetComponentsInParent<ViewBase>().Last() == v);
+			var views = Resources.FindObjectsOfTypeAll<ViewBase>().Where(v => v.gameObject.activeInHierarchy && v.gameObject.scene.IsValid() && v.GetComponentsInParent<ViewBase>().Last() == v);
+			var tutorials = Resources.FindObjectsOfTypeAll<Quavibex.Tutorial.ModalTutorial>().Where(t => t.gameObject.activeInHierarchy && t.gameObject.scene.IsValid());
+			return views.Cast<MonoBehaviour>().Concat(tutorials);
 		}
 
 		static void Describe(Transform t, string path, StringBuilder sb)
