@@ -24,18 +24,9 @@ namespace Quavibex
         private List<Models.Card> cards;
         private Models.FacilityPavilion.Recovery recovery;
 
-        public delegate void OnCloseEvent();
-        public delegate void OnConfirmEvent(Models.FacilityPavilion.Room room);
-
-        public class Context : ViewContext
+        // 素材で払う確認も、魔力で払う確認と同じものを受け取る
+        public class Context : PavilionMagicConfirmationPopUp.Context
         {
-            public OnConfirmEvent onConfirmEvent;
-            public OnCloseEvent onCloseEvent;
-            public Models.FacilityPavilion data;
-            public Models.FacilityPavilion.Room room;
-            public List<Models.Card> cards;
-            public Models.FacilityPavilion.Recovery recovery;
-            public List<long> resourceList;
         }
         private Context context;
 

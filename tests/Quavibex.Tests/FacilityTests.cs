@@ -1,0 +1,113 @@
+using System.Collections.Generic;
+using System.Linq;
+using Xunit;
+
+namespace Quavibex.Tests
+{
+	public class FacilityTests
+	{
+		static void OpenGarden(Game game)
+		{
+			game.StartToHome();
+			game.Tap("facilityButton/subButton");
+			game.Tap("gardenButton/buildingButton");
+		}
+
+		static List<object> Args(Game game, string method)
+		{
+			return (List<object>)game.Server.Received.Last(r => (string)r["method"] == method)["args"];
+		}
+
+		[Fact]
+		public void ASeedPlantedInAnEmptyBedGrowsAndAGrownBedIsHarvested()
+		{
+			using (var game = new Game()) {
+				OpenGarden(game);
+				game.Tap("m_viewButton");
+				Assert.Contains("GardenWindow/gardenArea2/restTimeViewer/restText: \" 00:09:5", game.Screen);
+
+				game.Tap("gardenArea1/mainButton");
+				game.Tap("seedButton");
+				Assert.Contains("GardenSelectSeedPopUp/restTimeText: \"01:00:00\"", game.Screen);
+				game.Tap("startButton");
+				Assert.Contains("GardenStartConfirmationPopUp/needResource4Text: \"50\"", game.Screen);
+				game.Tap("GardenStartConfirmationPopUp/confirmButton");
+
+				var plant = Args(game, "Facility.StartPlant");
+				Assert.Equal(1L, plant[0]);
+				Assert.Equal("4101001", plant[1]);
+				Assert.Equal(50L, ((Dictionary<string, object>)plant[2])["resource_4"]);
+				Assert.DoesNotContain("GardenSelectSeedPopUp", game.Screen);
+				Assert.Contains("GardenWindow/gardenArea1/restTimeViewer/restText: \" 00:59:5", game.Screen);
+
+				game.Tap("gardenArea3/mainButton");
+				Assert.Equal(new List<object> { 3L }, Args(game, "Facility.Harvest"));
+				Assert.Contains("GardenHarvestCompletionPopUp/itemNameText: \"モモ×3\"", game.Screen);
+				game.Tap("GardenHarvestCompletionPopUp/closeButton");
+				Assert.DoesNotContain("GardenWindow/gardenArea3/restTimeViewer", game.Screen);
+
+				game.Tap("GardenWindow/closeButton");
+				game.Tap("GardenView/closeButton");
+				Assert.Contains("FacilityView/header/_headerSp/resourceslUI/indicators0/resourceText: \"450\"", game.Screen);
+				var errors = game.Host.NewErrors();
+				Assert.True(errors.Count == 0, string.Join("\n", errors));
+			}
+		}
+
+		[Fact]
+		public void AFacilityLevelUpAsksForTheNextLevelAndPaysItsCost()
+		{
+			using (var game = new Game()) {
+				OpenGarden(game);
+				Assert.Contains("GardenView/lvField/nowLvText: \"3\"", game.Screen);
+				game.Tap("levelButton");
+				Assert.Contains("FacilityBuildingLvUpPopUp/needMoneyText: \"3000\"", game.Screen);
+				Assert.Contains("FacilityBuildingLvUpPopUp/needResource1Text: \"200\"", game.Screen);
+				game.Tap("FacilityBuildingLvUpPopUp/confirmButton");
+
+				Assert.Equal(new List<object> { "garden", 4L }, Args(game, "Facility.UpgradeBuilding"));
+				var facility = game.Screen;
+				Assert.Contains("== FacilityView", facility);
+				Assert.DoesNotContain("GardenView", facility);
+				Assert.Contains("resourceslUI/moneyText: \"9000\"", facility);
+				Assert.Contains("resourceslUI/indicators3/resourceText: \"0\"", facility);
+				var errors = game.Host.NewErrors();
+				Assert.True(errors.Count == 0, string.Join("\n", errors));
+			}
+		}
+
+		[Fact]
+		public void WithoutEnoughMagicNeitherAnEarlyFinishNorALevelUpForMagicGoesThrough()
+		{
+			using (var game = new Game()) {
+				game.StartToHome();
+				var userId = (string)game.Server.Received.Last()["user_id"];
+				var resources = (Dictionary<string, object>)game.Server.Player(userId)["resources"];
+				resources["magic"] = 100L;
+				resources["resource_4"] = 100L;
+				game.Tap("facilityButton/subButton");
+				game.Tap("gardenButton/buildingButton");
+
+				// a resource short: the level-up is offered for magic, which is short too
+				game.Tap("levelButton");
+				game.Tap("FacilityBuildingLvUpPopUp/confirmButton");
+				Assert.Contains("FacilityBuildingLvUpMagicPopUp/afterMagicText: \"不足しています\"", game.Screen);
+				Assert.Contains("FacilityBuildingLvUpMagicPopUp/confirmButton [button] [disabled]", game.Screen);
+				game.Host.Tap("FacilityBuildingLvUpMagicPopUp/confirmButton");
+				game.Host.RunUntilIdle();
+				Assert.False(game.Sent("Facility.UpgradeBuildingMagic"));
+				game.Tap("FacilityBuildingLvUpMagicPopUp/closeButton");
+				game.Tap("FacilityBuildingLvUpPopUp/closeButton");
+
+				game.Tap("m_viewButton");
+				game.Tap("gardenArea2/mainButton");
+				Assert.Contains("GardenImmediateExecutionPopUp/afterMagicText: \"不足しています\"", game.Screen);
+				game.Host.Tap("GardenImmediateExecutionPopUp/confirmButton");
+				game.Host.RunUntilIdle();
+				Assert.False(game.Sent("Facility.SkipWaitPlant"));
+				Assert.Contains("== GardenImmediateExecutionPopUp", game.Screen);
+				Assert.Empty(game.Host.NewErrors());
+			}
+		}
+	}
+}
