@@ -291,8 +291,9 @@ namespace Quavibex.GameServer
 			return Blank(name);
 		}
 
-		// The main index lists every view's scene in a bundle of its own, and the bundles that the
-		// loading screen fetches; the other indices are empty.
+		// The main index lists every view's scene in a bundle of its own, the bundles that the
+		// loading screen fetches, and the bundles of data/asset_bundles.json ({"bundle": [asset paths]},
+		// the assets the game loads by name and can't do without); the other indices are empty.
 		Dictionary<string, object> Index(string name)
 		{
 			var bundles = new List<object>();
@@ -303,6 +304,10 @@ namespace Quavibex.GameServer
 				foreach (var bundle in new[] { "LoadingTips", "BattleImages", "Icons", "Lwf", "SystemSE", "Characters/chara_s", "Characters/chara_m", "Characters/chara_l",
 					"AnimateBG", "Foreground", "ScenarioSE", "SkillNames", "CharactersKo", "CharactersSpecial", "Sound" }) {
 					bundles.Add(Bundle(bundle.ToLowerInvariant()));
+				}
+				var listed = Path.Combine(m_dataDir, "asset_bundles.json");
+				if (File.Exists(listed)) {
+					foreach (var pair in (Dictionary<string, object>)MJson.Deserialize(File.ReadAllText(listed))) bundles.Add(Bundle(pair.Key, ((List<object>)pair.Value).Cast<string>().ToArray()));
 				}
 			}
 			return new Dictionary<string, object> { { "name", name }, { "bundles", bundles } };

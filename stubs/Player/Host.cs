@@ -122,13 +122,14 @@ namespace Quavibex.Player
 		/// Touches the first active, interactable button whose label text equals the given text or
 		/// whose path ends with it (else any active object whose path ends with it), through the
 		/// handlers a touch reaches; "...#N" touches the Nth that matches. False when there is nothing
-		/// to touch.
+		/// to touch. The touch is at the given screen point (pixels from the bottom left), for the
+		/// code that reads where the screen was touched.
 		/// </summary>
-		public bool Tap(string labelOrPath)
+		public bool Tap(string labelOrPath, Vector2 at = default)
 		{
 			var target = Find(labelOrPath);
 			if (target == null) return false;
-			Frames.Press(Vector2.zero);
+			Frames.Press(at);
 			var data = new PointerEventData(EventSystem.current) { button = PointerEventData.InputButton.Left, eligibleForClick = true, clickCount = 1 };
 			data.pointerEnter = ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.pointerEnterHandler);
 			data.pointerPress = ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.pointerDownHandler);

@@ -1,6 +1,7 @@
 // The Player's command line: dotnet run --project stubs/Player [--script FILE] [--server URL]
 // [--data DIR] [--settings DIR]. Commands, one a line: screen, tap LABEL-OR-PATH[#N],
-// type PATH TEXT, slide PATH VALUE, back (the device's back key), wait SECONDS, quit. After each command it runs frames until
+// touch PATH[#N] X Y (a tap at that screen point), type PATH TEXT, slide PATH VALUE,
+// back (the device's back key), wait SECONDS, quit. After each command it runs frames until
 // the game is idle and prints what changed on the screen (+ new lines, - gone lines) and any
 // error the game logged.
 using System;
@@ -42,6 +43,11 @@ namespace Quavibex.Player
 					case "quit": return 0;
 					case "screen": Console.Write(host.Screen()); continue;
 					case "tap": if (!host.Tap(arg)) Console.WriteLine("nothing to tap: " + arg); break;
+					case "touch": {
+						var p = arg.Split(' ');
+						if (p.Length < 3 || !host.Tap(string.Join(" ", p.Take(p.Length - 2)), new UnityEngine.Vector2(float.Parse(p[p.Length - 2], CultureInfo.InvariantCulture), float.Parse(p[p.Length - 1], CultureInfo.InvariantCulture)))) Console.WriteLine("nothing to touch: " + arg);
+						break;
+					}
 					case "type": {
 						var p = arg.Split(new[] { ' ' }, 2);
 						if (!host.Type(p[0], p.Length > 1 ? p[1] : "")) Console.WriteLine("no input field: " + p[0]);
