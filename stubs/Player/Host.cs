@@ -119,10 +119,10 @@ namespace Quavibex.Player
 		}
 
 		/// <summary>
-		/// Touches the first active, interactable button whose label text equals the given text or
-		/// whose path ends with it (else any active object whose path ends with it), through the
-		/// handlers a touch reaches; "...#N" touches the Nth that matches. False when there is nothing
-		/// to touch.
+		/// Touches the first active, interactable button whose label text or image (its sprite's name)
+		/// equals the given text or whose path ends with it (else any active object whose path ends
+		/// with it), through the handlers a touch reaches; "...#N" touches the Nth that matches. False
+		/// when there is nothing to touch.
 		/// </summary>
 		public bool Tap(string labelOrPath)
 		{
@@ -190,7 +190,8 @@ namespace Quavibex.Player
 			var buttons = objects.Where(o => {
 				var button = o.Key.GetComponents<Selectable>().FirstOrDefault();
 				if (button == null || !button.enabled || !button.IsInteractable()) return false;
-				return Matches(o.Value, labelOrPath) || button.GetComponentsInChildren<Text>().Any(t => t.text == labelOrPath);
+				return Matches(o.Value, labelOrPath) || button.GetComponentsInChildren<Text>().Any(t => t.text == labelOrPath)
+					|| button.GetComponentsInChildren<Image>().Any(i => i.enabled && i.sprite != null && i.sprite.name == labelOrPath);
 			}).Select(o => o.Key).ToList();
 			if (buttons.Count >= n) return buttons[n - 1];
 			return objects.Where(o => Matches(o.Value, labelOrPath)).Select(o => o.Key).Skip(n - 1).FirstOrDefault();

@@ -109,7 +109,7 @@ namespace Quavibex.Tests
 		}
 
 		// A copy of the server's data with some text in some files replaced.
-		static string DataWith(params (string file, string from, string to)[] changes)
+		internal static string DataWith(params (string file, string from, string to)[] changes)
 		{
 			var dir = Path.Combine(Path.GetTempPath(), "quavibex-data-" + Guid.NewGuid().ToString("N"));
 			Directory.CreateDirectory(dir);
