@@ -1,104 +1,17 @@
 namespace Quavibex
 {
-    using System;
-    using System.Collections;
-    using UniRx;
-    using UnityEngine;
-    using UnityEngine.UI;
-
     /// <summary>
     /// インベントリ 備品使用確認(個数選択)
     /// </summary>
-    public class UseSuppliesView : ViewBase
+    public class UseSuppliesView : UseSupplyView
     {
-        public class Context : ViewContext
+        public new class Context : ItemConfirmView.Context
         {
-            public ItemIconSmall icon;
-            public Action callback;
         }
 
-        [SerializeField]
-        private ItemIcon itemIcon = null;
-
-        [SerializeField]
-        private Text itemName = null;
-
-        [SerializeField]
-        private Text quantityText = null;
-
-        [SerializeField]
-        private Button countMinButton = null;
-
-        [SerializeField]
-        private Button countMinusButton = null;
-
-        [SerializeField]
-        private Button countPlusButton = null;
-
-        [SerializeField]
-        private Button countMaxButton = null;
-
-        [SerializeField]
-        private Button useButton = null;
-
-        [SerializeField]
-        private Button closeButton = null;
-
-        private Context context;
-        private int maxCount;
-        private int selectCount;
-
-        public override IEnumerator OnViewDidLoad(ViewLoadEvent viewLoadEvent)
+        protected override bool MultipleCount
         {
-            context = viewLoadEvent.GetContext<Context>();
-            maxCount = (int)context.icon.Item["quantity"];
-            selectCount = 1;
-
-            itemIcon.Initialize(context.icon.Item);
-            itemName.text = (string)context.icon.Item["item_name"];
-
-            countMinButton.OnClickAsObservable().Subscribe(_ => SetCount(1));
-            countMinusButton.OnClickAsObservable().Subscribe(_ => SetCount(selectCount - 1));
-            countPlusButton.OnClickAsObservable().Subscribe(_ => SetCount(selectCount + 1));
-            countMaxButton.OnClickAsObservable().Subscribe(_ => SetCount(maxCount));
-            useButton.OnClickAsObservable().Subscribe(_ => StartCoroutine(Use()));
-            closeButton.OnClickAsObservable().Subscribe(_ => RemoveSelf());
-
-            Refresh();
-            yield break;
-        }
-
-        private void SetCount(int count)
-        {
-            selectCount = Math.Max(1, Math.Min(count, maxCount));
-            Refresh();
-        }
-
-        private void Refresh()
-        {
-            quantityText.text = selectCount.ToString();
-
-            countMinButton.interactable = 1 < selectCount;
-            countMinusButton.interactable = 1 < selectCount;
-            countPlusButton.interactable = selectCount < maxCount;
-            countMaxButton.interactable = selectCount < maxCount;
-        }
-
-        private IEnumerator Use()
-        {
-            var rpc = SingletonComponent<RpcService>.Instance;
-            var response = rpc.ObtainResponse();
-            yield return rpc.CallWait(Commands.ItemBox.Use((int)context.icon.Item["item_id"], selectCount), response);
-            if (response.result == null)
-            {
-                yield break;
-            }
-
-            RemoveSelf();
-            if (context.callback != null)
-            {
-                context.callback();
-            }
+            get { return true; }
         }
     }
 }

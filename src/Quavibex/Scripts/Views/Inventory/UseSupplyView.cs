@@ -1,63 +1,22 @@
 namespace Quavibex
 {
-    using System;
-    using System.Collections;
-    using UniRx;
-    using UnityEngine;
-    using UnityEngine.UI;
-
     /// <summary>
     /// インベントリ 備品使用確認(1個)
     /// </summary>
-    public class UseSupplyView : ViewBase
+    public class UseSupplyView : ItemConfirmView
     {
-        public class Context : ViewContext
+        public new class Context : ItemConfirmView.Context
         {
-            public ItemIconSmall icon;
-            public Action callback;
         }
 
-        [SerializeField]
-        private ItemIcon itemIcon = null;
-
-        [SerializeField]
-        private Text itemName = null;
-
-        [SerializeField]
-        private Button useButton = null;
-
-        [SerializeField]
-        private Button closeButton = null;
-
-        private Context context;
-
-        public override IEnumerator OnViewDidLoad(ViewLoadEvent viewLoadEvent)
+        protected override bool MultipleCount
         {
-            context = viewLoadEvent.GetContext<Context>();
-
-            itemIcon.Initialize(context.icon.Item);
-            itemName.text = (string)context.icon.Item["item_name"];
-
-            useButton.OnClickAsObservable().Subscribe(_ => StartCoroutine(Use()));
-            closeButton.OnClickAsObservable().Subscribe(_ => RemoveSelf());
-            yield break;
+            get { return false; }
         }
 
-        private IEnumerator Use()
+        protected override RpcCommand Command(int itemId, int quantity)
         {
-            var rpc = SingletonComponent<RpcService>.Instance;
-            var response = rpc.ObtainResponse();
-            yield return rpc.CallWait(Commands.ItemBox.Use((int)context.icon.Item["item_id"], 1), response);
-            if (response.result == null)
-            {
-                yield break;
-            }
-
-            RemoveSelf();
-            if (context.callback != null)
-            {
-                context.callback();
-            }
+            return Commands.ItemBox.Use(itemId, quantity);
         }
     }
 }
