@@ -124,7 +124,10 @@ namespace Quavibex.Player
 		/// handlers a touch reaches; "...#N" touches the Nth that matches. False when there is nothing
 		/// to touch.
 		/// </summary>
-		public bool Tap(string labelOrPath)
+		public bool Tap(string labelOrPath) { return Hold(labelOrPath, 0f); }
+
+		/// <summary>Touches as Tap does, keeping the finger down for the given game time before it is lifted.</summary>
+		public bool Hold(string labelOrPath, float seconds)
 		{
 			var target = Find(labelOrPath);
 			if (target == null) return false;
@@ -132,6 +135,7 @@ namespace Quavibex.Player
 			var data = new PointerEventData(EventSystem.current) { button = PointerEventData.InputButton.Left, eligibleForClick = true, clickCount = 1 };
 			data.pointerEnter = ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.pointerEnterHandler);
 			data.pointerPress = ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.pointerDownHandler);
+			Frames.Run(seconds);
 			ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.pointerUpHandler);
 			ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.pointerClickHandler);
 			ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.pointerExitHandler);

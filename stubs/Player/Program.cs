@@ -1,6 +1,6 @@
 // The Player's command line: dotnet run --project stubs/Player [--script FILE] [--server URL]
 // [--data DIR] [--settings DIR]. Commands, one a line: screen, tap LABEL-OR-PATH[#N],
-// type PATH TEXT, slide PATH VALUE, back (the device's back key), wait SECONDS, quit. After each command it runs frames until
+// hold LABEL-OR-PATH SECONDS, type PATH TEXT, slide PATH VALUE, back (the device's back key), wait SECONDS, quit. After each command it runs frames until
 // the game is idle and prints what changed on the screen (+ new lines, - gone lines) and any
 // error the game logged.
 using System;
@@ -50,6 +50,11 @@ namespace Quavibex.Player
 					case "slide": {
 						var p = arg.Split(new[] { ' ' }, 2);
 						if (p.Length < 2 || !host.Slide(p[0], float.Parse(p[1], CultureInfo.InvariantCulture))) Console.WriteLine("no slider: " + p[0]);
+						break;
+					}
+					case "hold": {
+						var at = arg.LastIndexOf(' ');
+						if (at < 0 || !host.Hold(arg.Substring(0, at), float.Parse(arg.Substring(at + 1), CultureInfo.InvariantCulture))) Console.WriteLine("nothing to hold: " + arg);
 						break;
 					}
 					case "back": host.Back(); break;

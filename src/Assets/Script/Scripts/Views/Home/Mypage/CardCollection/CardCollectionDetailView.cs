@@ -249,7 +249,7 @@ namespace Quavibex
 
 		IEnumerator ResetNewIcon()
 		{
-			resetNewIconAction((long)card["card_id"]);
+			if (resetNewIconAction != null) resetNewIconAction((long)card["card_id"]);
 			RpcService rpc = SingletonComponent<RpcService>.Instance;
 			RpcService.Response responce = rpc.ObtainResponse();
 			yield return rpc.CallWait(CardBook.ResetNew(int.Parse((string)card["card_id"])), responce);

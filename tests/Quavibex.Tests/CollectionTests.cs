@@ -1,0 +1,113 @@
+using System.Collections.Generic;
+using System.Linq;
+using Xunit;
+
+namespace Quavibex.Tests
+{
+	// The collection from Home: card gifts, the card book and the story replays.
+	public class CollectionTests
+	{
+		static List<object> Args(Game game, string method)
+		{
+			return (List<object>)game.Server.Received.Last(r => (string)r["method"] == method)["args"];
+		}
+
+		static void NoErrors(Game game)
+		{
+			var errors = game.Host.NewErrors();
+			Assert.True(errors.Count == 0, string.Join("\n", errors));
+		}
+
+		[Fact]
+		public void AGiftOfAllTheFlowersRaisesTheTrustLevelShownForTheCard()
+		{
+			using (var game = new Game()) {
+				game.StartToHome();
+				game.Tap("HomeView/collectionButton/subButton");
+				game.Tap("cardGiftButton");
+				Assert.Contains("CardGiftSelectCardView/okButton [button] [disabled]", game.Screen);
+				game.Tap("cardIconPrefab(Clone)/button#1");
+				game.Tap("CardGiftSelectCardView/okButton");
+				Assert.Contains("cardInfoPanel/nameText: \"アルト\"", game.Screen);
+				Assert.Contains("cardInfoPanel/trustGuage/levelText: \"2\"", game.Screen);
+
+				// 花束: 5 owned. Holding + counts up and stops at what is owned.
+				game.Tap("giftIconPrefab(Clone)/button#1");
+				Assert.Contains("CardGiftSelectQuantityView/itemNameText: \"花束\"", game.Screen);
+				Assert.True(game.Host.Hold("countPlusButton", 1f));
+				game.Host.RunUntilIdle();
+				Assert.Contains("CardGiftSelectQuantityView/quantityText: \"5\"", game.Screen);
+				Assert.Contains("CardGiftSelectQuantityView/countPlusButton [button] [disabled]", game.Screen);
+
+				game.Tap("sendButton");
+				Assert.Equal(new object[] { 1L, 1L, 5L }, Args(game, "CardGift.GiveGift"));
+				var levelUp = game.Screen;
+				Assert.Contains("CardGiftLevelUpView/beforeTrustGuage/levelText: \"2\"", levelUp);
+				Assert.Contains("CardGiftLevelUpView/afterTrustGuage/levelText: \"3\"", levelUp);
+				Assert.Contains("nameText: \"【目録 ボイス解放】親愛度Lv.3のボイス\"", levelUp);
+
+				game.Tap("CardGiftLevelUpView/closeButton");
+				Assert.DoesNotContain("CardGiftLevelUpView", game.Screen);
+				Assert.Contains("cardInfoPanel/trustGuage/levelText: \"3\"", game.Screen);
+				NoErrors(game);
+			}
+		}
+
+		[Fact]
+		public void TheCardBookAsksForACardFirstAndADetailMarksTheCardSeen()
+		{
+			using (var game = new Game()) {
+				game.StartToHome();
+				game.Tap("HomeView/collectionButton/subButton");
+				game.Tap("cardCollectionButton");
+				Assert.Contains("CardCollectionView/notice: \"情報を確認したい英傑を選択してください\"", game.Screen);
+				Assert.DoesNotContain("CardCollectionDetailView", game.Screen);
+
+				game.Tap("generation2Tab");
+				Assert.Equal(new object[] { 2L }, Args(game, "CardBook.GetCards"));
+				game.Tap("cardPrefab(Clone)");
+				Assert.Contains("CardCollectionDetailView/message: \"ヤマトの言葉。\"", game.Screen);
+				Assert.Equal(new object[] { 10123001L }, Args(game, "CardBook.ResetNew"));
+
+				game.Tap("historyButton");
+				Assert.Contains("historyPrefab(Clone)/parentName1: \"剣の英傑\"", game.Screen);
+				game.Tap("CardCollectionDetailHistoryView/closeButton");
+				game.Tap("messageButton");
+				Assert.Contains("MessageCollectionView/playButton [button] [disabled]", game.Screen);
+				game.Tap("messagePrefab(Clone)/button");
+				game.Tap("playButton");
+				Assert.Contains("CardGiftLotteryView/nameText: \"ヤマト より\"", game.Screen);
+				NoErrors(game);
+			}
+		}
+
+		[Fact]
+		public void AMainStoryReplaysThroughItsSelectionAndReturnsToTheChapter()
+		{
+			using (var game = new Game()) {
+				game.StartToHome();
+				game.Tap("HomeView/collectionButton/subButton");
+				game.Tap("scenarioCollectionButton");
+				Assert.Contains("festivalQuestButton [button] [disabled]", game.Screen);
+				game.Tap("mainQuestButton");
+				game.Tap("partIconPrefab(Clone)#1");
+				Assert.Equal(new object[] { "01", 0L }, Args(game, "ScenarioCollection.GetMainQuestTitle"));
+				Assert.Contains("description: \"第一部 「天下布武」\\nもう一度見たい本編の章を選択してください\"", game.Screen);
+				game.Tap("chapterIconPrefab(Clone)#2");
+				game.Tap("storyIconPrefab(Clone)#2");
+
+				Assert.Equal(new object[] { "10010101" }, Args(game, "ScenarioCollection.MainEnter"));
+				Assert.Contains("TalkView/textManager/scriptText: \"あの日のことを覚えているか。\"", game.Screen);
+				game.Tap("clickableArea");
+				game.Tap("忘れてしまった");
+				Assert.Equal(new object[] { 2L }, Args(game, "ScenarioCollection.Next"));
+				Assert.Contains("scriptText: \"ならば、もう一度語ろう。\"", game.Screen);
+				game.Tap("clickableArea");
+				game.Tap("clickableArea");
+
+				Assert.Contains("ScenarioCollectionSelectStoryView/description: \"一章 「尾張統一」\\nもう一度見たい本編の話を選択してください\"", game.Screen);
+				NoErrors(game);
+			}
+		}
+	}
+}
