@@ -128,7 +128,10 @@ namespace Quavibex.Player
 		/// when there is nothing to touch. The touch is at the given screen point (pixels from the
 		/// bottom left), for the code that reads where the screen was touched.
 		/// </summary>
-		public bool Tap(string labelOrPath, Vector2 at = default)
+		public bool Tap(string labelOrPath, Vector2 at = default) { return Hold(labelOrPath, 0f, at); }
+
+		/// <summary>Touches as Tap does, keeping the finger down for the given game time before it is lifted.</summary>
+		public bool Hold(string labelOrPath, float seconds, Vector2 at = default)
 		{
 			var target = Find(labelOrPath);
 			if (target == null) return false;
@@ -136,6 +139,7 @@ namespace Quavibex.Player
 			var data = new PointerEventData(EventSystem.current) { button = PointerEventData.InputButton.Left, eligibleForClick = true, clickCount = 1 };
 			data.pointerEnter = ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.pointerEnterHandler);
 			data.pointerPress = ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.pointerDownHandler);
+			Frames.Run(seconds);
 			ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.pointerUpHandler);
 			ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.pointerClickHandler);
 			ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.pointerExitHandler);
