@@ -21,6 +21,8 @@ namespace Quavibex.Player
 		/// <summary>The address that the shipped settings asset names for the server.</summary>
 		public const string SettingsServer = "http://127.0.0.1:8410";
 
+		static string s_settings;
+
 		int m_errorsShown;
 
 		/// <summary>Starts a new run of the game: everything from an earlier run is destroyed.</summary>
@@ -31,7 +33,8 @@ namespace Quavibex.Player
 		{
 			Frames.Reset();
 			if (dataRoot != null) Application.DataRoot = dataRoot;
-			if (settingsFolder != null) Resources.SettingsFolder = settingsFolder;
+			s_settings = s_settings ?? Resources.SettingsFolder;
+			Resources.SettingsFolder = settingsFolder ?? s_settings;
 			typeof(ConfigService).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
 			Engine.IsFirst = true;
 			if (server != null && server.TrimEnd('/') != SettingsServer) {
@@ -135,6 +138,18 @@ namespace Quavibex.Player
 			ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.pointerUpHandler);
 			ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.pointerClickHandler);
 			ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.pointerExitHandler);
+			return true;
+		}
+
+		/// <summary>
+		/// A message from the web page that hosts a WebGL build (its SendMessage): the method of the
+		/// active object of that name is called with the text. False when there is no such object.
+		/// </summary>
+		public bool Send(string objectName, string method, string text)
+		{
+			var target = GameObject.Find(objectName);
+			if (target == null) return false;
+			target.SendMessage(method, text);
 			return true;
 		}
 

@@ -1,6 +1,7 @@
 // The Player's command line: dotnet run --project stubs/Player [--script FILE] [--server URL]
 // [--data DIR] [--settings DIR]. Commands, one a line: screen, tap LABEL-OR-PATH[#N],
-// type PATH TEXT, slide PATH VALUE, back (the device's back key), wait SECONDS, quit. After each command it runs frames until
+// type PATH TEXT, slide PATH VALUE, back (the device's back key), send OBJECT METHOD [TEXT] (the
+// web page's SendMessage to a WebGL build), wait SECONDS, quit. After each command it runs frames until
 // the game is idle and prints what changed on the screen (+ new lines, - gone lines) and any
 // error the game logged.
 using System;
@@ -53,6 +54,11 @@ namespace Quavibex.Player
 						break;
 					}
 					case "back": host.Back(); break;
+					case "send": {
+						var p = arg.Split(new[] { ' ' }, 3);
+						if (p.Length < 2 || !host.Send(p[0], p[1], p.Length > 2 ? p[2] : null)) Console.WriteLine("no object: " + p[0]);
+						break;
+					}
 					case "wait": host.Wait(float.Parse(arg, CultureInfo.InvariantCulture)); break;
 					default: Console.WriteLine("unknown command: " + parts[0]); continue;
 				}

@@ -1,5 +1,6 @@
 // Stand-in for Unity's coroutines and yield instructions: a coroutine runs its IEnumerator
-// (and the ones it yields, nested) step by step from the frame loop.
+// (and the ones it yields, nested) step by step from the frame loop. A coroutine that throws stops,
+// and one that waits on it never goes on, as in Unity.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -14,7 +15,7 @@ namespace UnityEngine
 		internal readonly IEnumerator m_routine;
 		readonly Stack<IEnumerator> m_stack = new Stack<IEnumerator>();
 		internal string m_methodName;
-		internal bool m_done, m_endOfFrame;
+		internal bool m_done, m_failed, m_endOfFrame;
 		Func<bool> m_ready;
 
 		internal Coroutine(MonoBehaviour owner, IEnumerator routine)
@@ -42,6 +43,7 @@ namespace UnityEngine
 					more = top.MoveNext();
 				} catch (Exception e) {
 					Debug.LogException(e);
+					m_failed = true;
 					Stop();
 					return;
 				}
@@ -58,7 +60,7 @@ namespace UnityEngine
 					case WaitForSeconds w: { var at = Time.s_time + w.m_Seconds; m_ready = () => Time.s_time >= at - 1e-6; break; }
 					case WaitForSecondsRealtime w: { var at = Time.s_unscaled + w.waitTime; m_ready = () => Time.s_unscaled >= at - 1e-6; break; }
 					case WaitForEndOfFrame _: m_endOfFrame = true; break;
-					case Coroutine c: m_ready = () => c.m_done && Frames.FrameCount > frame; break;
+					case Coroutine c: m_ready = () => c.m_done && !c.m_failed && Frames.FrameCount > frame; break;
 					case AsyncOperation op: m_ready = () => op.isDone && Frames.FrameCount > frame; break;
 					default: m_ready = () => Frames.FrameCount > frame; break;
 				}

@@ -45,7 +45,8 @@ namespace UnityEngine
 		public static readonly List<string> OpenedUrls = new List<string>();
 		public static void OpenURL(string url) { OpenedUrls.Add(url); Debug.Log("OpenURL " + url); }
 		public static void ExternalEval(string script) { }
-		public static void ExternalCall(string functionName, params object[] args) { }
+		/// <summary>A call to the web page's JavaScript (a WebGL build's page; none is here): it is logged.</summary>
+		public static void ExternalCall(string functionName, params object[] args) { Debug.Log("ExternalCall " + functionName + "(" + string.Join(", ", args) + ")"); }
 		public static void Quit() { Debug.Log("Application.Quit"); }
 	}
 

@@ -1,6 +1,7 @@
 // Stand-in for the values a Unity scene saves that the code relies on and no code sets: numbers,
 // texts and the listeners wired in the editor. For a scene N, the file Scenes/N.json in the
-// settings folder (src/Resources) is applied to the built scene: a key names a serialized field
+// settings folder (src/Resources; when the host points it elsewhere and that folder has none, the
+// build's) is applied to the built scene: a key names a serialized field
 // or property of the object at hand ("waitTime": 3, "charaCountData": {...}), a component on it
 // ("Text": {"text": "..."}), its child objects ("children": {"name": {...}}), an object it refers
 // to, by its path from the object at hand or else from the scene's root, made there when missing ("group": "sortToggleGroup";
@@ -28,6 +29,7 @@ namespace UnityEngine
 		public static void Apply(string sceneName, GameObject root, Component rootComponent)
 		{
 			var file = Path.Combine(Resources.SettingsFolder, "Scenes", sceneName + ".json");
+			if (!File.Exists(file)) file = Path.Combine(AppContext.BaseDirectory, "Resources", "Scenes", sceneName + ".json");
 			if (!File.Exists(file)) return;
 			using (var doc = JsonDocument.Parse(File.ReadAllText(file))) {
 				Apply(root, rootComponent, doc.RootElement, rootComponent);

@@ -22,12 +22,13 @@ namespace Quavibex.Tests
 		readonly string m_device;
 
 		/// <param name="dataDir">A folder of server data to answer from instead of the server's own.</param>
-		public Game(string dataDir = null)
+		/// <param name="settingsDir">A folder holding another settings asset (ConfigService.json).</param>
+		public Game(string dataDir = null, string settingsDir = null)
 		{
 			Server = new Server(FreePort(), dataDir);
 			Server.Start();
 			m_device = Path.Combine(Path.GetTempPath(), "quavibex-test-" + Guid.NewGuid().ToString("N"));
-			Host = new Host(Server.BaseUrl, m_device);
+			Host = new Host(Server.BaseUrl, m_device, settingsDir);
 			Host.RunUntilIdle();
 		}
 

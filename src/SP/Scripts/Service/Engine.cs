@@ -24,6 +24,11 @@ namespace Quavibex
 		[SerializeField] TapEffectService tapEffectService;
 
 		/// <summary>
+		/// 開発版: デバッグログイン後に開くView (チェッカーのビルドではそのチェッカー)。空ならホーム、開発ビルドはデバッグメニュー
+		/// </summary>
+		[SerializeField] string debugLoginNextView;
+
+		/// <summary>
 		/// 起動後、タイトル画面を経ていないか (エラーからの再起動ではfalse)
 		/// </summary>
 		public static bool IsFirst = true;
@@ -69,7 +74,12 @@ namespace Quavibex
 				yield break;
 			}
 
-			if (IsFirst) {
+			// 開発版: プラットフォームIDでログインする
+			var general = ConfigService.Instance.General;
+			if (general.IsDebugLogin) {
+				var next = !string.IsNullOrEmpty(debugLoginNextView) ? debugLoginNextView : general.IsDevelopment ? "DebugMenuView" : "HomeView";
+				SingletonComponent<ViewService>.Instance.ChangeView(new DebugLoginView.Context { NextView = next });
+			} else if (IsFirst) {
 				SingletonComponent<ViewService>.Instance.ChangeView(new WarningView.Context());
 			} else {
 				SingletonComponent<ViewService>.Instance.ChangeView(new LoadingView.Context());
