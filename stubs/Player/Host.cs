@@ -50,7 +50,7 @@ namespace Quavibex.Player
 		/// <summary>
 		/// Runs frames until nothing is loading or waiting on the server and the screen has settled
 		/// (a clock counting down, h:mm:ss, doesn't keep it from settling), or the bound passes.
-		/// Tweens that go on while the screen shows the same lines for 30 seconds are a loop (a rotating banner), not an animation to wait for.
+		/// Tweens that go on while the screen shows the same lines for 10 seconds are a loop (a rotating banner), not an animation to wait for.
 		/// </summary>
 		public void RunUntilIdle(float maxSeconds = 120f)
 		{
@@ -65,7 +65,7 @@ namespace Quavibex.Player
 				looping = !Frames.NetworkBusy && lines == lastLines ? looping + 1 : 0;
 				last = now;
 				lastLines = lines;
-				if (stable >= 9 || looping >= 90) return;
+				if (stable >= 9 || looping >= 30) return;
 			}
 		}
 
@@ -188,10 +188,12 @@ namespace Quavibex.Player
 		static string PathOf(GameObject go) { return Objects().FirstOrDefault(o => o.Key == go).Value; }
 
 		// Every active object under the views, with its path, in screen order (later views on top).
+		// A modal view (one the ViewService gave its background) takes the touches meant for the views below it.
 		static IEnumerable<KeyValuePair<GameObject, string>> Objects()
 		{
 			foreach (var view in Views().Reverse()) {
 				foreach (var o in Walk(view.transform, view.name)) yield return o;
+				if (view.transform.Find("BackgroundResource(Clone)") != null) yield break;
 			}
 		}
 
