@@ -1,8 +1,9 @@
 // Stand-in for the game's server (not rebuilt): it listens on 127.0.0.1 and answers what the
 // client sends: the start-up "initialize" request, the guest account API, the debug login,
-// asset indices and blank bundles, and the RPC envelope {status_code, body, user}. Requests are
-// read with the game's own EncryptHelper and Json; each RPC command is answered from the file
-// data/<Command>.json ({"body": ..., "user": {"status": {...}, "resources": {...}}} merged into
+// asset indices and blank bundles, blank images under img/ and temporary/ with one sprite sheet
+// (data/sprite_sheet.json) for every sheet's JSON there, and the RPC envelope {status_code, body,
+// user}. Requests are read with the game's own EncryptHelper and Json; each RPC command is
+// answered from the file data/<Command>.json ({"body": ..., "user": {"status": {...}, "resources": {...}}} merged into
 // the player, "status_code" optional; "cases": [{"args": [...], "body", ...}] answers those args
 // instead), with the player's status and resources in every answer.
 using System;
@@ -91,7 +92,7 @@ namespace Quavibex.GameServer
 					else if (path == platform + "/crash-report") body = Text(MJson.Serialize(new Dictionary<string, object> { { "result", "OK" } }));
 					else if (path.StartsWith(Setting("DEBUG_LOGIN_PATH").Trim('/') + "/") && Setting("DEBUG_LOGIN_PATH") != "") body = Text(MJson.Serialize(DebugLogin(path.Substring(Setting("DEBUG_LOGIN_PATH").Trim('/').Length + 1))));
 					else if (path.StartsWith("assets/android/")) { body = Asset(path.Substring("assets/android/".Length)); type = "application/octet-stream"; }
-					else if (path.StartsWith("img/") || path.StartsWith("temporary/")) { body = Blank(path); type = "application/octet-stream"; }
+					else if (path.StartsWith("img/") || path.StartsWith("temporary/")) { body = path.EndsWith(".json") ? File.ReadAllBytes(Path.Combine(m_dataDir, "sprite_sheet.json")) : Blank(path); type = "application/octet-stream"; }
 					else { ctx.Response.StatusCode = 404; body = Text("not found"); }
 					Save();
 				}
