@@ -34,7 +34,6 @@ namespace LWF
 		public string linkageName { get; private set; }
 		public int currentFrame { get; private set; }
 		public int totalFrames { get; private set; }
-		public bool isPlaying { get { return m_playing; } }
 		public bool visible { get; private set; } = true;
 		public float alpha { get; set; } = 1f;
 		public int blendMode { get; set; }
