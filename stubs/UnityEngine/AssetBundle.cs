@@ -59,8 +59,6 @@ namespace UnityEngine
 
 		public Hash128(uint u0, uint u1, uint u2, uint u3) { m_u0 = u0; m_u1 = u1; m_u2 = u2; m_u3 = u3; }
 
-		public bool isValid { get { return (m_u0 | m_u1 | m_u2 | m_u3) != 0; } }
-
 		/// <summary>Reads up to 32 hex digits (missing ones count as 0); other text gives an all-zero hash.</summary>
 		public static Hash128 Parse(string hashString)
 		{

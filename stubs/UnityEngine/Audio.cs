@@ -6,8 +6,8 @@ namespace UnityEngine
 	{
 		[SerializeField] AudioClip m_clip;
 		[SerializeField] float m_volume = 1f, m_pitch = 1f;
-		[SerializeField] bool m_loop, m_mute;
-		bool m_playing, m_paused;
+		[SerializeField] bool m_loop;
+		bool m_playing;
 		double m_baseTime;      // clock time at which the position was m_basePos
 		float m_basePos;
 		double m_oneShotsEnd;   // clock time at which the last PlayOneShot sound ends
@@ -17,15 +17,9 @@ namespace UnityEngine
 		public AudioClip clip { get { return m_clip; } set { m_clip = value; } }
 		public float volume { get { return m_volume; } set { m_volume = Mathf.Clamp01(value); } }
 		public bool loop { get { return m_loop; } set { m_loop = value; } }
-		public bool mute { get { return m_mute; } set { m_mute = value; } }
-		public float pitch
-		{
-			get { return m_pitch; }
-			set { Rebase(RawPosition); m_pitch = value; }
-		}
 
 		// Seconds played since Play, before looping or the clip's end is applied.
-		float RawPosition { get { return m_paused ? m_basePos : m_basePos + (float)(Now - m_baseTime) * m_pitch; } }
+		float RawPosition { get { return m_basePos + (float)(Now - m_baseTime) * m_pitch; } }
 		bool ClipPlaying { get { return m_playing && m_clip != null && (m_loop || RawPosition < m_clip.length); } }
 
 		void Rebase(float position)
@@ -34,7 +28,7 @@ namespace UnityEngine
 			m_baseTime = Now;
 		}
 
-		public bool isPlaying { get { return !m_paused && (ClipPlaying || Now < m_oneShotsEnd); } }
+		public bool isPlaying { get { return ClipPlaying || Now < m_oneShotsEnd; } }
 
 		/// <summary>The play position in seconds (0 when stopped or when the clip has ended).</summary>
 		public float time
@@ -60,25 +54,12 @@ namespace UnityEngine
 		{
 			if (m_clip == null || !isActiveAndEnabled) return;
 			m_playing = true;
-			m_paused = false;
 			Rebase(0f);
 		}
 		public void Stop()
 		{
-			m_playing = m_paused = false;
+			m_playing = false;
 			m_oneShotsEnd = 0;
-		}
-		public void Pause()
-		{
-			if (!isPlaying) return;
-			m_basePos = RawPosition;
-			m_paused = true;
-		}
-		public void UnPause()
-		{
-			if (!m_paused) return;
-			m_paused = false;
-			Rebase(m_basePos);
 		}
 		public void PlayOneShot(AudioClip clip) { PlayOneShot(clip, 1f); }
 		public void PlayOneShot(AudioClip clip, float volumeScale)

@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.Component, Behaviour and MonoBehaviour: components on a
-// GameObject, the messages Unity sends them (found by name), coroutines and Invoke.
+// GameObject, the messages Unity sends them (found by name) and coroutines.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -16,28 +16,16 @@ namespace UnityEngine
 		public GameObject gameObject { get { return m_gameObject; } }
 		public Transform transform { get { return m_gameObject.transform; } }
 		public override string name { get { return m_gameObject != null ? m_gameObject.name : base.name; } set { if (m_gameObject != null) m_gameObject.name = value; else base.name = value; } }
-		public string tag { get { return gameObject.tag; } set { gameObject.tag = value; } }
-		public bool CompareTag(string t) { return gameObject.CompareTag(t); }
 
 		public T GetComponent<T>() { return gameObject.GetComponent<T>(); }
 		public Component GetComponent(Type type) { return gameObject.GetComponent(type); }
-		public Component GetComponent(string type) { return gameObject.GetComponent(type); }
 		public T[] GetComponents<T>() { return gameObject.GetComponents<T>(); }
-		public Component[] GetComponents(Type type) { return gameObject.GetComponents(type); }
-		public void GetComponents<T>(List<T> results) { gameObject.GetComponents(results); }
 		public T GetComponentInChildren<T>() { return gameObject.GetComponentInChildren<T>(); }
-		public T GetComponentInChildren<T>(bool includeInactive) { return gameObject.GetComponentInChildren<T>(includeInactive); }
-		public Component GetComponentInChildren(Type type) { return gameObject.GetComponentInChildren(type); }
 		public T[] GetComponentsInChildren<T>() { return gameObject.GetComponentsInChildren<T>(); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive) { return gameObject.GetComponentsInChildren<T>(includeInactive); }
-		public Component[] GetComponentsInChildren(Type type, bool includeInactive = false) { return gameObject.GetComponentsInChildren(type, includeInactive); }
-		public void GetComponentsInChildren<T>(bool includeInactive, List<T> results) { gameObject.GetComponentsInChildren(includeInactive, results); }
 		public T GetComponentInParent<T>() { return gameObject.GetComponentInParent<T>(); }
-		public Component GetComponentInParent(Type type) { return gameObject.GetComponentInParent(type); }
 		public T[] GetComponentsInParent<T>(bool includeInactive = false) { return gameObject.GetComponentsInParent<T>(includeInactive); }
-		public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) { gameObject.SendMessage(methodName, value, options); }
 		public void SendMessage(string methodName, SendMessageOptions options) { gameObject.SendMessage(methodName, null, options); }
-		public void BroadcastMessage(string methodName, object parameter = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) { gameObject.BroadcastMessage(methodName, parameter, options); }
 
 		internal virtual bool IsEnabledForMessages { get { return true; } }
 
@@ -60,7 +48,7 @@ namespace UnityEngine
 				m_enabledCalled = false;
 				Messages.Send(this, "OnDisable");
 			}
-			(this as MonoBehaviour)?.StopCoroutinesOnDeactivate();
+			(this as MonoBehaviour)?.StopAllCoroutines();
 		}
 
 		internal override void DestroyNow()
@@ -97,7 +85,6 @@ namespace UnityEngine
 	{
 		internal readonly List<Coroutine> m_coroutines = new List<Coroutine>();
 		internal bool m_started;
-		public bool useGUILayout { get; set; }
 
 		public static void print(object message) { Debug.Log(message); }
 
@@ -125,10 +112,6 @@ namespace UnityEngine
 			return co;
 		}
 		public void StopCoroutine(Coroutine routine) { if (routine != null) routine.Stop(); }
-		public void StopCoroutine(IEnumerator routine)
-		{
-			foreach (var co in m_coroutines.ToArray()) if (co.m_routine == routine) co.Stop();
-		}
 		public void StopCoroutine(string methodName)
 		{
 			foreach (var co in m_coroutines.ToArray()) if (co.m_methodName == methodName) co.Stop();
@@ -138,20 +121,8 @@ namespace UnityEngine
 			foreach (var co in m_coroutines.ToArray()) co.Stop();
 			m_coroutines.Clear();
 		}
-		internal void StopCoroutinesOnDeactivate() { StopAllCoroutines(); CancelInvoke(); }
 
-		// Invoke -------------------------------------------------------------
-		internal readonly List<Frames.Invocation> m_invokes = new List<Frames.Invocation>();
-		public void Invoke(string methodName, float time) { Frames.AddInvoke(this, methodName, time, -1f); }
-		public void InvokeRepeating(string methodName, float time, float repeatRate) { Frames.AddInvoke(this, methodName, time, repeatRate); }
-		public void CancelInvoke() { foreach (var i in m_invokes) i.cancelled = true; m_invokes.Clear(); }
-		public void CancelInvoke(string methodName)
-		{
-			foreach (var i in m_invokes.Where(i => i.method == methodName).ToArray()) { i.cancelled = true; m_invokes.Remove(i); }
-		}
-		public bool IsInvoking() { return m_invokes.Count > 0; }
-		public bool IsInvoking(string methodName) { return m_invokes.Any(i => i.method == methodName); }
-
+		// A message sent by name (SendMessage), with its value when the method takes one.
 		internal void Invoke(string methodName, object value)
 		{
 			var m = Messages.Find(GetType(), methodName, value == null ? 0 : 1) ?? Messages.Find(GetType(), methodName, 0);

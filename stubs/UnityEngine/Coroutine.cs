@@ -12,7 +12,6 @@ namespace UnityEngine
 	public sealed class Coroutine : YieldInstruction
 	{
 		readonly MonoBehaviour m_owner;
-		internal readonly IEnumerator m_routine;
 		readonly Stack<IEnumerator> m_stack = new Stack<IEnumerator>();
 		internal string m_methodName;
 		internal bool m_done, m_failed, m_endOfFrame;
@@ -21,7 +20,6 @@ namespace UnityEngine
 		internal Coroutine(MonoBehaviour owner, IEnumerator routine)
 		{
 			m_owner = owner;
-			m_routine = routine;
 			m_stack.Push(routine);
 		}
 
@@ -58,7 +56,6 @@ namespace UnityEngine
 				int frame = Frames.FrameCount;
 				switch (current) {
 					case WaitForSeconds w: { var at = Time.s_time + w.m_Seconds; m_ready = () => Time.s_time >= at - 1e-6; break; }
-					case WaitForSecondsRealtime w: { var at = Time.s_unscaled + w.waitTime; m_ready = () => Time.s_unscaled >= at - 1e-6; break; }
 					case WaitForEndOfFrame _: m_endOfFrame = true; break;
 					case Coroutine c: m_ready = () => c.m_done && !c.m_failed && Frames.FrameCount > frame; break;
 					case AsyncOperation op: m_ready = () => op.isDone && Frames.FrameCount > frame; break;
@@ -75,7 +72,6 @@ namespace UnityEngine
 		public WaitForSeconds(float seconds) { m_Seconds = seconds; }
 	}
 	public sealed class WaitForEndOfFrame : YieldInstruction { }
-	public sealed class WaitForFixedUpdate : YieldInstruction { }
 
 	public abstract class CustomYieldInstruction : IEnumerator
 	{
@@ -96,27 +92,12 @@ namespace UnityEngine
 		public WaitWhile(Func<bool> predicate) { m_predicate = predicate; }
 		public override bool keepWaiting { get { return m_predicate(); } }
 	}
-	public class WaitForSecondsRealtime : CustomYieldInstruction
-	{
-		public float waitTime { get; set; }
-		double m_until = -1;
-		public WaitForSecondsRealtime(float time) { waitTime = time; }
-		public override bool keepWaiting
-		{
-			get {
-				if (m_until < 0) m_until = Time.s_unscaled + waitTime;
-				return Time.s_unscaled < m_until;
-			}
-		}
-	}
 
 	public class AsyncOperation : YieldInstruction
 	{
 		bool m_isDone;
 		public virtual bool isDone { get { return m_isDone; } }
 		public virtual float progress { get { return isDone ? 1f : 0f; } }
-		public bool allowSceneActivation { get; set; } = true;
-		public int priority { get; set; }
 		public event Action<AsyncOperation> completed;
 		internal void Complete()
 		{

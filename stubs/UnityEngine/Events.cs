@@ -8,18 +8,12 @@ namespace UnityEngine.Events
 	public delegate void UnityAction();
 	public delegate void UnityAction<T0>(T0 arg0);
 	public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
-	public delegate void UnityAction<T0, T1, T2>(T0 arg0, T1 arg1, T2 arg2);
 
 	[Serializable]
 	public abstract class UnityEventBase
 	{
 		internal readonly List<Delegate> m_listeners = new List<Delegate>();
 		public void RemoveAllListeners() { m_listeners.Clear(); }
-		public int GetPersistentEventCount() { return 0; }
-		internal void Call(params object[] args)
-		{
-			foreach (var l in m_listeners.ToArray()) l.DynamicInvoke(args);
-		}
 	}
 
 	[Serializable]
@@ -36,13 +30,5 @@ namespace UnityEngine.Events
 		public void AddListener(UnityAction<T0> call) { m_listeners.Add(call); }
 		public void RemoveListener(UnityAction<T0> call) { m_listeners.Remove(call); }
 		public void Invoke(T0 arg0) { foreach (UnityAction<T0> l in m_listeners.ToArray()) l(arg0); }
-	}
-
-	[Serializable]
-	public abstract class UnityEvent<T0, T1> : UnityEventBase
-	{
-		public void AddListener(UnityAction<T0, T1> call) { m_listeners.Add(call); }
-		public void RemoveListener(UnityAction<T0, T1> call) { m_listeners.Remove(call); }
-		public void Invoke(T0 arg0, T1 arg1) { foreach (UnityAction<T0, T1> l in m_listeners.ToArray()) l(arg0, arg1); }
 	}
 }

@@ -1,5 +1,5 @@
 // Stand-in for Unity's player loop. The host (the Player, the tests) calls Frames.Step():
-// time advances by a fixed amount a frame; Start, Update, coroutines, Invoke, LateUpdate,
+// time advances by a fixed amount a frame; Start, Update, coroutines, LateUpdate,
 // end-of-frame coroutines and pending Destroy calls run in Unity's order. While a network
 // request is in flight a frame waits for it in real time, so a request gets its real time
 // before any timeout counts.
@@ -16,7 +16,6 @@ namespace UnityEngine
 
 		static readonly List<MonoBehaviour> s_behaviours = new List<MonoBehaviour>();
 		static readonly List<Coroutine> s_coroutines = new List<Coroutine>();
-		static readonly List<Invocation> s_invokes = new List<Invocation>();
 		static readonly List<KeyValuePair<Object, double>> s_destroys = new List<KeyValuePair<Object, double>>();
 		static int s_pendingNetwork;
 		static readonly AutoResetEvent s_networkDone = new AutoResetEvent(false);
@@ -31,26 +30,11 @@ namespace UnityEngine
 		public static int FrameCount { get; private set; }
 		public static bool NetworkBusy { get { return s_pendingNetwork > 0; } }
 
-		internal class Invocation
-		{
-			public MonoBehaviour target;
-			public string method;
-			public double at;
-			public float repeat;
-			public bool cancelled;
-		}
-
 		internal static void Register(Component c)
 		{
 			if (c is MonoBehaviour mb && !s_behaviours.Contains(mb)) s_behaviours.Add(mb);
 		}
 		internal static void AddCoroutine(Coroutine co) { s_coroutines.Add(co); }
-		internal static void AddInvoke(MonoBehaviour target, string method, float time, float repeat)
-		{
-			var i = new Invocation { target = target, method = method, at = Time.s_time + time, repeat = repeat };
-			target.m_invokes.Add(i);
-			s_invokes.Add(i);
-		}
 		internal static void ScheduleDestroy(Object obj, float t) { s_destroys.Add(new KeyValuePair<Object, double>(obj, Time.s_time + t)); }
 
 		internal static void NetworkStarted() { Interlocked.Increment(ref s_pendingNetwork); }
@@ -73,13 +57,6 @@ namespace UnityEngine
 			}
 			foreach (var b in behaviours) if (Live(b) && b.m_started) Messages.Send(b, "Update");
 			Raise(Updated);
-
-			foreach (var inv in s_invokes.ToArray()) {
-				if (inv.cancelled || !Live(inv.target)) { s_invokes.Remove(inv); inv.target.m_invokes.Remove(inv); continue; }
-				if (Time.s_time < inv.at) continue;
-				if (inv.repeat > 0f) inv.at += inv.repeat; else { s_invokes.Remove(inv); inv.target.m_invokes.Remove(inv); }
-				inv.target.Invoke(inv.method, null);
-			}
 
 			foreach (var co in s_coroutines.ToArray()) if (!co.m_done && !co.m_endOfFrame && co.Ready) co.Step();
 			foreach (var b in behaviours) if (Live(b) && b.m_started) Messages.Send(b, "LateUpdate");
@@ -116,17 +93,6 @@ namespace UnityEngine
 			while (Time.s_time < end - 1e-6) Step();
 		}
 
-		/// <summary>Runs frames until the condition holds or the game time bound passes; true when it held.</summary>
-		public static bool RunUntil(Func<bool> condition, float maxSeconds)
-		{
-			var end = Time.s_time + maxSeconds;
-			while (!condition()) {
-				if (Time.s_time >= end) return false;
-				Step();
-			}
-			return true;
-		}
-
 		/// <summary>Destroys every object and starts time again (a new run of the player).</summary>
 		public static void Reset()
 		{
@@ -134,7 +100,7 @@ namespace UnityEngine
 				if (o is GameObject g && g.transform.parent == null) g.DestroyNow();
 			}
 			foreach (var o in Object.AllLive()) o.DestroyNow();
-			s_behaviours.Clear(); s_coroutines.Clear(); s_invokes.Clear(); s_destroys.Clear();
+			s_behaviours.Clear(); s_coroutines.Clear(); s_destroys.Clear();
 			SceneManagement.SceneManager.ResetScenes();
 			Time.Reset();
 			FrameCount = 0;
@@ -163,9 +129,7 @@ namespace UnityEngine
 		public static float smoothDeltaTime { get { return deltaTime; } }
 		public static float fixedDeltaTime { get; set; } = 0.02f;
 		public static float time { get { return (float)s_time; } }
-		public static float unscaledTime { get { return (float)s_unscaled; } }
 		public static float realtimeSinceStartup { get { return (float)s_unscaled; } }
-		public static float timeSinceLevelLoad { get { return (float)s_time; } }
 		public static int frameCount { get { return Frames.FrameCount; } }
 
 		internal static void Advance(float dt)

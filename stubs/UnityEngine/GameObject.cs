@@ -38,7 +38,6 @@ namespace UnityEngine
 		{
 			get { return !m_destroyed && m_activeSelf && (transform.parent == null || transform.parent.gameObject.activeInHierarchy); }
 		}
-		public bool isStatic { get; set; }
 
 		public void SetActive(bool value)
 		{
@@ -49,7 +48,6 @@ namespace UnityEngine
 			if (wasActive == nowActive) return;
 			if (nowActive) Activate(); else Deactivate();
 		}
-		public bool CompareTag(string t) { return tag == t; }
 
 		// Lifecycle: Awake/OnEnable on the components that have just become active.
 		internal void Activate()
@@ -115,14 +113,10 @@ namespace UnityEngine
 
 		public T GetComponent<T>() { return (T)(object)GetComponent(typeof(T)); }
 		public Component GetComponent(Type type) { return GetOrAdd(type); }
-		public Component GetComponent(string type) { return m_components.FirstOrDefault(c => c.GetType().Name == type); }
 		public T[] GetComponents<T>() { return m_components.Where(c => !c.m_destroyed && c is T).Cast<T>().ToArray(); }
-		public Component[] GetComponents(Type type) { return m_components.Where(c => !c.m_destroyed && type.IsInstanceOfType(c)).ToArray(); }
-		public void GetComponents<T>(List<T> results) { results.Clear(); results.AddRange(GetComponents<T>()); }
 
 		public T GetComponentInChildren<T>() { return GetComponentInChildren<T>(false); }
 		public T GetComponentInChildren<T>(bool includeInactive) { return (T)(object)GetComponentInChildren(typeof(T), includeInactive); }
-		public Component GetComponentInChildren(Type type) { return GetComponentInChildren(type, false); }
 		public Component GetComponentInChildren(Type type, bool includeInactive)
 		{
 			var found = Descendants(true, includeInactive).Select(g => g.GetComponentNoAdd(type)).FirstOrDefault(c => c != null);
@@ -134,11 +128,6 @@ namespace UnityEngine
 		{
 			return Descendants(true, includeInactive).SelectMany(g => g.GetComponents<T>()).ToArray();
 		}
-		public Component[] GetComponentsInChildren(Type type, bool includeInactive = false)
-		{
-			return Descendants(true, includeInactive).SelectMany(g => g.GetComponents(type)).ToArray();
-		}
-		public void GetComponentsInChildren<T>(bool includeInactive, List<T> results) { results.Clear(); results.AddRange(GetComponentsInChildren<T>(includeInactive)); }
 		public T GetComponentInParent<T>() { return (T)(object)GetComponentInParent(typeof(T)); }
 		public Component GetComponentInParent(Type type)
 		{
@@ -171,11 +160,6 @@ namespace UnityEngine
 				if (c is MonoBehaviour mb) mb.Invoke(methodName, value);
 			}
 		}
-		public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
-		public void BroadcastMessage(string methodName, object parameter = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-		{
-			foreach (var g in Descendants(true, false).ToArray()) g.SendMessage(methodName, parameter, options);
-		}
 
 		// Finding ------------------------------------------------------------
 		public static GameObject Find(string name)
@@ -186,11 +170,6 @@ namespace UnityEngine
 				}
 			}
 			return null;
-		}
-		public static GameObject FindWithTag(string tag) { return FindGameObjectsWithTag(tag).FirstOrDefault(); }
-		public static GameObject[] FindGameObjectsWithTag(string tag)
-		{
-			return AllLive().OfType<GameObject>().Where(g => g.activeInHierarchy && g.tag == tag).ToArray();
 		}
 
 		internal override void DestroyNow()

@@ -24,7 +24,6 @@ namespace UnityEngine
 		public byte[] bytes = new byte[0];
 		public string error;
 		public long status;
-		public readonly Dictionary<string, string> headers = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
 		public Action<HttpExchange> onDone;   // called on the worker thread, before done is set
 
 		public bool done { get { return m_done; } }
@@ -71,7 +70,6 @@ namespace UnityEngine
 				using (request)
 				using (var response = await s_client.SendAsync(request, m_cancel.Token).ConfigureAwait(false)) {
 					status = (long)response.StatusCode;
-					foreach (var h in response.Headers.Concat(response.Content.Headers)) headers[h.Key] = string.Join(", ", h.Value);
 					bytes = await response.Content.ReadAsByteArrayAsync(m_cancel.Token).ConfigureAwait(false);
 					if (status >= 400) error = status + " " + response.ReasonPhrase;
 				}
@@ -124,7 +122,6 @@ namespace UnityEngine
 		AssetBundle m_assetBundle;
 
 		public WWW(string url) : this(url, (byte[])null, null) { }
-		public WWW(string url, WWWForm form) : this(url, form.data, form.headers) { }
 		public WWW(string url, byte[] postData, Dictionary<string, string> headers)
 		{
 			m_url = url;
@@ -139,7 +136,6 @@ namespace UnityEngine
 		/// <summary>Serves the URL from the download cache (Application.temporaryCachePath) when this
 		/// version was downloaded before, else downloads it and keeps a successful answer there.</summary>
 		public static WWW LoadFromCacheOrDownload(string url, Hash128 hash) { return FromCache(url, hash.ToString()); }
-		public static WWW LoadFromCacheOrDownload(string url, int version) { return FromCache(url, version.ToString()); }
 
 		static WWW FromCache(string url, string version)
 		{
@@ -154,7 +150,6 @@ namespace UnityEngine
 			}));
 		}
 
-		public string url { get { return m_url; } }
 		public bool isDone { get { return m_exchange.done; } }
 		public float progress { get { return isDone ? 1f : 0f; } }
 		public override bool keepWaiting { get { return !isDone; } }
@@ -164,10 +159,6 @@ namespace UnityEngine
 		public byte[] bytes { get { return isDone ? m_exchange.bytes : new byte[0]; } }
 		public int size { get { return bytes.Length; } }
 		public string text { get { return HttpExchange.Text(bytes); } }
-		public Dictionary<string, string> responseHeaders
-		{
-			get { return isDone ? new Dictionary<string, string>(m_exchange.headers, StringComparer.OrdinalIgnoreCase) : new Dictionary<string, string>(); }
-		}
 
 		/// <summary>A new blank texture named after the URL, sized as the downloaded PNG.</summary>
 		public Texture2D texture { get { return isDone ? HttpExchange.Texture(bytes, m_url) : null; } }
@@ -229,48 +220,21 @@ namespace UnityEngine
 
 namespace UnityEngine.Networking
 {
-	public class UnityWebRequest : IDisposable
+	public class UnityWebRequest
 	{
-		readonly Dictionary<string, string> m_headers = new Dictionary<string, string>();
-		byte[] m_body;
 		internal HttpExchange m_exchange;
-
-		public UnityWebRequest(string url, string method)
-		{
-			this.url = url;
-			this.method = method;
-			downloadHandler = new DownloadHandler(this);
-		}
-
-		public static UnityWebRequest Get(string uri) { return new UnityWebRequest(uri, "GET"); }
-		public static UnityWebRequest Post(string uri, WWWForm formData)
-		{
-			var r = new UnityWebRequest(uri, "POST") { m_body = formData.data };
-			foreach (var h in formData.headers) r.SetRequestHeader(h.Key, h.Value);
-			return r;
-		}
 
 		public string url { get; set; }
 		public string method { get; set; }
-		public DownloadHandler downloadHandler { get; set; }
-		public void SetRequestHeader(string name, string value) { m_headers[name] = value; }
 
 		public AsyncOperation Send() { return SendWebRequest(); }
 		public UnityWebRequestAsyncOperation SendWebRequest()
 		{
-			m_exchange = HttpExchange.Start(method, url, m_body, m_headers);
+			m_exchange = HttpExchange.Start(method, url, null, null);
 			return new UnityWebRequestAsyncOperation(this);
 		}
 
 		public bool isDone { get { return m_exchange != null && m_exchange.done; } }
-		/// <summary>Null while running and on success; the failure or the HTTP error status otherwise.</summary>
-		public string error { get { return isDone ? m_exchange.error : null; } }
-		/// <summary>True when no HTTP answer came (connection failed or aborted).</summary>
-		public bool isNetworkError { get { return isDone && m_exchange.error != null && m_exchange.status == 0; } }
-		public bool isError { get { return isNetworkError; } }
-		public long responseCode { get { return isDone ? m_exchange.status : 0; } }
-
-		public void Dispose() { m_exchange?.Abort(); }
 	}
 
 	public sealed class UnityWebRequestAsyncOperation : AsyncOperation
@@ -278,14 +242,5 @@ namespace UnityEngine.Networking
 		internal UnityWebRequestAsyncOperation(UnityWebRequest request) { webRequest = request; }
 		public UnityWebRequest webRequest { get; }
 		public override bool isDone { get { return webRequest.isDone; } }
-	}
-
-	/// <summary>The response body of a UnityWebRequest.</summary>
-	public class DownloadHandler
-	{
-		readonly UnityWebRequest m_request;
-		internal DownloadHandler(UnityWebRequest request) { m_request = request; }
-		public byte[] data { get { return m_request.isDone ? m_request.m_exchange.bytes : null; } }
-		public string text { get { return m_request.isDone ? HttpExchange.Text(m_request.m_exchange.bytes) : null; } }
 	}
 }

@@ -11,7 +11,6 @@ namespace UnityEngine
 {
 	public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13, WebGLPlayer = 17 }
 	public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
-	public enum SystemLanguage { Japanese = 22, English = 10, Unknown = 42 }
 
 	public static class Application
 	{
@@ -26,20 +25,11 @@ namespace UnityEngine
 
 		public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
 		public static bool isEditor { get { return false; } }
-		public static bool isMobilePlatform { get { return true; } }
-		public static bool isPlaying { get { return true; } }
 		public static string persistentDataPath { get { var p = Path.Combine(DataRoot, "persistent"); Directory.CreateDirectory(p); return p; } }
 		public static string temporaryCachePath { get { var p = Path.Combine(DataRoot, "cache"); Directory.CreateDirectory(p); return p; } }
 		public static string streamingAssetsPath { get { return Path.Combine(AppContext.BaseDirectory, "StreamingAssets"); } }
-		public static string dataPath { get { return AppContext.BaseDirectory; } }
 		public static string bundleIdentifier { get { return "com.quavibex.app"; } }
-		public static string identifier { get { return bundleIdentifier; } }
-		public static string version { get { return "1.0"; } }
-		public static string unityVersion { get { return "5.4.0f3"; } }
-		public static SystemLanguage systemLanguage { get { return SystemLanguage.Japanese; } }
 		public static NetworkReachability internetReachability { get { return NetworkReachability.ReachableViaLocalAreaNetwork; } }
-		public static int targetFrameRate { get; set; } = 30;
-		public static bool runInBackground { get; set; }
 
 		/// <summary>URLs the game asked the device to open (a browser is not started).</summary>
 		public static readonly List<string> OpenedUrls = new List<string>();
@@ -47,7 +37,6 @@ namespace UnityEngine
 		public static void ExternalEval(string script) { }
 		/// <summary>A call to the web page's JavaScript (a WebGL build's page; none is here): it is logged.</summary>
 		public static void ExternalCall(string functionName, params object[] args) { Debug.Log("ExternalCall " + functionName + "(" + string.Join(", ", args) + ")"); }
-		public static void Quit() { Debug.Log("Application.Quit"); }
 	}
 
 	public static class PlayerPrefs
@@ -75,17 +64,8 @@ namespace UnityEngine
 
 		public static bool HasKey(string key) { return Values.ContainsKey(key); }
 		public static string GetString(string key, string defaultValue = "") { return Values.TryGetValue(key, out var v) ? v : defaultValue; }
-		public static int GetInt(string key, int defaultValue = 0) { return Values.TryGetValue(key, out var v) && int.TryParse(v, out var i) ? i : defaultValue; }
-		public static float GetFloat(string key, float defaultValue = 0f)
-		{
-			return Values.TryGetValue(key, out var v) && float.TryParse(v, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out var f) ? f : defaultValue;
-		}
 		// Unity writes the values to disk when the player quits; here each change is written at once.
 		public static void SetString(string key, string value) { Values[key] = value; Save(); }
-		public static void SetInt(string key, int value) { Values[key] = value.ToString(); Save(); }
-		public static void SetFloat(string key, float value) { Values[key] = value.ToString(System.Globalization.CultureInfo.InvariantCulture); Save(); }
-		public static void DeleteKey(string key) { Values.Remove(key); Save(); }
-		public static void DeleteAll() { Values.Clear(); Save(); }
 		public static void Save()
 		{
 			File.WriteAllLines(FilePath, Values.Select(p => Escape(p.Key) + "\t" + Escape(p.Value)));
@@ -96,20 +76,13 @@ namespace UnityEngine
 	{
 		public static int width { get { return 1136; } }
 		public static int height { get { return 640; } }
-		public static float dpi { get { return 326f; } }
-		public static bool fullScreen { get; set; } = true;
-		public static int sleepTimeout { get; set; }
-		public static void SetResolution(int w, int h, bool full) { }
 	}
 
 	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
 	public struct Touch
 	{
-		public int fingerId { get; set; }
 		public Vector2 position { get; set; }
-		public Vector2 deltaPosition { get; set; }
 		public TouchPhase phase { get; set; }
-		public int tapCount { get; set; }
 	}
 	public enum KeyCode { None = 0, Escape = 27, Space = 32, Return = 13 }
 
@@ -128,18 +101,13 @@ namespace UnityEngine
 		public static bool GetMouseButtonDown(int button) { return button == 0 && Frames.FrameCount == s_downFrame; }
 		public static bool GetMouseButtonUp(int button) { return button == 0 && Frames.FrameCount == s_downFrame + 1; }
 		public static bool GetKey(KeyCode key) { return key == s_key && Frames.FrameCount == s_keyFrame; }
-		public static bool GetKeyDown(KeyCode key) { return key == s_key && Frames.FrameCount == s_keyFrame; }
-		public static bool GetKeyUp(KeyCode key) { return key == s_key && Frames.FrameCount == s_keyFrame + 1; }
 		public static bool GetButtonDown(string name) { return name == "Fire1" && GetMouseButtonDown(0); }
-		public static bool GetButton(string name) { return name == "Fire1" && GetMouseButton(0); }
 		public static float GetAxis(string name) { return 0f; }
 	}
 
 	public static class SystemInfo
 	{
 		public static string deviceModel { get { return "Quavibex Player"; } }
-		public static string deviceUniqueIdentifier { get { return "quavibex-player"; } }
-		public static string deviceName { get { return Environment.MachineName; } }
 		public static string operatingSystem { get { return "Android OS (stand-in)"; } }
 		public static string processorType { get { return "stand-in"; } }
 		public static int processorCount { get { return Environment.ProcessorCount; } }
@@ -151,15 +119,11 @@ namespace UnityEngine
 	public static class Random
 	{
 		static System.Random s_random = new System.Random(1);
-		public static void InitState(int seed) { s_random = new System.Random(seed); }
-		public static float value { get { return (float)s_random.NextDouble(); } }
 		public static float Range(float min, float max) { return min + (float)s_random.NextDouble() * (max - min); }
 		public static int Range(int min, int max) { return max <= min ? min : s_random.Next(min, max); }
-		public static Vector2 insideUnitCircle { get { var a = Range(0f, Mathf.PI * 2); var r = Mathf.Sqrt(value); return new Vector2(Mathf.Cos(a) * r, Mathf.Sin(a) * r); } }
 	}
 
 	public enum FullScreenMovieControlMode { Full, Minimal, CancelOnInput, Hidden }
-	public enum FullScreenMovieScalingMode { None, AspectFit, AspectFill, Fill }
 	public static class Handheld
 	{
 		// The player pauses while the movie plays (not drawn: it ends at once), so every script hears
@@ -178,8 +142,6 @@ namespace UnityEngine
 				if (m != null && script.isActiveAndEnabled) Messages.Call(script, m, new object[] { paused });
 			}
 		}
-		public static bool PlayFullScreenMovie(string path, Color bgColor, FullScreenMovieControlMode controlMode, FullScreenMovieScalingMode scalingMode) { return PlayFullScreenMovie(path, bgColor, controlMode); }
-		public static void Vibrate() { }
 	}
 
 	public class AndroidJavaObject

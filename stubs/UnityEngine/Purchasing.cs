@@ -43,7 +43,6 @@ namespace UnityEngine.Purchasing
 		internal readonly List<Product> m_products = new List<Product>();
 		ConfigurationBuilder() { }
 		public static ConfigurationBuilder Instance(StandardPurchasingModule module) { return new ConfigurationBuilder(); }
-		public ConfigurationBuilder AddProduct(string id, ProductType type) { return AddProduct(id, type, null); }
 		public ConfigurationBuilder AddProduct(string id, ProductType type, IDs storeIDs)
 		{
 			m_products.RemoveAll(p => p.m_id == id);
@@ -58,7 +57,6 @@ namespace UnityEngine.Purchasing
 		internal ProductMetadata() { }
 		public decimal localizedPrice { get { return 120m; } }
 		public string isoCurrencyCode { get { return "JPY"; } }
-		public string localizedPriceString { get { return "¥120"; } }
 	}
 
 	public class Product
@@ -103,10 +101,7 @@ namespace UnityEngine.Purchasing
 	public interface IStoreController
 	{
 		ProductCollection products { get; }
-		void InitiatePurchase(Product product, string payload);
 		void InitiatePurchase(string productId, string payload);
-		void InitiatePurchase(Product product);
-		void InitiatePurchase(string productId);
 		void ConfirmPendingPurchase(Product product);
 	}
 
@@ -209,13 +204,11 @@ namespace UnityEngine.Purchasing
 
 			public ProductCollection products { get { return m_products; } }
 
-			public void InitiatePurchase(Product product) { InitiatePurchase(product, ""); }
-			public void InitiatePurchase(string productId) { InitiatePurchase(productId, ""); }
 			public void InitiatePurchase(string productId, string payload) { InitiatePurchase(m_products.WithID(productId), payload); }
 
 			/// <summary>Ends on a later frame in OnPurchaseFailed(UserCancelled), or in ProcessPurchase
 			/// when PayNextPurchase was called before.</summary>
-			public void InitiatePurchase(Product product, string payload)
+			void InitiatePurchase(Product product, string payload)
 			{
 				if (product == null || !m_products.all.Contains(product)) {
 					NextFrame(() => m_listener.OnPurchaseFailed(product, PurchaseFailureReason.ProductUnavailable));

@@ -1,5 +1,6 @@
 // Stand-in for Unity's renderer components (Renderer, MeshRenderer, SpriteRenderer,
-// LineRenderer), MeshFilter and ParticleSystem: they keep what the game sets; nothing is drawn.
+// LineRenderer), MeshFilter and ParticleSystem: they keep what the game sets and reads back;
+// nothing is drawn.
 namespace UnityEngine
 {
 	public abstract class Renderer : Component
@@ -39,10 +40,8 @@ namespace UnityEngine
 
 	public sealed class LineRenderer : Renderer
 	{
-		[SerializeField] Vector3[] m_positions = new Vector3[0];
-		public int positionCount { get { return m_positions.Length; } }
-		public Vector3 GetPosition(int index) { return m_positions[index]; }
-		public void SetPositions(Vector3[] positions) { m_positions = (Vector3[])positions.Clone(); }
+		// Nothing reads the positions back: there is no line to draw.
+		public void SetPositions(Vector3[] positions) { }
 	}
 
 	public sealed class MeshFilter : Component

@@ -16,12 +16,6 @@ namespace UnityEngine.SceneManagement
 		internal Scene(int handle) { m_handle = handle; }
 		internal SceneManager.Entry Entry { get { return SceneManager.Find(m_handle); } }
 
-		public string name { get { return Entry?.name; } }
-		public string path { get { return name; } }
-		public int handle { get { return m_handle; } }
-		public int buildIndex { get { return -1; } }
-		public bool isLoaded { get { return Entry != null; } }
-		public int rootCount { get { return GetRootGameObjects().Length; } }
 		public bool IsValid() { return Entry != null; }
 		public GameObject[] GetRootGameObjects()
 		{
@@ -29,8 +23,6 @@ namespace UnityEngine.SceneManagement
 			return Object.AllLive().OfType<GameObject>()
 				.Where(g => !g.m_destroyed && g.transform.parent == null && g.m_scene.m_handle == h && h != 0).ToArray();
 		}
-		public static bool operator ==(Scene a, Scene b) { return a.m_handle == b.m_handle; }
-		public static bool operator !=(Scene a, Scene b) { return a.m_handle != b.m_handle; }
 		public override bool Equals(object o) { return o is Scene s && s.m_handle == m_handle; }
 		public override int GetHashCode() { return m_handle; }
 	}
@@ -69,9 +61,6 @@ namespace UnityEngine.SceneManagement
 		internal static void ResetScenes() { s_scenes.Clear(); s_active = s_dontDestroy = null; }
 
 		public static int sceneCount { get { return s_scenes.Count(e => e != s_dontDestroy); } }
-		public static Scene GetActiveScene() { return ActiveSceneForNewObjects; }
-		public static bool SetActiveScene(Scene scene) { if (!scene.IsValid()) return false; s_active = scene.Entry; return true; }
-		public static Scene GetSceneAt(int index) { return new Scene(s_scenes.Where(e => e != s_dontDestroy).ElementAt(index).handle); }
 		public static Scene GetSceneByName(string name)
 		{
 			var e = s_scenes.LastOrDefault(s => s.name == name);
@@ -80,7 +69,6 @@ namespace UnityEngine.SceneManagement
 
 		public static void LoadScene(string sceneName) { LoadScene(sceneName, LoadSceneMode.Single); }
 		public static void LoadScene(string sceneName, LoadSceneMode mode) { Load(sceneName, mode); }
-		public static AsyncOperation LoadSceneAsync(string sceneName) { return LoadSceneAsync(sceneName, LoadSceneMode.Single); }
 		public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode)
 		{
 			var op = new AsyncOperation();
@@ -107,14 +95,6 @@ namespace UnityEngine.SceneManagement
 			if (e == null) return false;
 			Unload(e);
 			return true;
-		}
-		public static bool UnloadScene(Scene scene) { var e = scene.Entry; if (e == null) return false; Unload(e); return true; }
-		public static AsyncOperation UnloadSceneAsync(string sceneName)
-		{
-			var op = new AsyncOperation();
-			UnloadScene(sceneName);
-			op.Complete();
-			return op;
 		}
 
 		static void Unload(Entry e)

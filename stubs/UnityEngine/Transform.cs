@@ -43,8 +43,6 @@ namespace UnityEngine
 			if (wasActive != nowActive) { if (nowActive) gameObject.Activate(); else gameObject.Deactivate(); }
 		}
 		static float Div(float a, float b) { return b == 0f ? a : a / b; }
-		public void DetachChildren() { foreach (var c in m_children.ToArray()) c.SetParent(null); }
-		public bool IsChildOf(Transform p) { for (var t = this; t != null; t = t.m_parent) if (t == p) return true; return false; }
 
 		public int GetSiblingIndex() { return m_parent == null ? 0 : m_parent.m_children.IndexOf(this); }
 		public void SetSiblingIndex(int index)
@@ -86,36 +84,21 @@ namespace UnityEngine
 			get { return m_parent == null ? m_localPosition : m_parent.TransformPoint(m_localPosition); }
 			set { localPosition = m_parent == null ? value : m_parent.InverseTransformPoint(value); }
 		}
-		public Vector3 right { get { return rotation * Vector3.right; } }
-		public Vector3 up { get { return rotation * Vector3.up; } }
 		public Vector3 forward { get { return rotation * Vector3.forward; } set { rotation = Quaternion.LookRotation(value); } }
 
 		public Vector3 TransformPoint(Vector3 p) { return position + rotation * Vector3.Scale(lossyScale, p); }
-		public Vector3 TransformPoint(float x, float y, float z) { return TransformPoint(new Vector3(x, y, z)); }
 		public Vector3 InverseTransformPoint(Vector3 p)
 		{
 			var s = lossyScale;
 			var v = Quaternion.Inverse(rotation) * (p - position);
 			return new Vector3(Div(v.x, s.x), Div(v.y, s.y), Div(v.z, s.z));
 		}
-		public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
-		public Vector3 InverseTransformDirection(Vector3 d) { return Quaternion.Inverse(rotation) * d; }
-		public void Translate(Vector3 t) { localPosition += t; }
-		public void Translate(float x, float y, float z) { Translate(new Vector3(x, y, z)); }
-		public void Translate(Vector3 t, Space relativeTo) { if (relativeTo == Space.World) position += t; else localPosition += localRotation * t; }
 		public void Rotate(Vector3 euler) { localRotation = localRotation * Quaternion.Euler(euler); }
-		public void Rotate(float x, float y, float z) { Rotate(new Vector3(x, y, z)); }
-		public void Rotate(Vector3 axis, float angle) { localRotation = localRotation * Quaternion.AngleAxis(angle, axis); }
-		public void LookAt(Transform target) { LookAt(target.position); }
-		public void LookAt(Vector3 worldPosition) { rotation = Quaternion.LookRotation(worldPosition - position); }
 	}
-
-	public enum Space { World, Self }
 
 	public sealed class RectTransform : Transform
 	{
 		public enum Edge { Left, Right, Top, Bottom }
-		public enum Axis { Horizontal, Vertical }
 
 		[field: SerializeField] public Vector2 anchorMin { get; set; } = new Vector2(0.5f, 0.5f);
 		[field: SerializeField] public Vector2 anchorMax { get; set; } = new Vector2(0.5f, 0.5f);
@@ -147,15 +130,6 @@ namespace UnityEngine
 		}
 		public Rect rect { get { var s = Size; return new Rect(-pivot.x * s.x, -pivot.y * s.y, s.x, s.y); } }
 
-		public void SetSizeWithCurrentAnchors(Axis axis, float size)
-		{
-			var p = parent as RectTransform;
-			var s = sizeDelta;
-			int i = (int)axis;
-			var parentSize = p == null ? 0f : p.Size[i] * (anchorMax[i] - anchorMin[i]);
-			s[i] = size - parentSize;
-			sizeDelta = s;
-		}
 		public void SetInsetAndSizeFromParentEdge(Edge edge, float inset, float size)
 		{
 			int axis = edge == Edge.Top || edge == Edge.Bottom ? 1 : 0;
@@ -175,12 +149,6 @@ namespace UnityEngine
 			corners[1] = TransformPoint(new Vector3(r.xMin, r.yMax));
 			corners[2] = TransformPoint(new Vector3(r.xMax, r.yMax));
 			corners[3] = TransformPoint(new Vector3(r.xMax, r.yMin));
-		}
-		public void GetLocalCorners(Vector3[] corners)
-		{
-			var r = rect;
-			corners[0] = new Vector3(r.xMin, r.yMin); corners[1] = new Vector3(r.xMin, r.yMax);
-			corners[2] = new Vector3(r.xMax, r.yMax); corners[3] = new Vector3(r.xMax, r.yMin);
 		}
 	}
 }

@@ -14,15 +14,10 @@ namespace UnityEngine
 		public int sortingOrder { get { return m_SortingOrder; } set { m_SortingOrder = value; } }
 		public RenderMode renderMode { get { return m_RenderMode; } set { m_RenderMode = value; } }
 		public Camera worldCamera { get; set; }
-		public float planeDistance { get; set; } = 100f;
-		public bool overrideSorting { get; set; }
 		public bool pixelPerfect { get; set; }
 		public float scaleFactor { get; set; } = 1f;
-		public string sortingLayerName { get; set; } = "Default";
-		public int sortingLayerID { get; set; }
 		public bool isRootCanvas { get { return rootCanvas == this; } }
 		public Canvas rootCanvas { get { var c = this; for (var t = transform.parent; t != null; t = t.parent) { var p = t.gameObject.GetComponentNoAdd(typeof(Canvas)) as Canvas; if (p != null) c = p; } return c; } }
-		public static void ForceUpdateCanvases() { }
 	}
 
 	public sealed class CanvasGroup : Behaviour
@@ -41,9 +36,6 @@ namespace UnityEngine
 		public void SetColor(Color color) { m_Color = color; }
 		public Color GetColor() { return m_Color; }
 		public void SetAlpha(float alpha) { m_Color.a = alpha; }
-		public float GetAlpha() { return m_Color.a; }
-		public bool cull { get; set; }
-		public void Clear() { }
 	}
 
 	public static class RectTransformUtility
@@ -87,11 +79,9 @@ namespace UnityEngine.UI
 		[SerializeField] ScreenMatchMode m_ScreenMatchMode;
 
 		public ScaleMode uiScaleMode { get { return m_UiScaleMode; } set { m_UiScaleMode = value; } }
-		public float scaleFactor { get { return m_ScaleFactor; } set { m_ScaleFactor = Mathf.Max(0.01f, value); } }
 		public float referencePixelsPerUnit { get { return m_ReferencePixelsPerUnit; } set { m_ReferencePixelsPerUnit = value; } }
 		public Vector2 referenceResolution { get { return m_ReferenceResolution; } set { m_ReferenceResolution = value; } }
 		public ScreenMatchMode screenMatchMode { get { return m_ScreenMatchMode; } set { m_ScreenMatchMode = value; } }
-		public float matchWidthOrHeight { get { return m_MatchWidthOrHeight; } set { m_MatchWidthOrHeight = value; } }
 
 		protected virtual void Update()
 		{

@@ -1,34 +1,24 @@
 // Stand-in for UnityEngine.UI's InputField and Dropdown. There is no keyboard: the host
 // enters text as a player would, by ActivateInputField(), setting text (onValueChanged) and
-// DeactivateInputField() (onEndEdit). Selecting the field through the EventSystem (a tap)
-// activates it too, and selecting something else ends the edit. Dropdown.value fires
-// onValueChanged and shows the chosen option in its caption.
+// DeactivateInputField(); nothing reads whether a field is being edited, so those two have
+// nothing to keep. Dropdown.value fires onValueChanged and shows the chosen option in its caption.
 using System;
 using System.Collections.Generic;
 using UnityEngine.Events;
-using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
 	public class InputField : Selectable
 	{
 		[Serializable] public class OnChangeEvent : UnityEvent<string> { }
-		[Serializable] public class SubmitEvent : UnityEvent<string> { }
 
 		[SerializeField] Text m_TextComponent;
 		[SerializeField] Graphic m_Placeholder;
 		[SerializeField] int m_CharacterLimit;
 		[SerializeField] string m_Text = "";
 		[SerializeField] OnChangeEvent m_OnValueChanged = new OnChangeEvent();
-		[SerializeField] SubmitEvent m_OnEndEdit = new SubmitEvent();
-		bool m_Focused;
 
-		public Text textComponent { get { return m_TextComponent; } set { m_TextComponent = value; UpdateLabel(); } }
-		public Graphic placeholder { get { return m_Placeholder; } set { m_Placeholder = value; UpdateLabel(); } }
-		public int characterLimit { get { return m_CharacterLimit; } set { m_CharacterLimit = Math.Max(0, value); SetText(m_Text); } }
 		public OnChangeEvent onValueChanged { get { return m_OnValueChanged; } set { m_OnValueChanged = value; } }
-		public SubmitEvent onEndEdit { get { return m_OnEndEdit; } set { m_OnEndEdit = value; } }
-		public bool isFocused { get { return m_Focused; } }
 		public string text { get { return m_Text; } set { SetText(value); } }
 
 		void SetText(string value)
@@ -48,22 +38,10 @@ namespace UnityEngine.UI
 			if (m_Placeholder != null) m_Placeholder.enabled = m_Text.Length == 0;
 		}
 
-		public void ActivateInputField()
-		{
-			if (!IsActive() || !IsInteractable()) return;
-			m_Focused = true;
-		}
-		public void DeactivateInputField()
-		{
-			if (!m_Focused) return;
-			m_Focused = false;
-			m_OnEndEdit.Invoke(m_Text);
-		}
+		public void ActivateInputField() { }
+		public void DeactivateInputField() { }
 
 		protected override void OnEnable() { base.OnEnable(); UpdateLabel(); }
-		protected override void OnDisable() { DeactivateInputField(); base.OnDisable(); }
-		public override void OnSelect(BaseEventData eventData) { base.OnSelect(eventData); ActivateInputField(); }
-		public override void OnDeselect(BaseEventData eventData) { DeactivateInputField(); base.OnDeselect(eventData); }
 	}
 
 	public class Dropdown : Selectable
@@ -75,8 +53,6 @@ namespace UnityEngine.UI
 			[SerializeField] Sprite m_Image;
 			public OptionData() { }
 			public OptionData(string text) { m_Text = text; }
-			public OptionData(Sprite image) { m_Image = image; }
-			public OptionData(string text, Sprite image) { m_Text = text; m_Image = image; }
 			public string text { get { return m_Text; } set { m_Text = value; } }
 			public Sprite image { get { return m_Image; } set { m_Image = value; } }
 		}
@@ -88,8 +64,6 @@ namespace UnityEngine.UI
 		[SerializeField] List<OptionData> m_Options = new List<OptionData>();
 		[SerializeField] DropdownEvent m_OnValueChanged = new DropdownEvent();
 
-		public Text captionText { get { return m_CaptionText; } set { m_CaptionText = value; RefreshShownValue(); } }
-		public Image captionImage { get { return m_CaptionImage; } set { m_CaptionImage = value; RefreshShownValue(); } }
 		public List<OptionData> options { get { return m_Options; } set { m_Options = value; RefreshShownValue(); } }
 		public DropdownEvent onValueChanged { get { return m_OnValueChanged; } set { m_OnValueChanged = value; } }
 		// Setting the value it has, or any value while there are no options, does nothing.

@@ -36,12 +36,7 @@ namespace UnityEngine.UI
 		}
 	}
 
-	public interface IMeshModifier
-	{
-		void ModifyMesh(VertexHelper verts);
-	}
-
-	public abstract class BaseMeshEffect : UIBehaviour, IMeshModifier
+	public abstract class BaseMeshEffect : UIBehaviour
 	{
 		public abstract void ModifyMesh(VertexHelper vh);
 	}

@@ -8,7 +8,7 @@ using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
-	public class ScrollRect : UIBehaviour, IInitializePotentialDragHandler, IBeginDragHandler, IEndDragHandler, IDragHandler
+	public class ScrollRect : UIBehaviour, IBeginDragHandler, IEndDragHandler, IDragHandler
 	{
 		[Serializable] public class ScrollRectEvent : UnityEvent<Vector2> { }
 
@@ -35,18 +35,9 @@ namespace UnityEngine.UI
 			}
 			set { m_Content = value; }
 		}
-		public RectTransform viewport { get { return m_Viewport; } set { m_Viewport = value; } }
 		public bool horizontal { get { return m_Horizontal; } set { m_Horizontal = value; } }
 		public bool vertical { get { return m_Vertical; } set { m_Vertical = value; } }
-		public bool inertia { get { return m_Inertia; } set { m_Inertia = value; } }
-		public float decelerationRate { get { return m_DecelerationRate; } set { m_DecelerationRate = value; } }
-		public Vector2 velocity { get { return m_Velocity; } set { m_Velocity = value; } }
 		public ScrollRectEvent onValueChanged { get { return m_OnValueChanged; } set { m_OnValueChanged = value; } }
-		public Scrollbar horizontalScrollbar
-		{
-			get { return m_HorizontalScrollbar; }
-			set { Listen(m_HorizontalScrollbar, false, 0); m_HorizontalScrollbar = value; Listen(value, IsActive(), 0); }
-		}
 		public Scrollbar verticalScrollbar
 		{
 			get { return m_VerticalScrollbar; }
@@ -102,11 +93,6 @@ namespace UnityEngine.UI
 
 		public virtual void StopMovement() { m_Velocity = Vector2.zero; }
 
-		public virtual void OnInitializePotentialDrag(PointerEventData eventData)
-		{
-			if (eventData.button != PointerEventData.InputButton.Left) return;
-			m_Velocity = Vector2.zero;
-		}
 		public virtual void OnBeginDrag(PointerEventData eventData)
 		{
 			if (eventData.button != PointerEventData.InputButton.Left || !IsActive() || content == null) return;
@@ -195,19 +181,13 @@ namespace UnityEngine.UI
 
 	public class Scrollbar : Selectable
 	{
-		public enum Direction { LeftToRight, RightToLeft, BottomToTop, TopToBottom }
 		[Serializable] public class ScrollEvent : UnityEvent<float> { }
 
-		[SerializeField] RectTransform m_HandleRect;
-		[SerializeField] Direction m_Direction;
 		[SerializeField] float m_Value, m_Size = 0.2f;
 		[SerializeField] int m_NumberOfSteps;
 		[SerializeField] ScrollEvent m_OnValueChanged = new ScrollEvent();
 
-		public RectTransform handleRect { get { return m_HandleRect; } set { m_HandleRect = value; } }
-		public Direction direction { get { return m_Direction; } set { m_Direction = value; } }
 		public float size { get { return m_Size; } set { m_Size = Mathf.Clamp01(value); } }
-		public int numberOfSteps { get { return m_NumberOfSteps; } set { m_NumberOfSteps = value; } }
 		// With steps, the value snaps to the nearest of numberOfSteps even places in 0..1.
 		public float value
 		{

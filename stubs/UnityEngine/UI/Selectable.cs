@@ -29,7 +29,7 @@ namespace UnityEngine.UI
 		}
 	}
 
-	public class Selectable : UIBehaviour, IPointerDownHandler, IPointerUpHandler, IPointerEnterHandler, IPointerExitHandler, ISelectHandler, IDeselectHandler
+	public class Selectable : UIBehaviour, IPointerDownHandler, IPointerUpHandler, IPointerEnterHandler, IPointerExitHandler
 	{
 		public enum Transition { None, ColorTint, SpriteSwap, Animation }
 		protected enum SelectionState { Normal, Highlighted, Pressed, Disabled }
@@ -48,10 +48,7 @@ namespace UnityEngine.UI
 		}
 		public Graphic targetGraphic { get { return m_TargetGraphic != null ? m_TargetGraphic : image; } set { m_TargetGraphic = value; } }
 		public Image image { get { return m_TargetGraphic as Image ?? GetComponent<Image>(); } set { m_TargetGraphic = value; } }
-		public Transition transition { get { return m_Transition; } set { m_Transition = value; } }
 		public SpriteState spriteState { get { return m_SpriteState; } set { m_SpriteState = value; } }
-		public ColorBlock colors { get { return m_Colors; } set { m_Colors = value; } }
-		public Animator animator { get { return GetComponent<Animator>(); } }
 
 		public virtual bool IsInteractable()
 		{
@@ -91,16 +88,12 @@ namespace UnityEngine.UI
 			else if (m_Transition == Transition.SpriteSwap && m_TargetGraphic is Image img)
 				img.overrideSprite = sprite;
 		}
-		protected bool IsPressed() { return IsActive() && m_Pressed; }
-		protected bool IsHighlighted(BaseEventData eventData) { return IsActive() && m_Inside; }
 
 		protected override void OnEnable() { DoStateTransition(currentSelectionState, true); }
 		protected override void OnDisable() { m_Pressed = m_Inside = false; }
-		public virtual void Select() { EventSystem.current?.SetSelectedGameObject(gameObject); }
 		public virtual void OnPointerDown(PointerEventData eventData)
 		{
 			if (eventData.button != PointerEventData.InputButton.Left || !IsInteractable()) return;
-			EventSystem.current?.SetSelectedGameObject(gameObject, eventData);
 			m_Pressed = true;
 			DoStateTransition(currentSelectionState, false);
 		}
@@ -112,11 +105,9 @@ namespace UnityEngine.UI
 		}
 		public virtual void OnPointerEnter(PointerEventData eventData) { m_Inside = true; DoStateTransition(currentSelectionState, false); }
 		public virtual void OnPointerExit(PointerEventData eventData) { m_Inside = false; DoStateTransition(currentSelectionState, false); }
-		public virtual void OnSelect(BaseEventData eventData) { }
-		public virtual void OnDeselect(BaseEventData eventData) { }
 	}
 
-	public class Button : Selectable, IPointerClickHandler, ISubmitHandler
+	public class Button : Selectable, IPointerClickHandler
 	{
 		[Serializable] public class ButtonClickedEvent : UnityEvent { }
 		[SerializeField] ButtonClickedEvent m_OnClick = new ButtonClickedEvent();
@@ -125,24 +116,17 @@ namespace UnityEngine.UI
 		public virtual void OnPointerClick(PointerEventData eventData)
 		{
 			if (eventData != null && eventData.button != PointerEventData.InputButton.Left) return;
-			Press();
-		}
-		public virtual void OnSubmit(BaseEventData eventData) { Press(); }
-		void Press()
-		{
 			if (!IsActive() || !IsInteractable()) return;
 			m_OnClick.Invoke();
 		}
 	}
 
-	public class Toggle : Selectable, IPointerClickHandler, ISubmitHandler
+	public class Toggle : Selectable, IPointerClickHandler
 	{
-		public enum ToggleTransition { None, Fade }
 		[Serializable] public class ToggleEvent : UnityEvent<bool> { }
 
 		[SerializeField] bool m_IsOn;
 		[SerializeField] ToggleGroup m_Group;
-		public ToggleTransition toggleTransition = ToggleTransition.Fade;
 		public Graphic graphic;
 		public ToggleEvent onValueChanged = new ToggleEvent();
 
@@ -151,11 +135,11 @@ namespace UnityEngine.UI
 			get { return m_Group; }
 			set { m_Group?.UnregisterToggle(this); m_Group = value; if (value != null) { value.RegisterToggle(this); if (m_IsOn) value.NotifyToggleOn(this); } }
 		}
-		public bool isOn { get { return m_IsOn; } set { Set(value, true); } }
+		public bool isOn { get { return m_IsOn; } set { Set(value); } }
 
 		protected override void Start() { if (m_Group != null) m_Group.RegisterToggle(this); }
 
-		void Set(bool value, bool sendCallback)
+		void Set(bool value)
 		{
 			if (m_IsOn == value) return;
 			m_IsOn = value;
@@ -163,17 +147,15 @@ namespace UnityEngine.UI
 				if (m_IsOn || (!m_Group.AnyTogglesOn() && !m_Group.allowSwitchOff)) { m_IsOn = true; m_Group.NotifyToggleOn(this); }
 			}
 			if (graphic != null) graphic.canvasRenderer.SetAlpha(m_IsOn ? 1f : 0f);
-			if (sendCallback) onValueChanged.Invoke(m_IsOn);
+			onValueChanged.Invoke(m_IsOn);
 		}
-		internal void SetIsOnWithoutNotify(bool value) { Set(value, false); }
 
 		public virtual void OnPointerClick(PointerEventData eventData)
 		{
 			if (eventData != null && eventData.button != PointerEventData.InputButton.Left) return;
-			InternalToggle();
+			if (!IsActive() || !IsInteractable()) return;
+			isOn = !isOn;
 		}
-		public virtual void OnSubmit(BaseEventData eventData) { InternalToggle(); }
-		void InternalToggle() { if (!IsActive() || !IsInteractable()) return; isOn = !isOn; }
 	}
 
 	public class ToggleGroup : UIBehaviour
@@ -189,39 +171,18 @@ namespace UnityEngine.UI
 			foreach (var t in m_Toggles.ToArray()) if (t != toggle && t.isOn) t.isOn = false;
 		}
 		public bool AnyTogglesOn() { return m_Toggles.Any(t => t.isOn); }
-		public IEnumerable<Toggle> ActiveToggles() { return m_Toggles.Where(t => t.isOn); }
-		public void SetAllTogglesOff()
-		{
-			bool old = m_AllowSwitchOff;
-			m_AllowSwitchOff = true;
-			foreach (var t in m_Toggles.ToArray()) t.isOn = false;
-			m_AllowSwitchOff = old;
-		}
 	}
 
 	public class Slider : Selectable
 	{
-		public enum Direction { LeftToRight, RightToLeft, BottomToTop, TopToBottom }
 		[Serializable] public class SliderEvent : UnityEvent<float> { }
 
 		[SerializeField] float m_MinValue, m_MaxValue = 1f, m_Value;
 		[SerializeField] bool m_WholeNumbers;
-		[SerializeField] RectTransform m_FillRect, m_HandleRect;
-		[SerializeField] Direction m_Direction;
 		[SerializeField] SliderEvent m_OnValueChanged = new SliderEvent();
 
-		public float minValue { get { return m_MinValue; } set { m_MinValue = value; Set(m_Value, true); } }
 		public float maxValue { get { return m_MaxValue; } set { m_MaxValue = value; Set(m_Value, true); } }
-		public bool wholeNumbers { get { return m_WholeNumbers; } set { m_WholeNumbers = value; Set(m_Value, true); } }
 		public float value { get { return m_WholeNumbers ? Mathf.Round(m_Value) : m_Value; } set { Set(value, true); } }
-		public float normalizedValue
-		{
-			get { return Mathf.Approximately(m_MinValue, m_MaxValue) ? 0f : Mathf.InverseLerp(m_MinValue, m_MaxValue, value); }
-			set { this.value = Mathf.Lerp(m_MinValue, m_MaxValue, value); }
-		}
-		public RectTransform fillRect { get { return m_FillRect; } set { m_FillRect = value; } }
-		public RectTransform handleRect { get { return m_HandleRect; } set { m_HandleRect = value; } }
-		public Direction direction { get { return m_Direction; } set { m_Direction = value; } }
 		public SliderEvent onValueChanged { get { return m_OnValueChanged; } set { m_OnValueChanged = value; } }
 
 		void Set(float input, bool sendCallback)
