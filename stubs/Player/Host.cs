@@ -56,8 +56,8 @@ namespace Quavibex.Player
 		{
 			string last = null, lastLines = null;
 			int stable = 0, looping = 0;
-			var end = Time.time + maxSeconds;
-			while (Time.time < end) {
+			var end = Time.realtimeSinceStartup + maxSeconds;
+			while (Time.realtimeSinceStartup < end) {
 				for (int i = 0; i < 10; i++) Frames.Step();
 				var now = Regex.Replace(Screen(), @"\d+:\d\d(:\d\d)?", "#");
 				var lines = string.Join("\n", now.Split('\n').OrderBy(l => l, StringComparer.Ordinal));

@@ -86,11 +86,11 @@ namespace UnityEngine
 			Input.s_keyFrame = FrameCount + 1;
 		}
 
-		/// <summary>Runs frames for the given game time.</summary>
+		/// <summary>Runs frames for the given time at normal speed (also while the game is paused or sped up).</summary>
 		public static void Run(float seconds)
 		{
-			var end = Time.s_time + seconds;
-			while (Time.s_time < end - 1e-6) Step();
+			var end = Time.s_unscaled + seconds;
+			while (Time.s_unscaled < end - 1e-6) Step();
 		}
 
 		/// <summary>Destroys every object and starts time again (a new run of the player).</summary>
