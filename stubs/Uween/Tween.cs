@@ -87,7 +87,14 @@ namespace Uween
 
 		protected abstract float value { get; set; }
 
-		protected void Begin(float to) { m_from = value; m_to = to; }
+		// Gets or restarts the tween of kind T on g, from its value now to the end value to.
+		protected static T Begin<T>(GameObject g, float duration, float to) where T : TweenVec1
+		{
+			var tween = Get<T>(g, duration);
+			tween.m_from = tween.value;
+			tween.m_to = to;
+			return tween;
+		}
 
 		public TweenVec1 From(float from)
 		{
@@ -102,12 +109,7 @@ namespace Uween
 	/// <summary>Alpha of the object's Graphic, or else of its CanvasGroup.</summary>
 	public class TweenA : TweenVec1
 	{
-		public static TweenA Add(GameObject g, float duration, float to)
-		{
-			var tween = Get<TweenA>(g, duration);
-			tween.Begin(to);
-			return tween;
-		}
+		public static TweenA Add(GameObject g, float duration, float to) { return Begin<TweenA>(g, duration, to); }
 
 		protected override float value
 		{
@@ -133,12 +135,7 @@ namespace Uween
 
 	public class TweenX : TweenVec1
 	{
-		public static TweenX Add(GameObject g, float duration, float to)
-		{
-			var tween = Get<TweenX>(g, duration);
-			tween.Begin(to);
-			return tween;
-		}
+		public static TweenX Add(GameObject g, float duration, float to) { return Begin<TweenX>(g, duration, to); }
 
 		protected override float value
 		{
@@ -149,12 +146,7 @@ namespace Uween
 
 	public class TweenY : TweenVec1
 	{
-		public static TweenY Add(GameObject g, float duration, float to)
-		{
-			var tween = Get<TweenY>(g, duration);
-			tween.Begin(to);
-			return tween;
-		}
+		public static TweenY Add(GameObject g, float duration, float to) { return Begin<TweenY>(g, duration, to); }
 
 		protected override float value
 		{
@@ -165,12 +157,7 @@ namespace Uween
 
 	public class TweenSX : TweenVec1
 	{
-		public static TweenSX Add(GameObject g, float duration, float to)
-		{
-			var tween = Get<TweenSX>(g, duration);
-			tween.Begin(to);
-			return tween;
-		}
+		public static TweenSX Add(GameObject g, float duration, float to) { return Begin<TweenSX>(g, duration, to); }
 
 		protected override float value
 		{
@@ -186,7 +173,13 @@ namespace Uween
 
 		protected abstract Vector2 value { get; set; }
 
-		protected void Begin(Vector2 to) { m_from = value; m_to = to; }
+		protected static T Begin<T>(GameObject g, float duration, Vector2 to) where T : TweenVec2
+		{
+			var tween = Get<T>(g, duration);
+			tween.m_from = tween.value;
+			tween.m_to = to;
+			return tween;
+		}
 
 		public TweenVec2 From(Vector2 from)
 		{
@@ -202,12 +195,7 @@ namespace Uween
 
 	public class TweenXY : TweenVec2
 	{
-		public static TweenXY Add(GameObject g, float duration, Vector2 to)
-		{
-			var tween = Get<TweenXY>(g, duration);
-			tween.Begin(to);
-			return tween;
-		}
+		public static TweenXY Add(GameObject g, float duration, Vector2 to) { return Begin<TweenXY>(g, duration, to); }
 
 		protected override Vector2 value
 		{
@@ -218,12 +206,7 @@ namespace Uween
 
 	public class TweenSXY : TweenVec2
 	{
-		public static TweenSXY Add(GameObject g, float duration, Vector2 to)
-		{
-			var tween = Get<TweenSXY>(g, duration);
-			tween.Begin(to);
-			return tween;
-		}
+		public static TweenSXY Add(GameObject g, float duration, Vector2 to) { return Begin<TweenSXY>(g, duration, to); }
 
 		public static TweenSXY Add(GameObject g, float duration, float to) { return Add(g, duration, new Vector2(to, to)); }
 
@@ -239,11 +222,13 @@ namespace Uween
 	{
 		Color m_from, m_to;
 
-		protected void Begin(Color to)
+		protected static T Begin<T>(GameObject g, float duration, Color to) where T : TweenColor
 		{
-			var graphic = First<Graphic>(this);
-			m_from = graphic != null ? graphic.color : Color.white;
-			m_to = to;
+			var tween = Get<T>(g, duration);
+			var graphic = First<Graphic>(tween);
+			tween.m_from = graphic != null ? graphic.color : Color.white;
+			tween.m_to = to;
+			return tween;
 		}
 
 		// With alpha false the colour's alpha is left as it is.
@@ -263,12 +248,7 @@ namespace Uween
 	/// <summary>Red, green and blue of the object's Graphic.</summary>
 	public class TweenC : TweenColor
 	{
-		public static TweenC Add(GameObject g, float duration, Color to)
-		{
-			var tween = Get<TweenC>(g, duration);
-			tween.Begin(to);
-			return tween;
-		}
+		public static TweenC Add(GameObject g, float duration, Color to) { return Begin<TweenC>(g, duration, to); }
 
 		protected override void Apply(float t) { Apply(t, false); }
 	}
@@ -276,12 +256,7 @@ namespace Uween
 	/// <summary>Red, green, blue and alpha of the object's Graphic.</summary>
 	public class TweenCA : TweenColor
 	{
-		public static TweenCA Add(GameObject g, float duration, Color to)
-		{
-			var tween = Get<TweenCA>(g, duration);
-			tween.Begin(to);
-			return tween;
-		}
+		public static TweenCA Add(GameObject g, float duration, Color to) { return Begin<TweenCA>(g, duration, to); }
 
 		protected override void Apply(float t) { Apply(t, true); }
 	}
