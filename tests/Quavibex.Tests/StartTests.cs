@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using System.Linq;
 using Xunit;
 
 namespace Quavibex.Tests
@@ -41,6 +43,26 @@ namespace Quavibex.Tests
 
 				Assert.Contains("== HomeView", game.Screen);
 				Assert.DoesNotContain("TitleView", game.Screen);
+				Assert.Equal(2, game.Server.Received.Count(r => (string)r["method"] == "Home.Get"));
+				var errors = game.Host.NewErrors();
+				Assert.True(errors.Count == 0, string.Join("\n", errors));
+			}
+		}
+
+		[Fact]
+		public void MaintenanceThatBeginsWhileAViewLoadsRestartsIntoTheMaintenanceView()
+		{
+			using (var game = new Game()) {
+				game.StartToHome();
+				game.Server.Maintenance = new Dictionary<string, object> { { "begin_at", 1796900000L }, { "end_at", 1796907200L } };
+				game.Tap("_headerSp/noticeButton");
+				Assert.Contains("ただいまメンテナンス中です。", game.Screen);
+
+				game.Tap("ErrorPopupView");
+				Assert.Contains("== MaintenanceView", game.Screen);
+				Assert.DoesNotContain("MailBoxView", game.Screen);
+				var errors = game.Host.NewErrors();
+				Assert.True(errors.Count == 0, string.Join("\n", errors));
 			}
 		}
 	}

@@ -199,6 +199,10 @@ namespace Quavibex
 			var views = SingletonComponent<ViewService>.Instance;
 			views.StopAllCoroutines();
 			views.RemoveAllView();
+			// 読み込み途中で止めたViewは一覧から外れたまま残るので壊す
+			foreach (var view in views.GetViews<ViewBase>()) {
+				Destroy(view.gameObject);
+			}
 			SingletonComponent<UserService>.Instance.Logout();
 			SingletonComponent<MasterService>.Instance.Clear();
 			if (clearCache) {
