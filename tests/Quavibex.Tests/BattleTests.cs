@@ -39,12 +39,6 @@ namespace Quavibex.Tests
 			return game.Server.Received.Count(r => (string)r["method"] == method);
 		}
 
-		static void NoErrors(Game game)
-		{
-			var errors = game.Host.NewErrors();
-			Assert.True(errors.Count == 0, string.Join("\n", errors));
-		}
-
 		[Fact]
 		public void TheStoryBattlePlaysTheServersTurnsAndThePlayersSkillToAWinAndTheResultShowsRankDropsAndGrowth()
 		{
@@ -105,7 +99,7 @@ namespace Quavibex.Tests
 
 				var order = game.Server.Received.Select(r => (string)r["method"]).Where(m => m.StartsWith("Quest.") && m != "Quest.GetQuestBetStatus").SkipWhile(m => m != "Quest.MainEnter").ToList();
 				Assert.Equal(new[] { "Quest.MainEnter", "Quest.NextScenario", "Quest.Battle", "Quest.StartRound", "Quest.RecoverVitality", "Quest.PlayerSkill", "Quest.EndRound", "Quest.Next", "Quest.Finish" }, order.Take(9));
-				NoErrors(game);
+				game.NoErrors();
 			}
 		}
 
@@ -128,7 +122,7 @@ namespace Quavibex.Tests
 				Assert.False(game.Sent("Quest.GiveUp"));
 				Assert.Equal(1, Count(game, "Quest.StartRound"));
 				Assert.True(game.Sent("Quest.EndRound"));
-				NoErrors(game);
+				game.NoErrors();
 			}
 		}
 
@@ -161,7 +155,7 @@ namespace Quavibex.Tests
 					game.Tap("QuestFailedPopup/questButton");
 					Assert.Contains("== QuestView", game.Screen);
 					Assert.DoesNotContain("== BattleView", game.Screen);
-					NoErrors(game);
+					game.NoErrors();
 				}
 			} finally {
 				Directory.Delete(data, true);

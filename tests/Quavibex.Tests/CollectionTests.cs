@@ -12,12 +12,6 @@ namespace Quavibex.Tests
 			return (List<object>)game.Server.Received.Last(r => (string)r["method"] == method)["args"];
 		}
 
-		static void NoErrors(Game game)
-		{
-			var errors = game.Host.NewErrors();
-			Assert.True(errors.Count == 0, string.Join("\n", errors));
-		}
-
 		[Fact]
 		public void AGiftOfAllTheFlowersRaisesTheTrustLevelShownForTheCard()
 		{
@@ -49,7 +43,7 @@ namespace Quavibex.Tests
 				game.Tap("CardGiftLevelUpView/closeButton");
 				Assert.DoesNotContain("CardGiftLevelUpView", game.Screen);
 				Assert.Contains("cardInfoPanel/trustGuage/levelText: \"3\"", game.Screen);
-				NoErrors(game);
+				game.NoErrors();
 			}
 		}
 
@@ -77,7 +71,7 @@ namespace Quavibex.Tests
 				game.Tap("messagePrefab(Clone)/button");
 				game.Tap("playButton");
 				Assert.Contains("CardGiftLotteryView/nameText: \"ヤマト より\"", game.Screen);
-				NoErrors(game);
+				game.NoErrors();
 			}
 		}
 
@@ -106,7 +100,7 @@ namespace Quavibex.Tests
 				game.Tap("clickableArea");
 
 				Assert.Contains("ScenarioCollectionSelectStoryView/description: \"一章 「尾張統一」\\nもう一度見たい本編の話を選択してください\"", game.Screen);
-				NoErrors(game);
+				game.NoErrors();
 			}
 		}
 	}

@@ -55,8 +55,7 @@ namespace Quavibex.Tests
 					game.Tap("clickableArea");
 					Assert.True(game.Sent("Quest.Finish"));
 					Assert.Contains("== QuestResultView", game.Screen);
-					var errors = game.Host.NewErrors();
-					Assert.True(errors.Count == 0, string.Join("\n", errors));
+					game.NoErrors();
 				}
 			} finally {
 				Directory.Delete(settings, true);

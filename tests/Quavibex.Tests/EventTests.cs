@@ -45,8 +45,7 @@ namespace Quavibex.Tests
 				var page = game.Screen;
 				Assert.DoesNotContain("== Event16122801ShopView", page);
 				Assert.Contains("Event16122801MainPageView/eventPointsManager/eventPoint/quantityText: \"110\"", page);
-				var errors = game.Host.NewErrors();
-				Assert.True(errors.Count == 0, string.Join("\n", errors));
+				game.NoErrors();
 			}
 		}
 
@@ -71,8 +70,7 @@ namespace Quavibex.Tests
 				game.Tap("Event16072701PrizeView/closeButton");
 				Assert.Equal(2, game.Server.Received.Count(r => (string)r["method"] == "Event16072701.Get"));
 				Assert.DoesNotContain("Event16072701PrizeView", game.Screen);
-				var errors = game.Host.NewErrors();
-				Assert.True(errors.Count == 0, string.Join("\n", errors));
+				game.NoErrors();
 			}
 		}
 
@@ -101,8 +99,7 @@ namespace Quavibex.Tests
 				int lists = game.Server.Received.Count(r => (string)r["method"] == "Event17010101.ListGoogleplay");
 				game.Tap("Event17010101FinishView/closeButton");
 				Assert.Equal(lists + 1, game.Server.Received.Count(r => (string)r["method"] == "Event17010101.ListGoogleplay"));
-				var errors = game.Host.NewErrors();
-				Assert.True(errors.Count == 0, string.Join("\n", errors));
+				game.NoErrors();
 			}
 		}
 
@@ -127,7 +124,7 @@ namespace Quavibex.Tests
 					game.Tap(ShopItems + "/changeButton#2");
 					Assert.DoesNotContain("Event16122801ShopBuyItemCheckPopUp", game.Screen);
 					Assert.False(game.Sent("Event16122801.Buy"));
-					Assert.Empty(game.Host.NewErrors());
+					game.NoErrors();
 				}
 			} finally {
 				Directory.Delete(data, true);

@@ -37,8 +37,7 @@ namespace Quavibex.Tests
 				var left = game.Screen.Split('\n').First(l => l.Contains(Situation + "cardObject1/cardPrefab(Clone)/timeText"));
 				game.Host.Wait(10);
 				Assert.DoesNotContain(left, game.Screen);
-				var errors = game.Host.NewErrors();
-				Assert.True(errors.Count == 0, string.Join("\n", errors));
+				game.NoErrors();
 
 				game.Tap("QuestView/backButton");
 				game.Tap("returnButton/homeButton");

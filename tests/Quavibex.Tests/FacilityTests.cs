@@ -49,8 +49,7 @@ namespace Quavibex.Tests
 				game.Tap("GardenWindow/closeButton");
 				game.Tap("GardenView/closeButton");
 				Assert.Contains("FacilityView/header/_headerSp/resourceslUI/indicators0/resourceText: \"450\"", game.Screen);
-				var errors = game.Host.NewErrors();
-				Assert.True(errors.Count == 0, string.Join("\n", errors));
+				game.NoErrors();
 			}
 		}
 
@@ -71,8 +70,7 @@ namespace Quavibex.Tests
 				Assert.DoesNotContain("GardenView", facility);
 				Assert.Contains("resourceslUI/moneyText: \"9000\"", facility);
 				Assert.Contains("resourceslUI/indicators3/resourceText: \"0\"", facility);
-				var errors = game.Host.NewErrors();
-				Assert.True(errors.Count == 0, string.Join("\n", errors));
+				game.NoErrors();
 			}
 		}
 
@@ -106,7 +104,7 @@ namespace Quavibex.Tests
 				game.Host.RunUntilIdle();
 				Assert.False(game.Sent("Facility.SkipWaitPlant"));
 				Assert.Contains("== GardenImmediateExecutionPopUp", game.Screen);
-				Assert.Empty(game.Host.NewErrors());
+				game.NoErrors();
 			}
 		}
 	}

@@ -24,8 +24,7 @@ namespace Quavibex.Tests
 				Assert.Equal(new long[] { 0, 2, 104 }, ((List<object>)setSlot["args"]).Select(a => (long)a));
 				Assert.Contains("FormationView/deckLevelSum: \"50\"", game.Screen);
 				Assert.Contains("FormationView/deckLevelAvg: \"16\"", game.Screen);
-				var errors = game.Host.NewErrors();
-				Assert.True(errors.Count == 0, string.Join("\n", errors));
+				game.NoErrors();
 			}
 		}
 	}

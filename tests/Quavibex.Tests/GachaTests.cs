@@ -53,8 +53,7 @@ namespace Quavibex.Tests
 				Assert.Contains("== GachaResultGeneration1View", result);
 				Assert.Contains("nameText: \"カグツチ\"", result);
 				Assert.Contains("hpText: \"820\"", result);
-				var errors = game.Host.NewErrors();
-				Assert.True(errors.Count == 0, string.Join("\n", errors));
+				game.NoErrors();
 			}
 		}
 
@@ -107,8 +106,7 @@ namespace Quavibex.Tests
 				game.Tap("GachaTutorialDecideView/okButton");
 				Assert.True(game.Sent("Tutorial.DecideTutorial_2") && game.Sent("Tutorial.Complete"));
 				Assert.Contains("== HomeView", game.Screen);
-				var errors = game.Host.NewErrors();
-				Assert.True(errors.Count == 0, string.Join("\n", errors));
+				game.NoErrors();
 			}
 		}
 	}

@@ -58,6 +58,13 @@ namespace Quavibex.Tests
 			Tap("startButton");
 		}
 
+		/// <summary>Fails with the errors the game logged since the last look, if any.</summary>
+		public void NoErrors()
+		{
+			var errors = Host.NewErrors();
+			Assert.True(errors.Count == 0, string.Join("\n", errors));
+		}
+
 		public bool Sent(string method) { return Server.Received.Any(r => (string)r["method"] == method); }
 
 		public void Dispose()

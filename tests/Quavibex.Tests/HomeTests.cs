@@ -42,8 +42,7 @@ namespace Quavibex.Tests
 
 				game.Tap("HomeInformationPopUp/closeButton");
 				Assert.DoesNotContain("HomeInformationPopUp", game.Screen);
-				var errors = game.Host.NewErrors();
-				Assert.True(errors.Count == 0, string.Join("\n", errors));
+				game.NoErrors();
 			}
 		}
 
@@ -74,8 +73,7 @@ namespace Quavibex.Tests
 					game.Tap("stopButton");
 					Assert.True(game.Sent("Quest.GiveUp"));
 					Assert.DoesNotContain("NotClearInformationPopUp", game.Screen);
-					var errors = game.Host.NewErrors();
-					Assert.True(errors.Count == 0, string.Join("\n", errors));
+					game.NoErrors();
 				}
 			} finally {
 				Directory.Delete(data, true);
@@ -96,7 +94,7 @@ namespace Quavibex.Tests
 
 				Assert.Equal(before, Lines(game.Screen));
 				Assert.Equal(sent, game.Server.Received.Count);
-				Assert.Empty(game.Host.NewErrors());
+				game.NoErrors();
 			}
 		}
 

@@ -21,12 +21,6 @@ namespace Quavibex.Tests
 			return game.Server.Received.Count(r => (string)r["method"] == method);
 		}
 
-		static void AssertNoErrors(Game game)
-		{
-			var errors = game.Host.NewErrors();
-			Assert.True(errors.Count == 0, string.Join("\n", errors));
-		}
-
 		// The supplies are listed by item id: 印粉 (3), 炭 (4, not usable), 背景絵巻 (1), 経験値上昇札 (1, used one at a time).
 		[Fact]
 		public void UsingOneSupplySendsItAndTheInventoryShowsTheSuppliesTheServerSendsAgain()
@@ -53,7 +47,7 @@ namespace Quavibex.Tests
 				Assert.DoesNotContain("UseSupplyView", after);
 				Assert.Contains(Supplies + "/itemName: \"経験値上昇札\"", after);
 				Assert.Contains(Supplies + "/quantity: \"1\"", after);
-				AssertNoErrors(game);
+				game.NoErrors();
 			}
 		}
 
@@ -85,7 +79,7 @@ namespace Quavibex.Tests
 				Assert.DoesNotContain("SaleMaterialsView", sold);
 				Assert.Contains(Materials + "/money: \"12500\"", sold);
 				Assert.Contains("HomeView/header/_headerSp/resourceslUI/moneyText: \"12500\"", sold);
-				AssertNoErrors(game);
+				game.NoErrors();
 			}
 		}
 
@@ -112,7 +106,7 @@ namespace Quavibex.Tests
 				game.Tap("AllUnitView/homeButton/homeButton");
 				game.Tap("HomeView/allUnitButton/subButton");
 				Assert.Equal(ascending.Reverse(), Levels(game.Screen));
-				AssertNoErrors(game);
+				game.NoErrors();
 			}
 		}
 

@@ -32,8 +32,7 @@ namespace Quavibex.Tests
 				Assert.Contains("== MagicView", screen);
 				Assert.Contains("resourceslUI/magicText: \"300\"", screen);
 				Assert.False(game.Sent("MagicShop.Finish_googleplay"));
-				var errors = game.Host.NewErrors();
-				Assert.True(errors.Count == 0, string.Join("\n", errors));
+				game.NoErrors();
 			}
 		}
 
@@ -56,8 +55,7 @@ namespace Quavibex.Tests
 
 				game.Tap("MagicCompPopUp/compButton");
 				Assert.Equal(3, game.Server.Received.Count(r => (string)r["method"] == "MagicShop.List_googleplay"));
-				var errors = game.Host.NewErrors();
-				Assert.True(errors.Count == 0, string.Join("\n", errors));
+				game.NoErrors();
 			}
 		}
 	}

@@ -13,12 +13,6 @@ namespace Quavibex.Tests
 			return MJson.Serialize(game.Server.Received.Last(r => (string)r["method"] == method)["args"]);
 		}
 
-		static void NoErrors(Game game)
-		{
-			var errors = game.Host.NewErrors();
-			Assert.True(errors.Count == 0, string.Join("\n", errors));
-		}
-
 		[Fact]
 		public void ReceivingAMailAndAMissionPrizeUpdatesTheHeader()
 		{
@@ -53,7 +47,7 @@ namespace Quavibex.Tests
 				game.Tap("MissionView/closeButton");
 
 				Assert.DoesNotContain("MissionView", game.Screen);
-				NoErrors(game);
+				game.NoErrors();
 			}
 		}
 
@@ -73,7 +67,7 @@ namespace Quavibex.Tests
 				Assert.Contains(Header + "noticeButton/m_information/m_informationText: \"2\"", screen);
 				game.Tap("MailUnreceivingView/closeButton");
 				Assert.DoesNotContain("MailUnreceivingView", game.Screen);
-				NoErrors(game);
+				game.NoErrors();
 			}
 		}
 
@@ -96,7 +90,7 @@ namespace Quavibex.Tests
 				Assert.DoesNotContain(Header + "noticeButton/m_information", screen);
 				game.Tap("completeButton");
 				Assert.DoesNotContain("MailReceivingAllView", game.Screen);
-				NoErrors(game);
+				game.NoErrors();
 			}
 		}
 	}

@@ -45,8 +45,7 @@ namespace Quavibex.Tests
 				game.Tap("ShopView/closeButton");
 				Assert.True(game.Sent("ItemShop.ResetNews"));
 				Assert.DoesNotContain("== ShopView", game.Screen);
-				var errors = game.Host.NewErrors();
-				Assert.True(errors.Count == 0, string.Join("\n", errors));
+				game.NoErrors();
 			}
 		}
 

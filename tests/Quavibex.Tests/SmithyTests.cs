@@ -40,8 +40,7 @@ namespace Quavibex.Tests
 				game.Tap("SmithyCompletionPopUp/closeButton");
 				Assert.DoesNotContain("SmithyConfirmationPopUp", game.Screen);
 				Assert.Contains("== SmithyDevisePopUp", game.Screen);
-				var errors = game.Host.NewErrors();
-				Assert.True(errors.Count == 0, string.Join("\n", errors));
+				game.NoErrors();
 			}
 		}
 

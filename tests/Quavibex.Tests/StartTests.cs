@@ -24,8 +24,7 @@ namespace Quavibex.Tests
 				Assert.Contains("lvText: \"12\"", home);
 				Assert.Contains("moneyText: \"12000\"", home);
 				Assert.True(game.Sent("General.AppInit") && game.Sent("Home.Get"));
-				var errors = game.Host.NewErrors();
-				Assert.True(errors.Count == 0, string.Join("\n", errors));
+				game.NoErrors();
 			}
 		}
 
@@ -44,8 +43,7 @@ namespace Quavibex.Tests
 				Assert.Contains("== HomeView", game.Screen);
 				Assert.DoesNotContain("TitleView", game.Screen);
 				Assert.Equal(2, game.Server.Received.Count(r => (string)r["method"] == "Home.Get"));
-				var errors = game.Host.NewErrors();
-				Assert.True(errors.Count == 0, string.Join("\n", errors));
+				game.NoErrors();
 			}
 		}
 
@@ -61,8 +59,7 @@ namespace Quavibex.Tests
 				game.Tap("ErrorPopupView");
 				Assert.Contains("== MaintenanceView", game.Screen);
 				Assert.DoesNotContain("MailBoxView", game.Screen);
-				var errors = game.Host.NewErrors();
-				Assert.True(errors.Count == 0, string.Join("\n", errors));
+				game.NoErrors();
 			}
 		}
 	}

@@ -39,8 +39,7 @@ namespace Quavibex.Tests
 				var screen = game.Screen;
 				Assert.Contains("AllUnitEquipmentView/charDetailPanel/attackText: \"156\"", screen);
 				Assert.Contains("AllUnitEquipmentView/changeButton [button] [disabled]", screen);
-				var errors = game.Host.NewErrors();
-				Assert.True(errors.Count == 0, string.Join("\n", errors));
+				game.NoErrors();
 			}
 		}
 
@@ -67,8 +66,7 @@ namespace Quavibex.Tests
 				Assert.Contains("AllUnitInfoView/classUpButton [button] [disabled]", info);
 				game.Tap("AllUnitInfoView/homeButton/homeButton");
 				Assert.Contains("moneyText: \"9000\"", game.Screen);
-				var errors = game.Host.NewErrors();
-				Assert.True(errors.Count == 0, string.Join("\n", errors));
+				game.NoErrors();
 			}
 		}
 

@@ -55,8 +55,7 @@ namespace Quavibex.Tests
 				Assert.Contains("WorshipView/worshipGrid/baseFurnitureGrid/furnitureObj/image (5101)", screen);
 				Assert.DoesNotContain("baseSelectGrid/furnitureObj", screen);
 				Assert.DoesNotContain(Operation + "setButton", screen);
-				var errors = game.Host.NewErrors();
-				Assert.True(errors.Count == 0, string.Join("\n", errors));
+				game.NoErrors();
 			}
 		}
 	}
