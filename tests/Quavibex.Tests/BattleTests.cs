@@ -34,11 +34,6 @@ namespace Quavibex.Tests
 			return (List<object>)game.Server.Received.Last(r => (string)r["method"] == method)["args"];
 		}
 
-		static int Count(Game game, string method)
-		{
-			return game.Server.Received.Count(r => (string)r["method"] == method);
-		}
-
 		[Fact]
 		public void TheStoryBattlePlaysTheServersTurnsAndThePlayersSkillToAWinAndTheResultShowsRankDropsAndGrowth()
 		{
@@ -120,7 +115,7 @@ namespace Quavibex.Tests
 				Assert.Contains(Hikari + " [slider 0.85/1]", resumed);   // the third turn's recovery, not a new round
 				Assert.Contains("BattleView/BattleEngine/BattleUI/giveupButton [button]\n", resumed);
 				Assert.False(game.Sent("Quest.GiveUp"));
-				Assert.Equal(1, Count(game, "Quest.StartRound"));
+				Assert.Equal(1, game.SentCount("Quest.StartRound"));
 				Assert.True(game.Sent("Quest.EndRound"));
 				game.NoErrors();
 			}

@@ -68,7 +68,7 @@ namespace Quavibex.Tests
 				Assert.Contains("Event16072701PrizeView/prizeGrid/prizeSetPrefab(Clone)/numText: \"3\"", prize);
 
 				game.Tap("Event16072701PrizeView/closeButton");
-				Assert.Equal(2, game.Server.Received.Count(r => (string)r["method"] == "Event16072701.Get"));
+				Assert.Equal(2, game.SentCount("Event16072701.Get"));
 				Assert.DoesNotContain("Event16072701PrizeView", game.Screen);
 				game.NoErrors();
 			}
@@ -96,9 +96,9 @@ namespace Quavibex.Tests
 				Assert.Contains("nameText: \"回復薬x5\"", bag);
 				Assert.Contains("HomeView/header/_headerSp/resourceslUI/magicText: \"350\"", bag);
 
-				int lists = game.Server.Received.Count(r => (string)r["method"] == "Event17010101.ListGoogleplay");
+				int lists = game.SentCount("Event17010101.ListGoogleplay");
 				game.Tap("Event17010101FinishView/closeButton");
-				Assert.Equal(lists + 1, game.Server.Received.Count(r => (string)r["method"] == "Event17010101.ListGoogleplay"));
+				Assert.Equal(lists + 1, game.SentCount("Event17010101.ListGoogleplay"));
 				game.NoErrors();
 			}
 		}

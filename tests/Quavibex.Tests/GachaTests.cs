@@ -78,7 +78,7 @@ namespace Quavibex.Tests
 				Assert.Contains("noMagicText: \"魔法石が足りません\"", check);
 				Assert.Contains("GachaCheckDrawView/startButton [button] [disabled]", check);
 				game.Tap("GachaCheckDrawView/startButton");
-				Assert.Equal(1, game.Server.Received.Count(r => (string)r["method"] == "Gacha.DrawGeneration_2"));
+				Assert.Equal(1, game.SentCount("Gacha.DrawGeneration_2"));
 			}
 		}
 

@@ -67,6 +67,8 @@ namespace Quavibex.Tests
 
 		public bool Sent(string method) { return Server.Received.Any(r => (string)r["method"] == method); }
 
+		public int SentCount(string method) { return Server.Received.Count(r => (string)r["method"] == method); }
+
 		public void Dispose()
 		{
 			Server.Dispose();

@@ -34,11 +34,11 @@ namespace Quavibex.Tests
 				game.Tap("infotmationButton");
 				Assert.Equal(new object[] { "1" }, Args(game, "Report.ConfirmReport"));
 				Assert.Contains("== OptionView", game.Screen);
-				int reports = game.Server.Received.Count(r => (string)r["method"] == "Report.GetReports");
+				int reports = game.SentCount("Report.GetReports");
 				game.Tap("OptionView/endButton");
 				Assert.DoesNotContain("== OptionView", game.Screen);
 				Assert.True(game.Sent("User.SetUserSettings"));
-				Assert.Equal(reports + 1, game.Server.Received.Count(r => (string)r["method"] == "Report.GetReports"));
+				Assert.Equal(reports + 1, game.SentCount("Report.GetReports"));
 
 				game.Tap("HomeInformationPopUp/closeButton");
 				Assert.DoesNotContain("HomeInformationPopUp", game.Screen);

@@ -16,11 +16,6 @@ namespace Quavibex.Tests
 			return (List<object>)game.Server.Received.Last(r => (string)r["method"] == method)["args"];
 		}
 
-		static int Count(Game game, string method)
-		{
-			return game.Server.Received.Count(r => (string)r["method"] == method);
-		}
-
 		// The supplies are listed by item id: 印粉 (3), 炭 (4, not usable), 背景絵巻 (1), 経験値上昇札 (1, used one at a time).
 		[Fact]
 		public void UsingOneSupplySendsItAndTheInventoryShowsTheSuppliesTheServerSendsAgain()
@@ -42,7 +37,7 @@ namespace Quavibex.Tests
 				game.Tap("UseSupplyView/okButton");
 
 				Assert.Equal(new object[] { 3402001L, 1L }, Args(game, "ItemBox.Use"));
-				Assert.Equal(2, Count(game, "ItemBox.GetSupplyItemsAll"));
+				Assert.Equal(2, game.SentCount("ItemBox.GetSupplyItemsAll"));
 				var after = game.Screen;
 				Assert.DoesNotContain("UseSupplyView", after);
 				Assert.Contains(Supplies + "/itemName: \"経験値上昇札\"", after);

@@ -54,7 +54,7 @@ namespace Quavibex.Tests
 				Assert.Contains("resourceslUI/magicText: \"400\"", screen);
 
 				game.Tap("MagicCompPopUp/compButton");
-				Assert.Equal(3, game.Server.Received.Count(r => (string)r["method"] == "MagicShop.List_googleplay"));
+				Assert.Equal(3, game.SentCount("MagicShop.List_googleplay"));
 				game.NoErrors();
 			}
 		}

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Linq;
 using Xunit;
 
 namespace Quavibex.Tests
@@ -42,7 +41,7 @@ namespace Quavibex.Tests
 
 				Assert.Contains("== HomeView", game.Screen);
 				Assert.DoesNotContain("TitleView", game.Screen);
-				Assert.Equal(2, game.Server.Received.Count(r => (string)r["method"] == "Home.Get"));
+				Assert.Equal(2, game.SentCount("Home.Get"));
 				game.NoErrors();
 			}
 		}
