@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Xunit;
@@ -29,11 +28,6 @@ namespace Quavibex.Tests
 			Assert.Contains("== BattleView", game.Screen);
 		}
 
-		static List<object> Args(Game game, string method)
-		{
-			return (List<object>)game.Server.Received.Last(r => (string)r["method"] == method)["args"];
-		}
-
 		[Fact]
 		public void TheStoryBattlePlaysTheServersTurnsAndThePlayersSkillToAWinAndTheResultShowsRankDropsAndGrowth()
 		{
@@ -56,12 +50,12 @@ namespace Quavibex.Tests
 				game.Tap("BattleSpecialSkillView/recoveryButton");
 				Assert.Contains("BattleRecoveryVitalView/nextValueText: \"100\"", game.Screen);
 				game.Tap("BattleRecoveryVitalView/decideButton");
-				Assert.Equal(new object[] { 3L }, Args(game, "Quest.RecoverVitality"));
+				Assert.Equal(new object[] { 3L }, game.Args("Quest.RecoverVitality"));
 				Assert.Contains("BattleSpecialSkillView/recoveryButton [button] [disabled]", game.Screen);
 
 				// the skill's script: 300 recovery for Hikari, the enemy falls
 				game.Tap("layout/baseIcon/button");
-				Assert.Equal(new object[] { 0L, 3L }, Args(game, "Quest.PlayerSkill"));
+				Assert.Equal(new object[] { 0L, 3L }, game.Args("Quest.PlayerSkill"));
 				var end = game.Screen;
 				Assert.Contains(Hikari + " [slider 0.9/1]", end);
 				Assert.Contains(Enemy + " [slider 0/1]", end);

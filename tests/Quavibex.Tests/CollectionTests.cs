@@ -1,5 +1,3 @@
-using System.Collections.Generic;
-using System.Linq;
 using Xunit;
 
 namespace Quavibex.Tests
@@ -7,11 +5,6 @@ namespace Quavibex.Tests
 	// The collection from Home: card gifts, the card book and the story replays.
 	public class CollectionTests
 	{
-		static List<object> Args(Game game, string method)
-		{
-			return (List<object>)game.Server.Received.Last(r => (string)r["method"] == method)["args"];
-		}
-
 		[Fact]
 		public void AGiftOfAllTheFlowersRaisesTheTrustLevelShownForTheCard()
 		{
@@ -34,7 +27,7 @@ namespace Quavibex.Tests
 				Assert.Contains("CardGiftSelectQuantityView/countPlusButton [button] [disabled]", game.Screen);
 
 				game.Tap("sendButton");
-				Assert.Equal(new object[] { 1L, 1L, 5L }, Args(game, "CardGift.GiveGift"));
+				Assert.Equal(new object[] { 1L, 1L, 5L }, game.Args("CardGift.GiveGift"));
 				var levelUp = game.Screen;
 				Assert.Contains("CardGiftLevelUpView/beforeTrustGuage/levelText: \"2\"", levelUp);
 				Assert.Contains("CardGiftLevelUpView/afterTrustGuage/levelText: \"3\"", levelUp);
@@ -58,10 +51,10 @@ namespace Quavibex.Tests
 				Assert.DoesNotContain("CardCollectionDetailView", game.Screen);
 
 				game.Tap("generation2Tab");
-				Assert.Equal(new object[] { 2L }, Args(game, "CardBook.GetCards"));
+				Assert.Equal(new object[] { 2L }, game.Args("CardBook.GetCards"));
 				game.Tap("cardPrefab(Clone)");
 				Assert.Contains("CardCollectionDetailView/message: \"ヤマトの言葉。\"", game.Screen);
-				Assert.Equal(new object[] { 10123001L }, Args(game, "CardBook.ResetNew"));
+				Assert.Equal(new object[] { 10123001L }, game.Args("CardBook.ResetNew"));
 
 				game.Tap("historyButton");
 				Assert.Contains("historyPrefab(Clone)/parentName1: \"剣の英傑\"", game.Screen);
@@ -85,16 +78,16 @@ namespace Quavibex.Tests
 				Assert.Contains("festivalQuestButton [button] [disabled]", game.Screen);
 				game.Tap("mainQuestButton");
 				game.Tap("partIconPrefab(Clone)#1");
-				Assert.Equal(new object[] { "01", 0L }, Args(game, "ScenarioCollection.GetMainQuestTitle"));
+				Assert.Equal(new object[] { "01", 0L }, game.Args("ScenarioCollection.GetMainQuestTitle"));
 				Assert.Contains("description: \"第一部 「天下布武」\\nもう一度見たい本編の章を選択してください\"", game.Screen);
 				game.Tap("chapterIconPrefab(Clone)#2");
 				game.Tap("storyIconPrefab(Clone)#2");
 
-				Assert.Equal(new object[] { "10010101" }, Args(game, "ScenarioCollection.MainEnter"));
+				Assert.Equal(new object[] { "10010101" }, game.Args("ScenarioCollection.MainEnter"));
 				Assert.Contains("TalkView/textManager/scriptText: \"あの日のことを覚えているか。\"", game.Screen);
 				game.Tap("clickableArea");
 				game.Tap("忘れてしまった");
-				Assert.Equal(new object[] { 2L }, Args(game, "ScenarioCollection.Next"));
+				Assert.Equal(new object[] { 2L }, game.Args("ScenarioCollection.Next"));
 				Assert.Contains("scriptText: \"ならば、もう一度語ろう。\"", game.Screen);
 				game.Tap("clickableArea");
 				game.Tap("clickableArea");

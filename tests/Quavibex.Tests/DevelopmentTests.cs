@@ -20,11 +20,6 @@ namespace Quavibex.Tests
 			return dir;
 		}
 
-		static object[] Args(Game game, string method)
-		{
-			return ((System.Collections.IEnumerable)game.Server.Received.Last(r => (string)r["method"] == method)["args"]).Cast<object>().ToArray();
-		}
-
 		[Fact]
 		public void TheDebugLoginLeadsThroughTheDebugMenuToHomeAndItsTestBattle()
 		{
@@ -50,7 +45,7 @@ namespace Quavibex.Tests
 					Assert.True(game.Host.Type("questIdUI", "10101"));
 					Assert.True(game.Host.Type("deckNoUI", "1"));
 					game.Tap("TestSelectView/button");
-					Assert.Equal(new object[] { "10101", 0L }, Args(game, "Quest.DebugEnter"));
+					Assert.Equal(new object[] { "10101", 0L }, game.Args("Quest.DebugEnter"));
 					Assert.Contains("textManager/scriptText: \"試験の出陣だ。\"", game.Screen);
 					game.Tap("clickableArea");
 					Assert.True(game.Sent("Quest.Finish"));

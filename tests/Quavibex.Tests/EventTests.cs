@@ -37,7 +37,7 @@ namespace Quavibex.Tests
 				Assert.Contains("ShopBuyItemCompletionPopUp/itemNameText: \"門松\"", game.Screen);
 
 				game.Tap("ShopBuyItemCompletionPopUp/completionButton");
-				Assert.Equal(new object[] { 3L }, Args(game, "Event16122801.GetLineup"));
+				Assert.Equal(new object[] { 3L }, game.Args("Event16122801.GetLineup"));
 				Assert.Contains("Event16122801ShopView/eventCoinText: \"110\"", game.Screen);
 
 				game.Tap("Event16122801ShopView/closeButton");
@@ -61,7 +61,7 @@ namespace Quavibex.Tests
 				Assert.Contains("setPrefab(Clone)/descriptionText: \"花火玉を300個集める\"", page);
 
 				game.Tap("prizeIcon1/recieveButton");
-				Assert.Equal(new object[] { 1L }, Args(game, "Event16072701.GetPrize"));
+				Assert.Equal(new object[] { 1L }, game.Args("Event16072701.GetPrize"));
 				var prize = game.Screen;
 				Assert.Contains("Event16072701PrizeView/missionNameText: \"祭事目標 達成報酬「梅」\"", prize);
 				Assert.Contains("Event16072701PrizeView/messageText: \"上記の報酬を受け取りました\"", prize);
@@ -129,11 +129,6 @@ namespace Quavibex.Tests
 			} finally {
 				Directory.Delete(data, true);
 			}
-		}
-
-		static object[] Args(Game game, string method)
-		{
-			return ((System.Collections.IList)game.Server.Received.Last(r => (string)r["method"] == method)["args"]).Cast<object>().ToArray();
 		}
 	}
 }

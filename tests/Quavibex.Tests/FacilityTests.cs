@@ -13,11 +13,6 @@ namespace Quavibex.Tests
 			game.Tap("gardenButton/buildingButton");
 		}
 
-		static List<object> Args(Game game, string method)
-		{
-			return (List<object>)game.Server.Received.Last(r => (string)r["method"] == method)["args"];
-		}
-
 		[Fact]
 		public void ASeedPlantedInAnEmptyBedGrowsAndAGrownBedIsHarvested()
 		{
@@ -33,7 +28,7 @@ namespace Quavibex.Tests
 				Assert.Contains("GardenStartConfirmationPopUp/needResource4Text: \"50\"", game.Screen);
 				game.Tap("GardenStartConfirmationPopUp/confirmButton");
 
-				var plant = Args(game, "Facility.StartPlant");
+				var plant = game.Args("Facility.StartPlant");
 				Assert.Equal(1L, plant[0]);
 				Assert.Equal("4101001", plant[1]);
 				Assert.Equal(50L, ((Dictionary<string, object>)plant[2])["resource_4"]);
@@ -41,7 +36,7 @@ namespace Quavibex.Tests
 				Assert.Contains("GardenWindow/gardenArea1/restTimeViewer/restText: \" 00:59:5", game.Screen);
 
 				game.Tap("gardenArea3/mainButton");
-				Assert.Equal(new List<object> { 3L }, Args(game, "Facility.Harvest"));
+				Assert.Equal(new List<object> { 3L }, game.Args("Facility.Harvest"));
 				Assert.Contains("GardenHarvestCompletionPopUp/itemNameText: \"モモ×3\"", game.Screen);
 				game.Tap("GardenHarvestCompletionPopUp/closeButton");
 				Assert.DoesNotContain("GardenWindow/gardenArea3/restTimeViewer", game.Screen);
@@ -64,7 +59,7 @@ namespace Quavibex.Tests
 				Assert.Contains("FacilityBuildingLvUpPopUp/needResource1Text: \"200\"", game.Screen);
 				game.Tap("FacilityBuildingLvUpPopUp/confirmButton");
 
-				Assert.Equal(new List<object> { "garden", 4L }, Args(game, "Facility.UpgradeBuilding"));
+				Assert.Equal(new List<object> { "garden", 4L }, game.Args("Facility.UpgradeBuilding"));
 				var facility = game.Screen;
 				Assert.Contains("== FacilityView", facility);
 				Assert.DoesNotContain("GardenView", facility);

@@ -8,8 +8,7 @@ namespace Quavibex.Tests
 	{
 		static string Args(Game game, string method)
 		{
-			var sent = game.Server.Received.Last(r => (string)r["method"] == method);
-			return MiniJSON.Json.Serialize(sent["args"]);
+			return MiniJSON.Json.Serialize(game.Args(method));
 		}
 
 		// Choose the first two cards of the list, confirm them and start the draw.

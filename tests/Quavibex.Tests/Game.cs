@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -68,6 +69,9 @@ namespace Quavibex.Tests
 		public bool Sent(string method) { return Server.Received.Any(r => (string)r["method"] == method); }
 
 		public int SentCount(string method) { return Server.Received.Count(r => (string)r["method"] == method); }
+
+		/// <summary>The arguments of the last call of that command.</summary>
+		public List<object> Args(string method) { return (List<object>)Server.Received.Last(r => (string)r["method"] == method)["args"]; }
 
 		public void Dispose()
 		{

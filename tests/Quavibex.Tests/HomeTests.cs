@@ -32,7 +32,7 @@ namespace Quavibex.Tests
 
 				// the first report leads to the options; closing them saves the settings and reloads the reports
 				game.Tap("infotmationButton");
-				Assert.Equal(new object[] { "1" }, Args(game, "Report.ConfirmReport"));
+				Assert.Equal(new object[] { "1" }, game.Args("Report.ConfirmReport"));
 				Assert.Contains("== OptionView", game.Screen);
 				int reports = game.SentCount("Report.GetReports");
 				game.Tap("OptionView/endButton");
@@ -100,11 +100,6 @@ namespace Quavibex.Tests
 
 		// What the screen shows, in any order (the event banners rotate).
 		static string[] Lines(string screen) { return screen.Split('\n').OrderBy(l => l, StringComparer.Ordinal).ToArray(); }
-
-		static object[] Args(Game game, string method)
-		{
-			return ((System.Collections.IList)game.Server.Received.Last(r => (string)r["method"] == method)["args"]).Cast<object>().ToArray();
-		}
 
 		// A copy of the server's data with some text in some files replaced.
 		internal static string DataWith(params (string file, string from, string to)[] changes)

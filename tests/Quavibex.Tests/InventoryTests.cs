@@ -11,11 +11,6 @@ namespace Quavibex.Tests
 		const string Supplies = "InventoryView/backgrounds/supplyBackground";
 		const string Materials = "InventoryView/backgrounds/materialBackground";
 
-		static List<object> Args(Game game, string method)
-		{
-			return (List<object>)game.Server.Received.Last(r => (string)r["method"] == method)["args"];
-		}
-
 		// The supplies are listed by item id: 印粉 (3), 炭 (4, not usable), 背景絵巻 (1), 経験値上昇札 (1, used one at a time).
 		[Fact]
 		public void UsingOneSupplySendsItAndTheInventoryShowsTheSuppliesTheServerSendsAgain()
@@ -23,7 +18,7 @@ namespace Quavibex.Tests
 			using (var game = new Game()) {
 				game.StartToHome();
 				game.Tap("header/_headerSp/toolButton");
-				Assert.Equal(new object[] { 0L, true, true }, Args(game, "EquipmentBox.GetEquipmentsAtPart"));
+				Assert.Equal(new object[] { 0L, true, true }, game.Args("EquipmentBox.GetEquipmentsAtPart"));
 				game.Tap("tabs/supplyTab");
 				var quantities = Regex.Matches(game.Screen, Supplies + "/scrollPager/content/iconPrefab\\(Clone\\)/quantity: \"(\\d+)\"").Select(m => m.Groups[1].Value);
 				Assert.Equal(new[] { "3", "4", "1", "1" }, quantities);
@@ -36,7 +31,7 @@ namespace Quavibex.Tests
 				Assert.DoesNotContain("UseSupplyView/countPlusButton", use);
 				game.Tap("UseSupplyView/okButton");
 
-				Assert.Equal(new object[] { 3402001L, 1L }, Args(game, "ItemBox.Use"));
+				Assert.Equal(new object[] { 3402001L, 1L }, game.Args("ItemBox.Use"));
 				Assert.Equal(2, game.SentCount("ItemBox.GetSupplyItemsAll"));
 				var after = game.Screen;
 				Assert.DoesNotContain("UseSupplyView", after);
@@ -69,7 +64,7 @@ namespace Quavibex.Tests
 				Assert.Contains("SaleMaterialsView/countMaxButton [button] [disabled]", max);
 				game.Tap("SaleMaterialsView/okButton");
 
-				Assert.Equal(new object[] { new List<object> { 1001001L }, 5L }, Args(game, "ItemBox.Sale"));
+				Assert.Equal(new object[] { new List<object> { 1001001L }, 5L }, game.Args("ItemBox.Sale"));
 				var sold = game.Screen;
 				Assert.DoesNotContain("SaleMaterialsView", sold);
 				Assert.Contains(Materials + "/money: \"12500\"", sold);
@@ -96,7 +91,7 @@ namespace Quavibex.Tests
 				Assert.Contains("AllUnitView/sortFilterButton/filterText: \"Lv\"", game.Screen);
 				game.Tap("AllUnitView/sortFilterButton/orderButton");
 				Assert.Equal(ascending.Reverse(), Levels(game.Screen));
-				Assert.Contains("\"SelectFilterSortCardAllUnit\":\"7051\"", (string)Args(game, "User.SetUserSettings")[0]);
+				Assert.Contains("\"SelectFilterSortCardAllUnit\":\"7051\"", (string)game.Args("User.SetUserSettings")[0]);
 
 				game.Tap("AllUnitView/homeButton/homeButton");
 				game.Tap("HomeView/allUnitButton/subButton");

@@ -1,4 +1,3 @@
-using System.Linq;
 using Xunit;
 using MJson = MiniJSON.Json;
 
@@ -10,7 +9,7 @@ namespace Quavibex.Tests
 
 		static string ArgsOf(Game game, string method)
 		{
-			return MJson.Serialize(game.Server.Received.Last(r => (string)r["method"] == method)["args"]);
+			return MJson.Serialize(game.Args(method));
 		}
 
 		[Fact]

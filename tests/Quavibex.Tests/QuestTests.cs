@@ -1,5 +1,3 @@
-using System.Collections.Generic;
-using System.Linq;
 using Xunit;
 
 namespace Quavibex.Tests
@@ -18,11 +16,6 @@ namespace Quavibex.Tests
 			game.Tap("informationWindow/unitButton");
 		}
 
-		static List<object> Args(Game game, string method)
-		{
-			return (List<object>)game.Server.Received.Last(r => (string)r["method"] == method)["args"];
-		}
-
 		[Fact]
 		public void TheStageStoryPlaysItsScriptThroughASelectionToItsEnd()
 		{
@@ -31,7 +24,7 @@ namespace Quavibex.Tests
 				Assert.Contains("warningText: \"出撃の準備ができています！\"", game.Screen);
 				game.Tap("deckSelectCommon/startButton");
 
-				Assert.Equal(new object[] { 10101L, 0L, false, 0L, 0L, 0L, false }, Args(game, "Quest.MainEnter"));
+				Assert.Equal(new object[] { 10101L, 0L, false, 0L, 0L, 0L, false }, game.Args("Quest.MainEnter"));
 				Assert.Contains("textManager/characterName: \"織田信長\"", game.Screen);
 				Assert.Contains("textManager/scriptText: \"皆の者、出陣の時だ！\"", game.Screen);
 				game.Tap("clickableArea");
@@ -45,7 +38,7 @@ namespace Quavibex.Tests
 				Assert.Contains("selectionText: \"正面から攻める\"", game.Screen);
 
 				game.Tap("奇襲をかける");
-				Assert.Equal(new object[] { 2L, true, "19" }, Args(game, "Quest.NextScenario"));
+				Assert.Equal(new object[] { 2L, true, "19" }, game.Args("Quest.NextScenario"));
 				Assert.Contains("scriptText: \"敵の本陣は手薄にございます。\"", game.Screen);
 				game.Tap("clickableArea");
 				game.Tap("clickableArea");

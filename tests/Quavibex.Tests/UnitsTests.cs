@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Linq;
 using Xunit;
 
 namespace Quavibex.Tests
@@ -17,11 +16,6 @@ namespace Quavibex.Tests
 			game.Tap("detailButton");
 		}
 
-		static List<object> Args(Game game, string method)
-		{
-			return (List<object>)game.Server.Received.Last(r => (string)r["method"] == method)["args"];
-		}
-
 		[Fact]
 		public void EquippingAFreeWeaponSendsItForTheWeaponSlotAndShowsTheNewAttack()
 		{
@@ -29,13 +23,13 @@ namespace Quavibex.Tests
 				OpenUnit(game, 1);
 				game.Tap("equimentsButton");
 				Assert.Contains("AllUnitEquipmentView/charDetailPanel/attackText: \"144\"", game.Screen);
-				Assert.Equal(new object[] { 1L, 0L }, Args(game, "EquipmentBox.GetAvailableEquipmentsAtPartSlot"));
+				Assert.Equal(new object[] { 1L, 0L }, game.Args("EquipmentBox.GetAvailableEquipmentsAtPartSlot"));
 
 				game.Tap("slectPanel/scrollPager/content/iconPrefab(Clone)/iconButton#1");
 				Assert.Contains("AllUnitEquipmentView/charDetailPanel/changeAttackText: \"(+12)\"", game.Screen);
 				game.Tap("AllUnitEquipmentView/changeButton");
 
-				Assert.Equal(new object[] { 1L, 102L, 0L }, Args(game, "CardBox.Equip"));
+				Assert.Equal(new object[] { 1L, 102L, 0L }, game.Args("CardBox.Equip"));
 				var screen = game.Screen;
 				Assert.Contains("AllUnitEquipmentView/charDetailPanel/attackText: \"156\"", screen);
 				Assert.Contains("AllUnitEquipmentView/changeButton [button] [disabled]", screen);
@@ -53,7 +47,7 @@ namespace Quavibex.Tests
 				Assert.Contains("ClassUpView/needMoneyText: \"3000\"", game.Screen);
 
 				game.Tap("classUpLawButton/button");
-				Assert.Equal(new object[] { 4L }, Args(game, "Classup.Excute"));
+				Assert.Equal(new object[] { 4L }, game.Args("Classup.Excute"));
 				Assert.Contains("ClassUpEffectView/messageText: \"新たな力に目覚めた！\"", game.Screen);
 				game.Host.Wait(10);
 				game.Tap("ClassUpEffectView/nextButton");
@@ -85,7 +79,7 @@ namespace Quavibex.Tests
 				Assert.False(game.Sent("Synthesis.Simulate"));
 				Assert.Contains("SynthesisView/okButton [button] [disabled]", game.Screen);
 				game.Tap("cardPrefab(Clone)/button#2");
-				Assert.Equal(new object[] { 1L, new List<object> { 5L } }, Args(game, "Synthesis.Simulate"));
+				Assert.Equal(new object[] { 1L, new List<object> { 5L } }, game.Args("Synthesis.Simulate"));
 				Assert.Contains("SynthesisView/okButton [button]\n", game.Screen);
 			}
 		}
