@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.Events: UnityAction delegates and UnityEvent, which holds the
-// listeners added at run time and calls them in order.
+// listeners added at run time and those wired in the editor (which a copy keeps) and calls them in order.
 using System;
 using System.Collections.Generic;
 
@@ -13,6 +13,9 @@ namespace UnityEngine.Events
 	public abstract class UnityEventBase
 	{
 		internal readonly List<Delegate> m_listeners = new List<Delegate>();
+		// The listeners wired in the editor: their target and the call made for it, so that a copy calls its own copy of the target.
+		internal readonly List<KeyValuePair<Object, Func<Object, Delegate>>> m_persistent = new List<KeyValuePair<Object, Func<Object, Delegate>>>();
+		internal void AddPersistent(Object target, Func<Object, Delegate> call) { m_persistent.Add(new KeyValuePair<Object, Func<Object, Delegate>>(target, call)); m_listeners.Add(call(target)); }
 		public void RemoveAllListeners() { m_listeners.Clear(); }
 	}
 

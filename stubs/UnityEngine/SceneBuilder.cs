@@ -257,7 +257,11 @@ namespace UnityEngine
 					for (int i = 0; i < a.Length; i++) copy.SetValue(Copy(a.GetValue(i), map, depth), i);
 					return copy;
 				}
-				case Events.UnityEventBase _: return Activator.CreateInstance(value.GetType());
+				case Events.UnityEventBase e: {
+					var copy = (Events.UnityEventBase)Activator.CreateInstance(e.GetType());
+					foreach (var p in e.m_persistent) copy.AddPersistent(map.TryGetValue(p.Key, out var t) ? t : p.Key, p.Value);
+					return copy;
+				}
 			}
 			var type = value.GetType();
 			if (type.IsPrimitive || type.IsEnum) return value;

@@ -198,20 +198,20 @@ namespace UnityEngine
 			}
 			var method = owner.GetType().GetMethods(Members).First(m => m.Name == name);
 			var parameters = method.GetParameters();
-			Action<object> invoke = arg => {
+			Action<object, object> invoke = (target, arg) => {
 				object[] args = null;
 				if (parameters.Length == 1) args = new[] { literal != null ? System.Convert.ChangeType(literal.Trim('"'), parameters[0].ParameterType, System.Globalization.CultureInfo.InvariantCulture) : arg };
-				method.Invoke(owner, args);
+				method.Invoke(target, args);
 			};
 			var baseType = unityEvent.GetType();
 			while (baseType.BaseType != typeof(UnityEventBase)) baseType = baseType.BaseType;
 			if (!baseType.IsGenericType) {
-				((UnityEvent)unityEvent).AddListener(() => invoke(null));
+				unityEvent.AddPersistent(owner, target => (UnityAction)(() => invoke(target, null)));
 				return;
 			}
 			var listener = typeof(SceneValues).GetMethod(nameof(Listener), BindingFlags.Static | BindingFlags.NonPublic)
-				.MakeGenericMethod(baseType.GetGenericArguments()).Invoke(null, new object[] { invoke });
-			baseType.GetMethod("AddListener").Invoke(unityEvent, new[] { listener });
+				.MakeGenericMethod(baseType.GetGenericArguments());
+			unityEvent.AddPersistent(owner, target => (Delegate)listener.Invoke(null, new object[] { (Action<object>)(arg => invoke(target, arg)) }));
 		}
 
 		static UnityAction<T> Listener<T>(Action<object> invoke) { return arg => invoke(arg); }
