@@ -114,6 +114,7 @@ namespace Quavibex.Player
 					case Button button: sb.Append(path).Append(" [button]").Append(button.IsInteractable() ? "" : " [disabled]").Append('\n'); break;
 					case Toggle toggle: sb.Append(path).Append(toggle.isOn ? " [toggle on]" : " [toggle off]").Append(toggle.IsInteractable() ? "" : " [disabled]").Append('\n'); break;
 					case InputField input: sb.Append(path).Append(" [input] \"").Append(input.text).Append("\"\n"); break;
+					case Dropdown dropdown: sb.Append(path).Append(" [dropdown \"").Append(dropdown.value < dropdown.options.Count ? dropdown.options[dropdown.value].text : "").Append("\" of ").Append(dropdown.options.Count).Append(']').Append(dropdown.IsInteractable() ? "" : " [disabled]").Append('\n'); break;
 					case Slider slider: sb.Append(path).Append(" [slider ").Append(slider.value).Append('/').Append(slider.maxValue).Append("]\n"); break;
 					case Image image when image.enabled && image.sprite != null: sb.Append(path).Append(" (").Append(image.sprite.name).Append(")\n"); break;
 					case WebViewObject web when web.visibility: sb.Append(path).Append(" [web view] ").Append(web.url).Append('\n'); break;
@@ -181,6 +182,18 @@ namespace Quavibex.Player
 			var slider = Objects().Select(o => o.Key.GetComponents<Slider>().FirstOrDefault()).FirstOrDefault(s => s != null && s.IsInteractable() && Matches(PathOf(s.gameObject), path));
 			if (slider == null) return false;
 			slider.value = value;
+			return true;
+		}
+
+		/// <summary>Picks an option of the Dropdown found as Tap finds what it touches ("PATH#N" the Nth): the option of that text, else the Nth (from 1).</summary>
+		public bool Pick(string path, string option)
+		{
+			var dropdown = Find(path)?.GetComponents<Dropdown>().FirstOrDefault();
+			if (dropdown == null || !dropdown.IsInteractable()) return false;
+			var index = dropdown.options.FindIndex(o => o.text == option);
+			if (index < 0 && int.TryParse(option, out index)) index--;
+			if (index < 0 || index >= dropdown.options.Count) return false;
+			dropdown.value = index;
 			return true;
 		}
 

@@ -1,10 +1,10 @@
 // The Player's command line: dotnet run --project stubs/Player [--script FILE] [--server URL]
 // [--data DIR] [--settings DIR]. Commands, one a line: screen, tap LABEL-OR-PATH[#N],
 // touch PATH[#N] X Y (a tap at that screen point), hold LABEL-OR-PATH SECONDS, type PATH TEXT,
-// slide PATH VALUE, back (the device's back key), send OBJECT METHOD [TEXT] (the web page's
-// SendMessage to a WebGL build), wait SECONDS, quit. After each command it runs frames until
-// the game is idle and prints what changed on the screen (+ new lines, - gone lines) and any
-// error the game logged.
+// slide PATH VALUE, pick PATH[#N] OPTION (a dropdown's option, by its text or number), back (the
+// device's back key), send OBJECT METHOD [TEXT] (the web page's SendMessage to a WebGL build),
+// wait SECONDS, quit. After each command it runs frames until the game is idle and prints what
+// changed on the screen (+ new lines, - gone lines) and any error the game logged.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -57,6 +57,11 @@ namespace Quavibex.Player
 					case "slide": {
 						var p = arg.Split(new[] { ' ' }, 2);
 						if (p.Length < 2 || !host.Slide(p[0], float.Parse(p[1], CultureInfo.InvariantCulture))) Console.WriteLine("no slider: " + p[0]);
+						break;
+					}
+					case "pick": {
+						var p = arg.Split(new[] { ' ' }, 2);
+						if (p.Length < 2 || !host.Pick(p[0], p[1])) Console.WriteLine("no such option: " + arg);
 						break;
 					}
 					case "hold": {

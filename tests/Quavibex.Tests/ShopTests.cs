@@ -50,6 +50,26 @@ namespace Quavibex.Tests
 		}
 
 		[Fact]
+		public void TwoOfAnItemPickedInItsDropdownAreBoughtAtTwiceThePrice()
+		{
+			using (var game = new Game()) {
+				game.StartToHome();
+				game.Tap("header/_headerSp/shopsButton");
+				game.Tap("itemTabButton/defaultButton");
+
+				Assert.True(game.Host.Pick(ItemField + "/dropDown", "2 個"));
+				game.Tap(ItemField + "/changeButton");
+				Assert.Contains("ShopBuyItemCheckPopUp/itemCountText: \"2個\"", game.Screen);
+				Assert.Contains("ShopBuyItemCheckPopUp/needMoneyText: \"1000\"", game.Screen);
+				game.Tap("ShopBuyItemCheckPopUp/changeButton");
+
+				var args = game.Args("ItemShop.Buy");
+				Assert.Equal(2L, args[1]);
+				Assert.Equal(1000L, ((Dictionary<string, object>)args[2])["money"]);
+			}
+		}
+
+		[Fact]
 		public void AnItemDearerThanThePlayersMoneyCannotBeBoughtAndNothingIsSent()
 		{
 			using (var game = new Game()) {
