@@ -134,19 +134,25 @@ namespace Quavibex.Player
 		/// </summary>
 		public bool Tap(string labelOrPath, Vector2 at = default) { return Hold(labelOrPath, 0f, at); }
 
-		/// <summary>Touches as Tap does, keeping the finger down for the given game time before it is lifted.</summary>
-		public bool Hold(string labelOrPath, float seconds, Vector2 at = default)
+		/// <summary>
+		/// Touches as Tap does, keeping the finger down for the given game time before it is lifted
+		/// (whileDown is called then, before the lift). Enter and exit reach every object from the one
+		/// touched up to the root, as the input module sends them.
+		/// </summary>
+		public bool Hold(string labelOrPath, float seconds, Vector2 at = default, Action whileDown = null)
 		{
 			var target = Find(labelOrPath);
 			if (target == null) return false;
 			Frames.Press(at);
 			var data = new PointerEventData(EventSystem.current) { button = PointerEventData.InputButton.Left, eligibleForClick = true, clickCount = 1 };
-			data.pointerEnter = ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.pointerEnterHandler);
+			data.pointerEnter = target;
+			for (var t = target.transform; t != null; t = t.parent) ExecuteEvents.Execute(t.gameObject, data, ExecuteEvents.pointerEnterHandler);
 			data.pointerPress = ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.pointerDownHandler);
 			Frames.Run(seconds);
+			whileDown?.Invoke();
 			ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.pointerUpHandler);
 			ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.pointerClickHandler);
-			ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.pointerExitHandler);
+			for (var t = target.transform; t != null; t = t.parent) ExecuteEvents.Execute(t.gameObject, data, ExecuteEvents.pointerExitHandler);
 			return true;
 		}
 

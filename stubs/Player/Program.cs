@@ -66,7 +66,8 @@ namespace Quavibex.Player
 					}
 					case "hold": {
 						var at = arg.LastIndexOf(' ');
-						if (at < 0 || !host.Hold(arg.Substring(0, at), float.Parse(arg.Substring(at + 1), CultureInfo.InvariantCulture))) Console.WriteLine("nothing to hold: " + arg);
+						Action held = () => { var now = host.Screen(); PrintChanges(before, now); PrintErrors(host); before = now; };
+						if (at < 0 || !host.Hold(arg.Substring(0, at), float.Parse(arg.Substring(at + 1), CultureInfo.InvariantCulture), default, held)) Console.WriteLine("nothing to hold: " + arg);
 						break;
 					}
 					case "back": host.Back(); break;
