@@ -38,6 +38,27 @@ namespace Quavibex.Tests
 		}
 
 		[Fact]
+		public void TakingTheWeaponAnotherUnitWearsShowsBothUnitsAndEquipsIt()
+		{
+			using (var game = new Game()) {
+				OpenUnit(game, 1);
+				game.Tap("equimentsButton");
+				// 鋼の剣 (+1) first, then 炎の剣, which セラ wears
+				game.Tap("slectPanel/scrollPager/content/iconPrefab(Clone)/iconButton#1");
+				game.Tap("AllUnitEquipmentView/changeButton");
+				game.Tap("slectPanel/scrollPager/content/iconPrefab(Clone)/iconButton#3");
+				game.Tap("AllUnitEquipmentView/changeButton");
+				var screen = game.Screen;
+				Assert.Contains("AllUnitChangeEquipmentView/selfEquipmentsText: \"鋼の剣\"", screen);
+				Assert.Contains("AllUnitChangeEquipmentView/otherCardNameText: \"セラ\"", screen);
+				game.NoErrors();
+
+				game.Tap("AllUnitChangeEquipmentView/yesButton/button");
+				Assert.Equal(new object[] { 1L, 103L, 0L }, game.Args("CardBox.Equip"));
+			}
+		}
+
+		[Fact]
 		public void AClassUpPromotesTheUnitShowsTheResultAndTakesTheMoneyFromTheHeader()
 		{
 			using (var game = new Game()) {
