@@ -84,7 +84,7 @@ namespace Quavibex.Tests
 				game.Tap("storyIconPrefab(Clone)#2");
 
 				Assert.Equal(new object[] { "10010101" }, game.Args("ScenarioCollection.MainEnter"));
-				Assert.Contains("TalkView/textManager/scriptText: \"あの日のことを覚えているか。\"", game.Screen);
+				Assert.Contains("TalkView/scenarioWindow/textManager/scriptText: \"あの日のことを覚えているか。\"", game.Screen);
 				game.Tap("clickableArea");
 				game.Tap("忘れてしまった");
 				Assert.Equal(new object[] { 2L }, game.Args("ScenarioCollection.Next"));
