@@ -5,7 +5,8 @@
 // user}. Requests are read with the game's own EncryptHelper and Json; each RPC command is
 // answered from the file data/<Command>.json ({"body": ..., "user": {"status": {...}, "resources": {...}}} merged into
 // the player, "status_code" optional; "cases": [{"args": [...], "body", ...}] answers those args
-// instead), with the player's status and resources in every answer.
+// instead), with the player's status and resources in every answer. The last User.SetUserSettings
+// is kept with the player and answered as General.AppInit's "user_settings".
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -271,6 +272,8 @@ namespace Quavibex.GameServer
 				answer = ((List<object>)cases).Cast<Dictionary<string, object>>().FirstOrDefault(c => MJson.Serialize(c["args"]) == sent) ?? answer;
 			}
 			if (answer.TryGetValue("user", out var change)) Merge(Player(userId), (Dictionary<string, object>)change);
+			if (method == "User.SetUserSettings") Player(userId)["user_settings"] = MJson.Deserialize((string)((List<object>)query["args"])[0]);
+			if (method == "General.AppInit" && Player(userId).TryGetValue("user_settings", out var settings)) ((Dictionary<string, object>)answer["body"])["user_settings"] = settings;
 			var status = answer.TryGetValue("status_code", out var code) ? Convert.ToInt32(code) : 200;
 			return new Dictionary<string, object> {
 				{ "status_code", status }, { "body", answer.TryGetValue("body", out var body) ? body : new Dictionary<string, object>() }, { "user", Player(userId) } };

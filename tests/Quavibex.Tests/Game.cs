@@ -19,7 +19,7 @@ namespace Quavibex.Tests
 	public sealed class Game : IDisposable
 	{
 		public readonly Server Server;
-		public readonly Host Host;
+		public Host Host;
 		readonly string m_device;
 
 		/// <param name="dataDir">A folder of server data to answer from instead of the server's own.</param>
@@ -48,6 +48,13 @@ namespace Quavibex.Tests
 		public void Tap(string labelOrPath)
 		{
 			Assert.True(Host.Tap(labelOrPath), "nothing to tap: " + labelOrPath + "\n" + Screen);
+			Host.RunUntilIdle();
+		}
+
+		/// <summary>Quits the game and starts it again on the same device and server.</summary>
+		public void Restart()
+		{
+			Host = new Host(Server.BaseUrl, m_device);
 			Host.RunUntilIdle();
 		}
 

@@ -98,6 +98,26 @@ namespace Quavibex.Tests
 			}
 		}
 
+		[Fact]
+		public void OptionsSetOffStayOffAfterTheGameIsStartedAgain()
+		{
+			using (var game = new Game()) {
+				game.StartToHome();
+				game.Tap("optionButton");
+				game.Tap("leaveSetButton/defaultOffButton");
+				game.Tap("helpSetButton/defaultOffButton");
+				game.Tap("OptionView/endButton");
+
+				game.Restart();
+				game.Tap("startButton");
+				game.Tap("optionButton");
+				var options = game.Screen;
+				Assert.Contains("OptionView/leaveSetButton/defaultOffButton [button] [disabled]", options);
+				Assert.Contains("OptionView/helpSetButton/defaultOffButton [button] [disabled]", options);
+				game.NoErrors();
+			}
+		}
+
 		// What the screen shows, in any order (the event banners rotate).
 		static string[] Lines(string screen) { return screen.Split('\n').OrderBy(l => l, StringComparer.Ordinal).ToArray(); }
 
