@@ -271,12 +271,14 @@ namespace Quavibex.GameServer
 				var sent = MJson.Serialize(query["args"]);
 				answer = ((List<object>)cases).Cast<Dictionary<string, object>>().FirstOrDefault(c => MJson.Serialize(c["args"]) == sent) ?? answer;
 			}
+			// a popup's confirmation empties the list after the answer: the game counts through the list it has
+			var player = method == "Event.ConfirmPopup" ? MJson.Deserialize(MJson.Serialize(Player(userId))) : Player(userId);
 			if (answer.TryGetValue("user", out var change)) Merge(Player(userId), (Dictionary<string, object>)change);
 			if (method == "User.SetUserSettings") Player(userId)["user_settings"] = MJson.Deserialize((string)((List<object>)query["args"])[0]);
 			if (method == "General.AppInit" && Player(userId).TryGetValue("user_settings", out var settings)) ((Dictionary<string, object>)answer["body"])["user_settings"] = settings;
 			var status = answer.TryGetValue("status_code", out var code) ? Convert.ToInt32(code) : 200;
 			return new Dictionary<string, object> {
-				{ "status_code", status }, { "body", answer.TryGetValue("body", out var body) ? body : new Dictionary<string, object>() }, { "user", Player(userId) } };
+				{ "status_code", status }, { "body", answer.TryGetValue("body", out var body) ? body : new Dictionary<string, object>() }, { "user", player } };
 		}
 
 		static void Merge(Dictionary<string, object> into, Dictionary<string, object> from)
