@@ -6,7 +6,8 @@
 // answered from the file data/<Command>.json ({"body": ..., "user": {"status": {...}, "resources": {...}}} merged into
 // the player, "status_code" optional; "cases": [{"args": [...], "body", ...}] answers those args
 // instead), with the player's status and resources in every answer. The last User.SetUserSettings
-// is kept with the player and answered as General.AppInit's "user_settings".
+// is kept with the player and answered as General.AppInit's "user_settings"; Quest.Finish, sent
+// without args, is answered as if sent the quest id of the last Quest.*Enter.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -268,12 +269,13 @@ namespace Quavibex.GameServer
 			if (!File.Exists(file)) return Envelope(404, "no data for " + method);
 			var answer = (Dictionary<string, object>)MJson.Deserialize(File.ReadAllText(file));
 			if (answer.TryGetValue("cases", out var cases)) {
-				var sent = MJson.Serialize(query["args"]);
+				var sent = MJson.Serialize(method == "Quest.Finish" && Player(userId).TryGetValue("quest", out var quest) ? quest : query["args"]);
 				answer = ((List<object>)cases).Cast<Dictionary<string, object>>().FirstOrDefault(c => MJson.Serialize(c["args"]) == sent) ?? answer;
 			}
 			// a popup's confirmation empties the list after the answer: the game counts through the list it has
 			var player = method == "Event.ConfirmPopup" ? MJson.Deserialize(MJson.Serialize(Player(userId))) : Player(userId);
 			if (answer.TryGetValue("user", out var change)) Merge(Player(userId), (Dictionary<string, object>)change);
+			if (method.StartsWith("Quest.") && method.EndsWith("Enter")) Player(userId)["quest"] = new List<object> { ((List<object>)query["args"])[0] };
 			if (method == "User.SetUserSettings") Player(userId)["user_settings"] = MJson.Deserialize((string)((List<object>)query["args"])[0]);
 			if (method == "General.AppInit" && Player(userId).TryGetValue("user_settings", out var settings)) ((Dictionary<string, object>)answer["body"])["user_settings"] = settings;
 			var status = answer.TryGetValue("status_code", out var code) ? Convert.ToInt32(code) : 200;
