@@ -21,6 +21,7 @@ namespace Quavibex.Tests
 		public readonly Server Server;
 		public Host Host;
 		readonly string m_device;
+		readonly string m_settingsDir;
 
 		/// <param name="dataDir">A folder of server data to answer from instead of the server's own.</param>
 		/// <param name="settingsDir">A folder holding another settings asset (ConfigService.json).</param>
@@ -29,8 +30,8 @@ namespace Quavibex.Tests
 			Server = new Server(FreePort(), dataDir);
 			Server.Start();
 			m_device = Path.Combine(Path.GetTempPath(), "quavibex-test-" + Guid.NewGuid().ToString("N"));
-			Host = new Host(Server.BaseUrl, m_device, settingsDir);
-			Host.RunUntilIdle();
+			m_settingsDir = settingsDir;
+			Restart();
 		}
 
 		public static int FreePort()
@@ -51,10 +52,10 @@ namespace Quavibex.Tests
 			Host.RunUntilIdle();
 		}
 
-		/// <summary>Quits the game and starts it again on the same device and server.</summary>
+		/// <summary>Starts the game (again) on this device, server and settings.</summary>
 		public void Restart()
 		{
-			Host = new Host(Server.BaseUrl, m_device);
+			Host = new Host(Server.BaseUrl, m_device, m_settingsDir);
 			Host.RunUntilIdle();
 		}
 
