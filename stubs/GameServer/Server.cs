@@ -7,7 +7,9 @@
 // the player, "status_code" optional; "cases": [{"args": [...], "body", ...}] answers those args
 // instead), with the player's status and resources in every answer. The last User.SetUserSettings
 // is kept with the player and answered as General.AppInit's "user_settings"; Quest.Finish, sent
-// without args, is answered as if sent the quest id of the last Quest.*Enter.
+// without args, is answered as if sent the quest id of the last Quest.*Enter; Tutorial.Enter's cases take
+// its args followed by the player's stage in that tutorial. An answer's tutorial_ids change the entries
+// of their ids, and Tutorial.Complete takes its own id's entry out.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -269,13 +271,14 @@ namespace Quavibex.GameServer
 			if (!File.Exists(file)) return Envelope(404, "no data for " + method);
 			var answer = (Dictionary<string, object>)MJson.Deserialize(File.ReadAllText(file));
 			if (answer.TryGetValue("cases", out var cases)) {
-				var sent = MJson.Serialize(method == "Quest.Finish" && Player(userId).TryGetValue("quest", out var quest) ? quest : query["args"]);
+				var sent = MJson.Serialize(method == "Quest.Finish" && Player(userId).TryGetValue("quest", out var quest) ? quest : method == "Tutorial.Enter" ? WithStage(userId, (List<object>)query["args"]) : query["args"]);
 				answer = ((List<object>)cases).Cast<Dictionary<string, object>>().FirstOrDefault(c => MJson.Serialize(c["args"]) == sent) ?? answer;
 			}
 			// a popup's confirmation empties the list after the answer: the game counts through the list it has
 			var player = method == "Event.ConfirmPopup" ? MJson.Deserialize(MJson.Serialize(Player(userId))) : Player(userId);
 			if (answer.TryGetValue("user", out var change)) Merge(Player(userId), (Dictionary<string, object>)change);
 			if (method.StartsWith("Quest.") && method.EndsWith("Enter")) Player(userId)["quest"] = new List<object> { ((List<object>)query["args"])[0] };
+			if (method == "Tutorial.Complete") Tutorials(userId).RemoveAll(t => MJson.Serialize(((Dictionary<string, object>)t)["tutorial_id"]) == MJson.Serialize(((List<object>)query["args"])[0]));
 			if (method == "User.SetUserSettings") Player(userId)["user_settings"] = MJson.Deserialize((string)((List<object>)query["args"])[0]);
 			if (method == "General.AppInit" && Player(userId).TryGetValue("user_settings", out var settings)) ((Dictionary<string, object>)answer["body"])["user_settings"] = settings;
 			var status = answer.TryGetValue("status_code", out var code) ? Convert.ToInt32(code) : 200;
@@ -287,8 +290,23 @@ namespace Quavibex.GameServer
 		{
 			foreach (var pair in from) {
 				if (pair.Value is Dictionary<string, object> sub && into.TryGetValue(pair.Key, out var existing) && existing is Dictionary<string, object> target) Merge(target, sub);
+				else if (pair.Key == "tutorial_ids" && into.TryGetValue(pair.Key, out var ids) && ids is List<object> tutorials) {
+					// an answer's tutorial entries stand in for the player's entries of the same tutorial ids; the others stay
+					var changed = ((List<object>)pair.Value).Cast<Dictionary<string, object>>().ToList();
+					tutorials.RemoveAll(t => changed.Any(c => MJson.Serialize(c["tutorial_id"]) == MJson.Serialize(((Dictionary<string, object>)t)["tutorial_id"])));
+					tutorials.AddRange(changed);
+				}
 				else into[pair.Key] = pair.Value;
 			}
+		}
+
+		List<object> Tutorials(string userId) { return (List<object>)Status(userId)["tutorial_ids"]; }
+
+		// Tutorial.Enter's args followed by the player's stage in that tutorial (0 when the player has none)
+		List<object> WithStage(string userId, List<object> args)
+		{
+			var entry = Tutorials(userId).Cast<Dictionary<string, object>>().FirstOrDefault(t => MJson.Serialize(t["tutorial_id"]) == MJson.Serialize(args[0]));
+			return args.Concat(new[] { entry != null && entry.TryGetValue("tutorial_stage", out var stage) ? stage : 0L }).ToList();
 		}
 
 		// Assets ------------------------------------------------------------------

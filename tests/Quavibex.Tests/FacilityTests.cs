@@ -102,5 +102,26 @@ namespace Quavibex.Tests
 				game.NoErrors();
 			}
 		}
+
+		[Fact]
+		public void TheFacilityTutorialShowsItsGuideAndEndsWithItsOwnCompletionAndTheStrategyTutorialFollows()
+		{
+			using (var game = new Game()) {
+				game.StartToHome();
+				var userId = (string)game.Server.Received.Last()["user_id"];
+				((Dictionary<string, object>)game.Server.Player(userId)["status"])["tutorial_ids"] = new List<object> {
+					new Dictionary<string, object> { { "tutorial_id", 6 }, { "tutorial_stage", 1 } },
+					new Dictionary<string, object> { { "tutorial_id", 12 }, { "tutorial_stage", 1 } } };
+				game.Tap("facilityButton/subButton");
+				Assert.Contains("tutorialPrefab(Clone)/fairy/message: \"施設では英傑を配置して、資源を集められます。\"", game.Screen);
+				game.Tap("rayguard/leftButton");
+				Assert.Equal(new List<object> { 6L }, game.Args("Tutorial.Complete"));
+				Assert.DoesNotContain("tutorialPrefab", game.Screen);
+
+				game.Tap("sidemenu/superMenu/strategyButton");
+				Assert.Contains("tutorialPrefab(Clone)/fairy/message: \"戦略では、部隊に戦術を覚えさせられます。\"", game.Screen);
+				game.NoErrors();
+			}
+		}
 	}
 }

@@ -92,6 +92,8 @@ namespace Quavibex.Tests
 				game.Tap("gachaButton/subButton");
 				game.Tap("generation1Button");
 				Assert.True(game.Sent("Tutorial.Enter"));
+				Assert.Contains("tutorialPrefab(Clone)/fairy/message: \"ようこそ！まずは二体の英傑から、新たな英傑を生み出しましょう。\"", game.Screen);
+				game.Tap("rayguard/leftButton");
 
 				ChooseTwoAndDraw(game);
 				Assert.Equal("[10111001,10211001]", Args(game, "Tutorial.DrawTutorial_1"));
@@ -103,7 +105,10 @@ namespace Quavibex.Tests
 
 				game.Tap("retryTutorialNextButton");
 				game.Tap("GachaTutorialDecideView/okButton");
-				Assert.True(game.Sent("Tutorial.DecideTutorial_2") && game.Sent("Tutorial.Complete"));
+				Assert.True(game.Sent("Tutorial.DecideTutorial_2"));
+				Assert.Contains("tutorialPrefab(Clone)/fairy/message: \"新たな英傑が仲間になりましたね！\"", game.Screen);
+				game.Tap("rayguard/leftButton");
+				Assert.Equal(new List<object> { 1L }, game.Args("Tutorial.Complete"));
 				Assert.Contains("== HomeView", game.Screen);
 				game.NoErrors();
 			}
