@@ -2,7 +2,7 @@ using Xunit;
 
 namespace Quavibex.Tests
 {
-	// The collection from Home: card gifts, the card book and the story replays.
+	// The collection from Home: card gifts, the card book, the love stories and the story replays.
 	public class CollectionTests
 	{
 		[Fact]
@@ -93,6 +93,25 @@ namespace Quavibex.Tests
 				game.Tap("clickableArea");
 
 				Assert.Contains("ScenarioCollectionSelectStoryView/description: \"一章 「尾張統一」\\nもう一度見たい本編の話を選択してください\"", game.Screen);
+				game.NoErrors();
+			}
+		}
+
+		[Fact]
+		public void EndingALoveStoryGivesItUpAndReturnsToTheLoveList()
+		{
+			using (var game = new Game()) {
+				game.StartToHome();
+				game.Tap("HomeView/collectionButton/subButton");
+				game.Tap("cardLoveButton");
+				game.Tap("jobIconButton");
+				game.Tap("confirmButton");
+				game.Tap("cardLoveStoryPrefab(Clone)");
+				game.Tap("endButton/button");
+				game.Tap("EndConfirmView/EndButton");
+				Assert.True(game.Sent("CouplingQuest.GiveUp"));
+				Assert.False(game.Sent("CouplingQuest.Finish"));
+				Assert.Contains("== CardLoveView", game.Screen);
 				game.NoErrors();
 			}
 		}

@@ -129,9 +129,10 @@ namespace Quavibex.Development
 		//英傑愛の終了コールバック
 		public void EndCallbackForCardLove()
 		{
+			bool isGiveUp = TalkView.isGiveUp;
 			TalkView.ResetStaticParam();
 			var rpc = SingletonComponent<RpcService>.Instance;
-			if (TalkView.isGiveUp)
+			if (isGiveUp)
 			{
 				rpc.Call(Commands.CouplingQuest.GiveUp());
 			}
