@@ -278,7 +278,7 @@ namespace Quavibex.GameServer
 			var player = method == "Event.ConfirmPopup" ? MJson.Deserialize(MJson.Serialize(Player(userId))) : Player(userId);
 			if (answer.TryGetValue("user", out var change)) Merge(Player(userId), (Dictionary<string, object>)change);
 			if (method.StartsWith("Quest.") && method.EndsWith("Enter")) Player(userId)["quest"] = new List<object> { ((List<object>)query["args"])[0] };
-			if (method == "Tutorial.Complete") Tutorials(userId).RemoveAll(t => MJson.Serialize(((Dictionary<string, object>)t)["tutorial_id"]) == MJson.Serialize(((List<object>)query["args"])[0]));
+			if (method == "Tutorial.Complete") Tutorials(userId).RemoveAll(t => IsTutorial(t, ((List<object>)query["args"])[0]));
 			if (method == "User.SetUserSettings") Player(userId)["user_settings"] = MJson.Deserialize((string)((List<object>)query["args"])[0]);
 			if (method == "General.AppInit" && Player(userId).TryGetValue("user_settings", out var settings)) ((Dictionary<string, object>)answer["body"])["user_settings"] = settings;
 			var status = answer.TryGetValue("status_code", out var code) ? Convert.ToInt32(code) : 200;
@@ -293,7 +293,7 @@ namespace Quavibex.GameServer
 				else if (pair.Key == "tutorial_ids" && into.TryGetValue(pair.Key, out var ids) && ids is List<object> tutorials) {
 					// an answer's tutorial entries stand in for the player's entries of the same tutorial ids; the others stay
 					var changed = ((List<object>)pair.Value).Cast<Dictionary<string, object>>().ToList();
-					tutorials.RemoveAll(t => changed.Any(c => MJson.Serialize(c["tutorial_id"]) == MJson.Serialize(((Dictionary<string, object>)t)["tutorial_id"])));
+					tutorials.RemoveAll(t => changed.Any(c => IsTutorial(t, c["tutorial_id"])));
 					tutorials.AddRange(changed);
 				}
 				else into[pair.Key] = pair.Value;
@@ -301,11 +301,13 @@ namespace Quavibex.GameServer
 		}
 
 		List<object> Tutorials(string userId) { return (List<object>)Status(userId)["tutorial_ids"]; }
+		// whether a tutorial_ids entry is of that tutorial id (as sent or as saved: numbers of either kind)
+		static bool IsTutorial(object entry, object id) { return MJson.Serialize(((Dictionary<string, object>)entry)["tutorial_id"]) == MJson.Serialize(id); }
 
 		// Tutorial.Enter's args followed by the player's stage in that tutorial (0 when the player has none)
 		List<object> WithStage(string userId, List<object> args)
 		{
-			var entry = Tutorials(userId).Cast<Dictionary<string, object>>().FirstOrDefault(t => MJson.Serialize(t["tutorial_id"]) == MJson.Serialize(args[0]));
+			var entry = Tutorials(userId).Cast<Dictionary<string, object>>().FirstOrDefault(t => IsTutorial(t, args[0]));
 			return args.Concat(new[] { entry != null && entry.TryGetValue("tutorial_stage", out var stage) ? stage : 0L }).ToList();
 		}
 
