@@ -135,7 +135,7 @@ namespace Quavibex
 
 				//文字列ごとにずれた分補正する
 				goTextList [i].transform.localPosition 
-				= new Vector3 ((- line * nIntervalHorizontal * nFontSize) + localX,(- column * nFontSize) + localY - nIntervalVertical * i, 1); //文字の間隔を少しつける
+				= new Vector3 ((- line * nIntervalHorizontal * nFontSize) + localX,(- column * nFontSize) + localY - nIntervalVertical * column, 1); //文字の間隔を少しつける
 
 				m_textList[i] = newText;
 
