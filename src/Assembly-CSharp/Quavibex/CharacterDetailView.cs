@@ -283,8 +283,8 @@ namespace Quavibex
 					count++;
 				});
 			}
-			runeIcon1.GetComponent<ToolTipImage>().SetData(card.runesList[0]);
-			runeIcon2.GetComponent<ToolTipImage>().SetData(card.runesList[1]);
+			runeIcon1.GetComponent<ToolTipImage>().SetData((card.runesList != null && card.runesList.Count > 0) ? card.runesList[0] : null);
+			runeIcon2.GetComponent<ToolTipImage>().SetData((card.runesList != null && card.runesList.Count > 1) ? card.runesList[1] : null);
 
 			mainIcon.gameObject.SetActive (card.mainCard);
 			leaderIcon.gameObject.SetActive (card.leader);
@@ -346,11 +346,12 @@ namespace Quavibex
 				SingletonComponent<ErrorService>.Instance.ShowError (-1, "一括装備に失敗しました");
 				yield break;
 			}
-			this.OnRpcCardBoxGetCardsAll(response.result);
+			this.selectCard = new Quavibex.Models.Card(response.result.dictionary);
+			this._Refresh ();
 		}
 
 		private void Callback(Quavibex.Models.Card selectCard, CardInfoPanel.eViewType type = CardInfoPanel.eViewType.TypeNone){
-			this.Callback (cardAll, selectCard);
+			this.Callback (cardAll, selectCard, type);
 		}
 
 		private void Callback(List<Quavibex.Models.Card> cardAll, Quavibex.Models.Card selectCard, CardInfoPanel.eViewType type = CardInfoPanel.eViewType.TypeNone){
