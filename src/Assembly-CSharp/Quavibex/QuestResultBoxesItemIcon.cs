@@ -195,7 +195,7 @@ namespace Quavibex
 				case 2:
 					if (this.itemImage.transform.localScale.x < 1f)
 					{
-						this.itemImage.transform.localScale = new Vector3(0.7f, 0.7f, 0.7f);
+						this.itemImage.transform.localScale += new Vector3(0.05f, 0.05f, 0f);
 					}
 					else
 					{
