@@ -140,7 +140,7 @@ namespace Quavibex
 
             itemNameText.text = shop.name;
             itemDescriptionText.text = shop.description;
-            needCoinText.text = shop.prices.Count > 0 ? shop.prices[0].priceValue.ToString() : "0";
+            needCoinText.text = shop.prices != null && shop.prices.Count > 0 ? shop.prices[0].priceValue.ToString() : "0";
             if (shop.priceType == 1)
             {
                 moneyImage.sprite = moneySprite;
@@ -210,7 +210,7 @@ namespace Quavibex
                 shop.canPurchaseCount = 1;
 
             }
-            else if (shop.iconType == 1)
+            else if (shop.iconType == 2)
             {
                 //　ItemSaleの割引アイコン生成
                 var ItemSale = Instantiate(ItemSalePrefab);
@@ -242,6 +242,7 @@ namespace Quavibex
                     itemNum = shop.canPurchaseCount;
                 }
 
+                dropDown.interactable = true;
                 soldOutObject.SetActive(false);
                 CheckChangeButton();
 
