@@ -41,6 +41,7 @@ namespace Quavibex
 		public void Setup(List<Quavibex.Models.Strategy> strategies)
 		{
 			this.strategies = strategies;
+			strategyIndex = -1;
 			SetList();
 			SetFilterButton();
 		}
