@@ -556,6 +556,7 @@ namespace Quavibex
 		private void BgmSourceStop()
 		{
 			StopCoroutine("PlayLoop");
+			StopCoroutine("PlayLoopFadeIn");
 			BgmSource.Stop();
 		}
 
