@@ -41,7 +41,7 @@ namespace Quavibex
 			// フィールドは２ページに最大８になる
 			if (!ConfigService.Instance.General.IsSP())
 			{
-				for (var i = 0; i < 4 - (this.shops.Count % 4); i++) 
+				for (var i = 0; i < (4 - (this.shops.Count % 4)) % 4; i++) 
 				{
 					GameObject child = new GameObject();
 					child.AddComponent<RectTransform>();
@@ -96,6 +96,7 @@ namespace Quavibex
 				{  
 					Destroy(obj);
 				});
+			this.emptyObjectList.Clear();
 		}
 
 		//--------------------------------------------------------------
