@@ -64,7 +64,7 @@ namespace Quavibex
 			// フィールドは２ページに最大８になる
 			if (!ConfigService.Instance.General.IsSP())
 			{
-				for (var i = 0; i < 4 - (this.shops.Count % 4); i++) 
+				for (var i = 0; i < (4 - (this.shops.Count % 4)) % 4; i++) 
 				{
 					GameObject child = new GameObject();
 					child.AddComponent<RectTransform>();
@@ -115,6 +115,7 @@ namespace Quavibex
 				{  
 					Destroy(obj);
 				});
+			this.emptyObjectList.Clear();
 		}
 		
 		//--------------------------------------------------------------
