@@ -513,6 +513,7 @@ namespace Quavibex.Tutorial
             if (!command.ContainsKey("x"))
             {
                 rayguard.SetAreaDelete();
+                Next();
                 return;
             }
             rayguard.SetViewArea((float) command["x"], (float) command["y"], (float) command["x_scale"],
