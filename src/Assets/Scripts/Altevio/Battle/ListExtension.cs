@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 
@@ -44,7 +45,7 @@ namespace Quavibex.Battle
 
             if (value != null)
             {
-                deleted.Insert(startIndex - 1, value);
+                deleted.Insert(Math.Max(0, Math.Min(startIndex - 1, deleted.Count)), value);
             }
 
             return deleted;
