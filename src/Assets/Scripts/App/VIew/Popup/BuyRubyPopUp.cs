@@ -56,9 +56,13 @@ namespace Quavibex
         private string SHORTAGE_MESSAGE = "不足しています";
         private Color SHORTAGE_COLOR = Color.red;
         private Context context;
+        private Color oneAfterDefaultColor;
+        private Color fullAfterDefaultColor;
         public override IEnumerator OnViewDidLoad(ViewLoadEvent viewLoadEvent)
         {
             context = viewLoadEvent.GetContext<Context>();
+            oneAfterDefaultColor = oneAfterHaveMagicText.color;
+            fullAfterDefaultColor = fullAfterHaveMagicText.color;
 
             jewelData = context.data;
             userResource = SingletonComponent<UserService>.Instance.resource;
@@ -76,6 +80,10 @@ namespace Quavibex
         {
             if (userResource != null && jewelData != null)
             {
+                oneDecisionButton.interactable = true;
+                fullDecisionButton.interactable = true;
+                oneAfterHaveMagicText.color = oneAfterDefaultColor;
+                fullAfterHaveMagicText.color = fullAfterDefaultColor;
                 oneNeedMagicText.text = this.jewelData.recovery.recoveryNeedMagic.ToString();
                 fullNeedMagicText.text = this.jewelData.recovery.fullRecoveryNeedMagic.ToString();
                 oneBeforeHaveMagicText.text = string.Format("{0}<color=red>(-{1})</color>", userResource.magic, this.jewelData.recovery.recoveryNeedMagic);
@@ -235,6 +243,11 @@ namespace Quavibex
         {
             userResource = SingletonComponent<UserService>.Instance.resource;
             //setup更新
+            StartCoroutine(RefreshSetup());
+        }
+        private IEnumerator RefreshSetup()
+        {
+            yield return StartCoroutine(CallRequest(eRequestType.NeedMagic));
             Setup();
         }
         private void OnJewelNeedMagicWarningConfirmClick()
