@@ -207,6 +207,11 @@ namespace Quavibex.Battle
             var spriteSheet = SingletonComponent<SpriteSheetService>.Instance.GetSpriteSheet(weaponDir, motionName, suffix);
             if (spriteSheet == null || spriteSheet.texture == null)
             {
+                UVAnimator stale;
+                if (this.animators.TryGetValue(suffix, out stale))
+                {
+                    stale.gameObject.SetActive(false);
+                }
                 return null;
             }
             var animator = this.GetAnimator(suffix);
