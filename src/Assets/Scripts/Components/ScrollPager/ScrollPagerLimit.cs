@@ -311,7 +311,7 @@ namespace Quavibex
 
         private void OnFlick(FlickHandler.Param param)
         {
-            if (FlickEnable == false)
+            if (FlickEnable == false || childrenObject == null)
             {
                 return;
             }
