@@ -145,6 +145,10 @@ public class FacilityCardArea : MonoBehaviour, IPointerUpHandler, IPointerEnterH
         //仮登用
         provisionalIcon.SetActive(cardData.provisional);
 
+        ClearIcons(generationImage.transform);
+        ClearIcons(raceImage.transform);
+        ClearIcons(typeImage.transform);
+
         //世代アイコン
         {
             var genIcon = Instantiate(generationPrefab);
@@ -197,6 +201,12 @@ public class FacilityCardArea : MonoBehaviour, IPointerUpHandler, IPointerEnterH
         }
 
         assignCardImage.sprite = SingletonComponent<AssetBundleService>.Instance.LoadAsset<Sprite>(ImageHelper.GetCardIconLPath(cardData.cardId), BundleCacheLevel.MIN, false);
+    }
+
+    private void ClearIcons(Transform parent) {
+        foreach (Transform child in parent) {
+            Destroy(child.gameObject);
+        }
     }
 
     public bool SetCardEmpty(Card cardData) {
