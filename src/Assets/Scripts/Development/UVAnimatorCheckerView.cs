@@ -408,7 +408,10 @@ namespace Quavibex.Development
             long jobId_l = long.Parse(GetValidJobId(cardId));
             // 武器番号
             long weaponAttribute = 101;
-            long.TryParse(this.weaponNumber.text, out weaponAttribute);
+            if (!long.TryParse(this.weaponNumber.text, out weaponAttribute))
+            {
+                weaponAttribute = 101;
+            }
             // 武器属性
             long weaponType = 0;
             long.TryParse(this.weaponAttribute.text, out weaponType);
