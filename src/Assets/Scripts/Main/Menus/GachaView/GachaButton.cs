@@ -132,6 +132,7 @@ public class GachaButton : MonoBehaviour, IPointerEnterHandler, IPointerExitHand
         if (m_m_maxBallCount < maxBallCount)
         {
             m_m_maxBallCount = maxBallCount;
+            m_remnantTime = 0;
 
             for (int i = 0; i < m_m_maxBallCount; i++)
             {
