@@ -1043,6 +1043,7 @@ namespace Quavibex
         //アプリ復帰からの
         private void OnTimeOverUpdateConfirmClickFromResume(JsonObject json, int updateRoomNumber)
         {
+            isUpdateWindow = false;
             StartCoroutine(RefreshView(json, updateRoomNumber));
         }
 
