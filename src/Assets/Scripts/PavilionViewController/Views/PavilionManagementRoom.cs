@@ -374,7 +374,7 @@ namespace Quavibex
 		public FacilityPavilion.Bed GetSelectBedData()
 		{
 			FacilityPavilion.Bed result = null;
-			result = room.beds.Count > selectBedIndex ? room.beds[selectBedIndex] : null;
+			result = selectBedIndex > -1 && room.beds.Count > selectBedIndex ? room.beds[selectBedIndex] : null;
 
 			return result;
 		}
