@@ -127,6 +127,7 @@ namespace Quavibex
 
 			if (isRestCount)
 			{
+				StopRestTime();
 				restTimeCoroutine = StartCoroutine(Loop());
 			}
 		}
