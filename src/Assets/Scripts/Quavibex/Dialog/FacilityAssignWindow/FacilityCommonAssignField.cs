@@ -35,6 +35,8 @@ namespace Quavibex
 
         FacilityCharaData[] assignCharas;
 
+        IDisposable removeSubscription;
+
         #endregion define
 
         #region properties
@@ -95,7 +97,8 @@ namespace Quavibex
                     else
                     {
                         removeButton.interactable = true;
-                        removeButton.OnClickAsObservable().Subscribe(_ => this.OnRemoveClick());
+                        if (removeSubscription != null) removeSubscription.Dispose();
+                        removeSubscription = removeButton.OnClickAsObservable().Subscribe(_ => this.OnRemoveClick());
                     }
 
                     for (int i = 0; i < assignCharas.Length; i++)
