@@ -94,6 +94,13 @@ namespace Quavibex.Models
 						isPartNew = false;
 						isPartOpen = true;
 						partRank = -1;
+
+						//1つ前の章データに状態を設定
+						SetChapterParam(chapters[nowPartId][chapters[nowPartId].Count - 1], isChapterNew, isChapterOpen, chapterRank);
+						isChapterNew = false;
+						isChapterOpen = true;
+						chapterRank = -1;
+						nowChapterId = "-1";
 					}
 
 					//今回のパートIDを定義
@@ -142,8 +149,8 @@ namespace Quavibex.Models
 				// 節データ登録
 				//
 				QuestStage questStage = new QuestStage(collection[i].dictionary);
-				isPartNew = questStage.isNew ? isPartNew : questStage.isNew;
-				isChapterNew = questStage.isNew ? isChapterNew : questStage.isNew;
+				isPartNew = questStage.isNew || isPartNew;
+				isChapterNew = questStage.isNew || isChapterNew;
 				isChapterOpen = questStage.chapterOpened ? isChapterOpen : questStage.chapterOpened;
 				isPartOpen = questStage.partOpened && questStage.chapterOpened ? isPartOpen : false;
 
@@ -201,8 +208,11 @@ namespace Quavibex.Models
 			}
 
 			//最後のパート・章データに状態を設定
-			SetPartParam(parts[parts.Count - 1], isPartNew, isPartOpen, partRank);
-			SetChapterParam(chapters[nowPartId][chapters[nowPartId].Count - 1], isChapterNew, isChapterOpen, chapterRank);
+			if(parts.Count > 0)
+			{
+				SetPartParam(parts[parts.Count - 1], isPartNew, isPartOpen, partRank);
+				SetChapterParam(chapters[nowPartId][chapters[nowPartId].Count - 1], isChapterNew, isChapterOpen, chapterRank);
+			}
 			
 		}
 
