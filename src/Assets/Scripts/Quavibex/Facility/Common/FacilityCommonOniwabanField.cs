@@ -167,7 +167,12 @@ namespace Quavibex
                 if ( eFieldType == FieldType.Play )
                 {
                     //再生中なら残り時間を更新のみ
-                    if ( int.Parse(buildingData.current.restTime) > 0 )
+                    if ( buildingData.current.restTime == null )
+                    {
+                        restTimeText.StopRestTime();
+                        ChangeButton(ButtonType.Change);
+                    }
+                    else if ( int.Parse(buildingData.current.restTime) > 0 )
                     {
                         restTimeText.UpdateRestTime(double.Parse(buildingData.current.restTime));
                         ChangeButton(ButtonType.Change);
@@ -189,6 +194,11 @@ namespace Quavibex
                         if ( int.Parse(buildingData.current.restTime) > 0 )
                         {
                             restTimeText.Setup("00:00:00" , double.Parse(buildingData.current.restTime) , endCount);
+                        }
+                        else
+                        {
+                            restTimeText.SetText("00:00:00" , true);
+                            CompOniwaban();
                         }
                     }
                     else
