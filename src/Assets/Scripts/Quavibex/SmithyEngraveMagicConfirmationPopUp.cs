@@ -271,6 +271,7 @@ namespace Quavibex
 		private void OnBuyCloseClick()
 		{
 			userResource = SingletonComponent<UserService>.Instance.resource;
+			SetField ();
 		}
 
 		/// <summary>
