@@ -200,7 +200,7 @@ namespace Quavibex
 						if (collection.Count <= i) {
 							continue;
 						}
-						needResource.quantity = (int)collection [i].dictionary.GetValue("need_money", 0);
+						needResource.quantity += (int)collection [i].dictionary.GetValue("need_money", 0);
 						needResource.resource1 += (int)collection [i].dictionary.GetValue("need_resource_1", 0);
 						needResource.resource2 += (int)collection [i].dictionary.GetValue("need_resource_2", 0);
 						needResource.resource3 += (int)collection [i].dictionary.GetValue("need_resource_3", 0);
