@@ -104,9 +104,11 @@ namespace Quavibex
 
 			long resource4 = (this.resource.resource4 - userResource.resource4);
 			shortageResource4Text.text = (0 < resource4) ? resource4.ToString () : "0";
+			isResource = (resource1 <= 0 && resource2 <= 0 && resource3 <= 0 && resource4 <= 0);
 
 			ownedText.text = userResource.money.ToString ();
 			quantityText.text = this.resource.quantity.ToString();
+			isMoney = (userResource.money >= this.resource.quantity);
 			if (userResource.money >= this.resource.quantity) {
 				quantityText.color = Color.white;
 				ownedText.color = Color.white;
