@@ -73,6 +73,7 @@ namespace Quavibex
 		public void UpdateRune( ItemBox rune )
 		{
 			if (null == rune) {
+				this.updateRune = null;
 				runeImage.gameObject.SetActive (false);
 				return;
 			}
