@@ -70,9 +70,10 @@ public class PageScrollRect : ScrollRect {
 			this.onEndDragCallback (pageIndex);
 		}
 
+		int lastPageIndex = prevPageIndex;
 		Uween.TweenX.Add(this.content.gameObject, 0.1f,pos).Then(() => {
 			this.isMove = false;
-			if(this.afterMoveCallback != null && prevPageIndex != pageIndex){
+			if(this.afterMoveCallback != null && lastPageIndex != pageIndex){
 				this.afterMoveCallback(pageIndex);
 			}
 		});
@@ -87,9 +88,10 @@ public class PageScrollRect : ScrollRect {
 			this.onEndDragCallback (pageNum);
 		}
 
+		int lastPageIndex = prevPageIndex;
 		Uween.TweenX.Add(this.content.gameObject, 0.1f,pos).Then(() => {
 			this.isMove = false;
-			if(this.afterMoveCallback != null && prevPageIndex != pageNum){
+			if(this.afterMoveCallback != null && lastPageIndex != pageNum){
 				this.afterMoveCallback(pageNum);
 			}
 		});
