@@ -277,6 +277,7 @@ namespace Quavibex
             selectChar = false;
             //先に子供をすべて撤去しておく。
             scrollPager.AllChildDestroy();
+            m_cardIconList = new List<AllUnitCardIcon>();
             foreach (var setCard in setCards)
             {
                 var child = GameObject.Instantiate(cardIconPrefab);
