@@ -80,11 +80,13 @@ namespace Quavibex
 			//タイムアウト
 			LoadedDelegate<WWW> onTimeOut = (WWW www) =>
 			{
+				this.OnAssetLoadTimeout (www);
 			};
 
 			//失敗
 			LoadedDelegate<WWW> onFail = (WWW www) =>
 			{
+				this.OnAssetLoadFail (www);
 			};
 
 			//ロード開始
@@ -304,7 +306,9 @@ namespace Quavibex
 
 			for (int i = 0; i < targets.Count; i++) {
 				var key = targets [i];
-				this.assetList [key].AssetBundle.Unload(unloadAllLoadedObjects);
+				if (this.assetList [key].AssetBundle != null) {
+					this.assetList [key].AssetBundle.Unload(unloadAllLoadedObjects);
+				}
 				this.assetList.Remove(key);
 			}
 		}
