@@ -215,7 +215,7 @@ namespace Quavibex
 				this.windowType = QuestView.Constants.QuestIdTypeChapter;
 			} else {
 				var stageList = festivalInfo.getStages(this.selectPartId, selectChapterId);
-				if (stageList.Count > 0) {
+				if (stageList != null && stageList.Count > 0) {
 					this.selectQuestId = stageList[0].questId.ToString();
 					if(changeMapEvent != null)
 						changeMapEvent(true, stageList[0]);
@@ -239,7 +239,7 @@ namespace Quavibex
 			SingletonComponent<SaveDataService>.Instance.SetValue("SelectKeyFestivalChapter", this.selectChapterId);
 
 			var sList = festivalInfo.getStages(this.selectPartId, this.selectChapterId);
-			if (sList.Count > 0) {
+			if (sList != null && sList.Count > 0) {
 				this.selectQuestId = sList[0].questId.ToString();
 				if(changeMapEvent != null)
 					changeMapEvent(true, sList[0]);
