@@ -133,6 +133,8 @@ namespace Quavibex
             SetList();
             if(productIndex > -1 && productDataList.Count > productIndex){
                 productDataList[productIndex].SetSelectProduct();
+            }else{
+                productIndex        = -1;
             }
         }
 
