@@ -40,7 +40,7 @@ namespace Quavibex
                     lvUpButton.SetToolTip(type);
                 }
             }
-            if(this.info.next!=null){
+            if(this.info.next!=null && this.info.current!=null){
 
                 appendText.text = this.info.current.descriptionLvup;
             }
