@@ -51,6 +51,7 @@ public class SmithyEngraveListField : MonoBehaviour
 
     private int equipmentIndex = -1;
     private int upIndex;
+    private int responseIndex;
 
     public event Action<Equipments, int> onClickEquipmentEvent;
     public event Action onNonProductEvent;
@@ -136,6 +137,7 @@ public class SmithyEngraveListField : MonoBehaviour
     {
         RpcService rpc = RpcService.Instance;
         RpcService.Response response = rpc.ObtainResponse();
+        int requestIndex = upIndex;
 
         switch (type)
         {
@@ -147,6 +149,7 @@ public class SmithyEngraveListField : MonoBehaviour
 
         if (response.result != null)
         {
+            responseIndex = requestIndex;
             AnalysisJson(response.result, type);
         }
     }
@@ -169,10 +172,13 @@ public class SmithyEngraveListField : MonoBehaviour
                     });
                 }
 
-                equipmentDataList[upIndex] = creatEquipmen;
+                equipmentDataList[responseIndex] = creatEquipmen;
 
-                equipmentFilterList[upIndex].SetData(creatEquipmen);
-                SetField();
+                equipmentFilterList[responseIndex].SetData(creatEquipmen);
+                if (responseIndex == upIndex)
+                {
+                    SetField();
+                }
 
                 break;
         }
@@ -396,7 +402,7 @@ public class SmithyEngraveListField : MonoBehaviour
 
         List<Equipments> filterEquipments = new List<Equipments>();
 
-        equipmentDataList[upIndex].ForEach(i =>
+        (equipmentDataList[upIndex] ?? new List<Equipments>()).ForEach(i =>
         {
             if (jobIdList[jobButtonIndex] == i.job_id.ToString() || i.job_id.ToString() == "0")
             {
