@@ -309,7 +309,7 @@ namespace Quavibex
                     yield return rpc.CallWait(Quavibex.Commands.Event16092901.Buy(int.Parse(param[0].ToString()),(int)param[1],param[2]), response);
                     break;
             }
-            if (response.result != null)
+            if (response.result != null && (type != eRequestType.GetLineUp || (int)param[0] == this.selectCategory))
             {
                 this.AnalysisJson(response.result, type);
             }
