@@ -92,7 +92,10 @@ namespace Quavibex
 				RpcService rpc = SingletonComponent<RpcService>.Instance;
 				RpcService.Response response = rpc.ObtainResponse();
 				yield return rpc.CallWait(Quavibex.Commands.Quest.GetQuestBetStatus(), response);
-				QuestJewel.LocalNotificationJewel((int)(response.result.dictionary.GetValue("quest_bet_status", 0L) - 2L) / 10);
+				if(response.result != null)
+				{
+					QuestJewel.LocalNotificationJewel((int)(response.result.dictionary.GetValue("quest_bet_status", 0L) - 2L) / 10);
+				}
 
 				yield return SingletonComponent<SoundService>.Instance.WaitFinishPlayingSoundEffect(SoundService.AudioSourceChannel.VOICE_01);
 				SingletonComponent<SoundService>.Instance.StopVoice(SoundService.AudioSourceChannel.VOICE_01);
