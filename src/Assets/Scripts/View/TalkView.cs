@@ -703,7 +703,7 @@ namespace Quavibex
                 jsonScriptsAfterSelection = jsonScripts;
                 scriptsProcessingPosition = jsonScripts.FindIndex(i => (string)i["id"] == jumpId);
             }
-            StartCoroutine(LoadResources());
+            yield return LoadResources();
             isSelectionWaiting = false;
             isProcessing = false;
             ExecuteCommand(GetCommand(), GetArgs());
