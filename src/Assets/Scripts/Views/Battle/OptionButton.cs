@@ -57,7 +57,8 @@ namespace Quavibex
             {
                 if (onButtonTransform != transform)
                 {
-                    if (onButtonTransform.GetComponent<OptionButton>().playMode == TalkPlayMode.PullOutWaiting && isDemoOrTutorial) continue;
+                    OptionButton otherButton = onButtonTransform.GetComponent<OptionButton>();
+                    if ((otherButton.playMode == TalkPlayMode.PullOutWaiting || !otherButton.button.interactable) && isDemoOrTutorial) continue;
                     onButtonTransform.GetComponent<OptionButton>().ReleaseSelectedState();
                 }
             }
