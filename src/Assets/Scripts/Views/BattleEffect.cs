@@ -50,7 +50,9 @@ namespace Quavibex.Battle
 		public void Detach ()
 		{
 			IsDetached = true;
-			CurrentMovie.DetachMovie (CurrentMovie.attachName);
+			if (CurrentMovie != null) {
+				lwf._root.DetachMovie (CurrentMovie.attachName);
+			}
 			CurrentMovie = null;
 		}
 	}
