@@ -43,7 +43,8 @@ namespace Quavibex.Battle
 		/// <param name="slot">Slot.</param>
 		public static Vector3 SlotToPosition (string side, long slot)
 		{
-			return GridToPosition (SlotToGrid (side, slot));
+			Vector3 grid = SlotToGrid (side, slot);
+			return GridToPosition (grid.x, grid.y, grid.z);
 		}
 
 		/// <summary>
