@@ -95,6 +95,7 @@ namespace Quavibex
 				return;
 			}
 			DestroyButton();
+			this.selectIndex = -1;
 
 			seedButtonList = new List<GardenSeedButton>();
 			for (int i = 0; i < this.facilityGarden.seeds.Count; ++i)
