@@ -115,7 +115,7 @@ namespace Quavibex.Models
 
                 assignCapacity = (int)raw.GetValue("assign_capacity", 0L);
                 guardCapacity = (int)raw.GetValue("guard_capacity", 0L);
-                strategyPointIfLevelupCompleted = (int)raw.GetValue("strategy_point_if_levelup_completedcapacity", 0L);
+                strategyPointIfLevelupCompleted = (int)raw.GetValue("strategy_point_if_levelup_completed", 0L);
                 fullSpecFlg = (int)raw.GetValue("full_spec_flg", 0L);
 
                 var completeAtRaw = raw.GetValue("complete_at", (string)null);
