@@ -125,7 +125,6 @@ namespace Quavibex
 		
 		IEnumerator CallWaitCoroutine(RpcCommand command, Response response)
 		{
-			SingletonComponent<ModalService>.Instance.OpenLoading ();
 			bool isDone = false;
 			Call (command, (r) => {
 				if(response != null)
@@ -138,7 +137,6 @@ namespace Quavibex
 			{
 				yield return null;
 			}
-			SingletonComponent<ModalService>.Instance.CloseLoading (false);
 		}
 	}
 }
