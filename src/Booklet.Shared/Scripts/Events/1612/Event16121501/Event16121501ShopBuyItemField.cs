@@ -95,7 +95,7 @@ namespace Quavibex
         {
             itemNameText.text = shop.name;
             itemDescriptionText.text = shop.description;
-            needCoinText.text = shop.prices.Count > 0 ? shop.prices[0].priceValue.ToString() : "0";
+            needCoinText.text = shop.prices != null && shop.prices.Count > 0 ? shop.prices[0].priceValue.ToString() : "0";
             if (shop.priceType == 1)
             {
                 moneyImage.sprite = moneySprite;
@@ -154,7 +154,7 @@ namespace Quavibex
                 itemSaleIcon.ChangeTexture("0");
                 shop.canPurchaseCount = 1;
             }
-            else if (shop.iconType == 1)
+            else if (shop.iconType == 2)
             {
                 ItemSaleIcon itemSaleIcon = Instantiate(ItemSalePrefab);
                 itemSaleIcon.transform.SetParent(ItemSaleObject.transform, false);
@@ -187,6 +187,7 @@ namespace Quavibex
                     itemNum = shop.canPurchaseCount;
                 }
 
+                dropDown.interactable = true;
                 soldOutObject.SetActive(false);
                 CheckChangeButton();
             }
