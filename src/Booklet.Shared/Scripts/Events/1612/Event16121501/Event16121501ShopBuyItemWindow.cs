@@ -40,7 +40,7 @@ namespace Quavibex
             }
             if (!ConfigService.Instance.General.IsSP())
             {
-                for (int i = 0; i < 4 - this.shops.Count % 4; i++)
+                for (int i = 0; i < (4 - this.shops.Count % 4) % 4; i++)
                 {
 
                     GameObject emptyObject = new GameObject();
@@ -88,6 +88,8 @@ namespace Quavibex
         {
             scrollPager.AllChildDestroy();
             emptyObjectList.ForEach(obj => Destroy(obj));
+            emptyObjectList.Clear();
+            itemFieldList = new List<Event16121501ShopBuyItemField>();
         }
         private void onChangeClick(Shop shop, Shop.Price price, int itemNum, int itemIndex)
         {
