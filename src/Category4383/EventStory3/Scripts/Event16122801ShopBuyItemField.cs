@@ -77,7 +77,7 @@ namespace Quavibex
         {
             itemNameText.text        = shop.name;
             itemDescriptionText.text = shop.description;
-            needCoinText.text        = shop.prices.Count > 0 ? shop.prices[0].priceValue.ToString() : "0";
+            needCoinText.text        = shop.prices != null && shop.prices.Count > 0 ? shop.prices[0].priceValue.ToString() : "0";
 
             foreach (Transform child in categoryIconObject.transform) {
                 Destroy(child.gameObject);
@@ -150,7 +150,7 @@ namespace Quavibex
                 itemSaleIcon.ChangeTexture("0");
                 shop.canPurchaseCount = 1;
             }
-            else if (shop.iconType == 1)
+            else if (shop.iconType == 2)
             {
                 var itemSaleIcon = Instantiate(ItemSalePrefab);
                 itemSaleIcon.transform.SetParent(ItemSaleObject.transform, false);
@@ -181,6 +181,7 @@ namespace Quavibex
                 {
                     itemNum = shop.canPurchaseCount;
                 }
+                dropDown.interactable = true;
                 soldOutObject.SetActive(false);
                 CheckChangeButton();
             }
