@@ -32,7 +32,7 @@ namespace Quavibex
             }
             if (!ConfigService.Instance.General.IsSP())    // タブレットかどうかを確認
             {
-                for (int _ = 0; _ < (4 - (this.shops.Count % 4)); _++)
+                for (int _ = 0; _ < (4 - (this.shops.Count % 4)) % 4; _++)
                 {
                     var emptyObject = new GameObject();
                     emptyObject.AddComponent<RectTransform>();
@@ -85,6 +85,8 @@ namespace Quavibex
             {
                 Destroy(obj);
             });
+            emptyObjectList.Clear();
+            itemFieldList = new List<Event16122801ShopBuyItemField>();
         }
 
         private void onChangeClick(Shop shop, Quavibex.Models.Shop.Price price, int itemNum, int itemIndex)
