@@ -176,9 +176,9 @@ namespace Quavibex
 
             if (exceptionList.Find(i => i == cardId) != null)
             {
-                Vector3 cPos = characterImage.transform.position;
+                Vector3 cPos = characterImage.transform.localPosition;
 
-                characterImage.transform.position = new Vector3(cPos.x, -465, cPos.z);
+                characterImage.transform.localPosition = new Vector3(cPos.x, -465, cPos.z);
             }
 
             playingAnimation = TweenA.Add(characterImage.gameObject, requiredSeconds, 1f).From(0f)
@@ -302,7 +302,12 @@ namespace Quavibex
                     GameObject.Destroy(characterImage.gameObject);
                     if ((string)target == "all")
                     {
-                        characters.Clear();
+                        string key = null;
+                        foreach (KeyValuePair<string, UICharacter> entry in characters)
+                        {
+                            if (entry.Value == characterImage) key = entry.Key;
+                        }
+                        if (key != null) characters.Remove(key);
                     }
                     else
                     {
@@ -338,7 +343,7 @@ namespace Quavibex
                     GameObject.Destroy(characterImage.gameObject);
                     if ((string)target == "all")
                     {
-                        characters.Clear();
+                        characters.Remove(cardId);
                     }
                     else
                     {
