@@ -70,7 +70,9 @@ namespace Quavibex
 
         public void HideForeground(JsonObject args, Action callback)
         {
-            foreach (KeyValuePair<string, RawImage> c in foregrounds)
+            int pending = 1;
+            Action onHidden = () => { if (--pending == 0) callback(); };
+            foreach (KeyValuePair<string, RawImage> c in new List<KeyValuePair<string, RawImage>>(foregrounds))
             {
                 if ((string)args [Constants.ImageIdIndex] == c.Key || (string)args [0] == "all")
                 {
@@ -80,11 +82,13 @@ namespace Quavibex
                     {
                         case "fade":
                         default:
-                            HideByFade (c.Key, requiredSeconds, callback);
+                            pending++;
+                            HideByFade (c.Key, requiredSeconds, onHidden);
                             break;
                     }
                 }
             }
+            onHidden();
         }
 
         void HideByFade(string targetId, float requiredSeconds, Action callback)
