@@ -14,6 +14,7 @@ namespace Quavibex
         [SerializeField] private Sprite      onSprite;
 
         private UseItemIndicator tooltip;
+        private float               tooltipBaseX;
         
         private bool                isOverButton;
         private bool                isTooltip;
@@ -61,6 +62,7 @@ namespace Quavibex
         {
             isTooltip = true;
             this.tooltip = tooltip; 
+            tooltipBaseX = tooltip.transform.localPosition.x;
         }
         
         // = = = = = = = = = = = = = = = = = = = = 
@@ -82,7 +84,7 @@ namespace Quavibex
                 var pos = tooltip.transform.localPosition;
 
                 if( ConfigService.Instance.General.IsSP() )
-                    pos.x += index * 41;
+                    pos.x = tooltipBaseX + index * 41;
                 else
                     pos.x = index * 41;
                 
@@ -100,7 +102,10 @@ namespace Quavibex
             isOverButton = false;
 
             if( isTooltip )
+            {
                 tooltip.gameObject.SetActive( false );
+                tooltip.transform.localPosition = new Vector3( tooltipBaseX, tooltip.transform.localPosition.y, tooltip.transform.localPosition.z );
+            }
         }
     }
 }
