@@ -142,6 +142,7 @@ return;
 }
 
 this.informationText.gameObject.SetActive(false);
+TargetDataObject.SetActive(true);
 
 this.clearNum = 0;
 //綴られし想いの情報
