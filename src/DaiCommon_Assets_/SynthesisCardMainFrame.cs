@@ -138,12 +138,15 @@ namespace Quavibex
             retImage.Add(levelLabel);
             retImage.Add(soulLabel);
             // 名前テキスト
-            foreach (Transform n in nameText.transform)
+            if (nameText != null)
             {
-                var image = n.gameObject.GetComponent<Text>();
-                if( image != null)
+                foreach (Transform n in nameText.transform)
                 {
-                    retImage.Add(image);
+                    var image = n.gameObject.GetComponent<Text>();
+                    if( image != null)
+                    {
+                        retImage.Add(image);
+                    }
                 }
             }
             return retImage;
