@@ -102,8 +102,8 @@ namespace Quavibex.Models
 
                 var stage = new QuestStage(collection[i].dictionary);
 
-                hasNewPart = stage.isNew ? hasNewPart : stage.isNew;
-                hasNewChapter = stage.isNew ? hasNewChapter : stage.isNew;
+                hasNewPart = stage.isNew || hasNewPart;
+                hasNewChapter = stage.isNew || hasNewChapter;
                 isOpenedChapter = stage.chapterOpened ? isOpenedChapter : stage.chapterOpened;
                 isOpenedPart = stage.partOpened && stage.chapterOpened
                     ? isOpenedPart
