@@ -79,8 +79,9 @@ namespace Quavibex
         }
 
         public static Texture2D TextureLoader(string fileName){
-            if(textures.ContainsKey(fileName))
-                return textures[fileName];
+            var key = PathHelper.GetPathWithoutExtension(fileName);
+            if(textures.ContainsKey(key))
+                return textures[key];
             
             var textureName = fileName.Replace(".png", string.Empty) + ".png";
 
