@@ -12,6 +12,7 @@ namespace Quavibex
     {
       if(TalkView.playMode == TalkPlayMode.Fast) {
         callback();
+        return;
       }      
 
       Stream = Observable
