@@ -57,7 +57,7 @@ namespace Quavibex
 				return;
 			}
 			
-#if UNITY_IOS || UNITY_ANDROID
+#if UNITY_ANDROID
 			AndroidJavaObject obj = new AndroidJavaObject( ANDROID_PLUGIN_NAME );
 			obj.Call("SendNotificationSecAfter", new object[] { (int)notificationId, title, message, secAfter });
 #endif
@@ -97,7 +97,7 @@ namespace Quavibex
 				ClearLocalNotification(NotificationType.Garden4);
 				break;
 			default:
-#if UNITY_IOS || UNITY_ANDROID
+#if UNITY_ANDROID
 				AndroidJavaObject obj = new AndroidJavaObject( ANDROID_PLUGIN_NAME );
 				obj.Call("CancelNotification", new object[] { (int)notificationId });
 #endif
