@@ -437,6 +437,13 @@ namespace Quavibex {
         }
 
         private void CreateBaseMath () {
+            if (baseMaths != null) {
+                for (int i = 0; i < baseMaths.Length; i++) {
+                    for (int j = 0; j < baseMaths[i].Length; j++) {
+                        Destroy(baseMaths[i][j].gameObject);
+                    }
+                }
+            }
             baseMaths = new WorshipBaseMath[Constants.MathWidthCount][];
             for (int i = 0; i < baseMaths.Length; i++) {
                 baseMaths[i] = new WorshipBaseMath[Constants.MathHeightCount];
@@ -988,11 +995,12 @@ namespace Quavibex {
             SingletonComponent<SoundService>.Instance.PlaySe("_10060001", SoundService.AudioSourceChannel.COMMON);
             if (this.selectMoveFuniture != null) {
                 int index = this.selectMoveFuniture.GetIndex();
+                int mainIndex = this.selectMoveFuniture.GetMainIndex();
                 this.moveCharList[index] = null;
                 Destroy(this.selectMoveFuniture.gameObject);
                 this.selectMoveFuniture = null;
                 ChangeWindowState(Constants.WindowStateNormal);
-                this.room.furnitures.RemoveAt(index);
+                this.room.furnitures[mainIndex] = null;
             } else {
                 int index = this.selectFigurine.GetIndex();
                 int type = this.selectFigurine.GetFigurineType();
