@@ -136,7 +136,7 @@ namespace Quavibex
 		{
 			if(bytes == null)
 			{
-				return Post(url, null, null, null, null);
+				return Post(url, null, headers, onSucceed, onFailed);
 			}
 
 			this.url = url;
