@@ -34,7 +34,7 @@ namespace Quavibex
 		/// <returns>フィルタされたカードリスト</returns>
 		public static List<Card> GetFilterCard(List<Card> cardList, FilterType type)
 		{
-			var filterdCardList = new List<Card>();
+			var filterdCardList = new List<Card>(cardList);
 
 			switch (type)
 			{
