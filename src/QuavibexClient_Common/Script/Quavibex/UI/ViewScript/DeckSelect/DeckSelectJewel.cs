@@ -185,6 +185,7 @@ namespace Quavibex
             else
             {
                 jewelMaxWarningText.enabled = false;
+                buyButton.interactable = true;
                 isMaxJewel = false;
             }
         }
