@@ -121,6 +121,7 @@ namespace Quavibex
     private void ShowCharacterAsync(string path, string subPath)
     {
       // 非同期処理開始
+      StopCoroutine("InnerShowCharacterAsync");
       StartCoroutine("InnerShowCharacterAsync", new[] { path, subPath });
     }
 
