@@ -331,6 +331,7 @@ namespace Quavibex
 		public void Setup()
 		{
 			//リーダーのユニットかった時の処理
+			if (m_questFinishInfo.growthCardList != null)
 			foreach (var info in m_questFinishInfo.growthCardList)
 			{
 				if (info.card.leader)
@@ -447,10 +448,7 @@ namespace Quavibex
 					};
 
 					//折れ線グラフの配置
-					var index = new int[]
-					{
-						(int)rankPrize[0].point,(int)rankPrize[1].point,(int)rankPrize[2].point
-					};
+					var index = rankPrize.Take(3).Select(value => (int)value.point).ToArray();
 					int rank = 0;
 					for (int prize = 0; prize < index.Length; prize++)
 					{
