@@ -80,6 +80,7 @@ namespace Quavibex {
 						Login( (string)json["user_id"], (string)json["session_id"] );
 						break;
 					default:
+						SingletonComponent<ModalService>.Instance.CloseLoading();
 						Logout();
 						break;
 				}
@@ -87,6 +88,7 @@ namespace Quavibex {
 			var onError = new HttpResponseDelegate( ( HttpRequest req, HttpResponse res ) => {
 				SingletonComponent<ErrorService>.Instance.ShowError( -1003, res.error );
 				loginStatusCode = 500;
+				SingletonComponent<ModalService>.Instance.CloseLoading();
 				Logout();
 			} );
 
