@@ -150,6 +150,8 @@ namespace Quavibex {
 							onDone();
 						}
 					}, BundleCacheLevel.MIN, false);
+				} else if(onDone != null) {
+					onDone();
 				}
 			}
 		}
