@@ -10,6 +10,7 @@ public class SoundEffect : MonoBehaviour {
 
 	private Coroutine retC;
 	private Action SeCompEvent;
+	private AudioClip playedClip;
 
 	/// <summary>
 	/// Play the specified effect with the given clip and volume.
@@ -18,6 +19,7 @@ public class SoundEffect : MonoBehaviour {
 	/// <param name="volume"></param>
 	public void Play(AudioClip clip, float volume = 1f, Action SeCompEvent = null) {
 		this.SeCompEvent = SeCompEvent;
+		playedClip = clip;
 		_audio.volume = volume;
 		_audio.PlayOneShot (clip);
 		if (this.SeCompEvent != null) {
@@ -59,8 +61,8 @@ public class SoundEffect : MonoBehaviour {
 	}
 
 	private IEnumerator WaitSe(){
-		if (_audio.clip != null) {
-			float waitTime = _audio.clip.length;
+		if (playedClip != null) {
+			float waitTime = playedClip.length;
 			yield return new WaitForSeconds (waitTime);
 		}
 		if (SeCompEvent != null) {
