@@ -112,7 +112,7 @@ namespace Quavibex
         public virtual float GetPrevPos(int coefficient)
         {
             float pos = GetCurrentPos() + coefficient * pageWidth;
-            return (pos < 0 ? 0 : pos); // ページ戻るの場合は処理終了
+            return (pos > 0 ? 0 : pos); // ページ戻るの場合は処理終了
         }
 
         /// <summary>
