@@ -256,8 +256,8 @@ namespace Quavibex {
             if ( childrenObject != null ) {
                 childrenObject.ForEach ( child => {
                     child.transform.SetParent ( null );
-                    m_childCount--;
                 } );
+                m_childCount = 0;
 
                 // ページ数
                 SetMaxPageNum();
