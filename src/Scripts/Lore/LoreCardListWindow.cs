@@ -217,7 +217,7 @@ namespace Quavibex {
 				}
 			}
 
-			var page = (indexCard + 1) / this.scrollPager.OnePageShowNum + 1;
+			var page = indexCard / this.scrollPager.OnePageShowNum + 1;
 			this.scrollPager.SetPage(page);
 		}
 
@@ -255,11 +255,11 @@ namespace Quavibex {
 					// 前の選択カードを非表示
 					this.cardModelList[this.selectIndex].SetUnselectCard();
 				}
-				// 選択カードを表示
-				this.cardModelList[index].SetSelectCard();
-				// 選択カードのインデックスを保持
-				this.selectIndex = index;
 			}
+			// 選択カードを表示
+			this.cardModelList[index].SetSelectCard();
+			// 選択カードのインデックスを保持
+			this.selectIndex = index;
 
 			// イベントに通知
 			if(this.onClickCardEvent != null)
