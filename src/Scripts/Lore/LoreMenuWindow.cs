@@ -233,9 +233,9 @@ namespace Quavibex {
 							tempIndex = i;
 							cards.Add (temp [i]);
 						} else {
-							if (temp [tempIndex].trustLevel < temp [i].trustLevel) {
+							if (cards [cards.Count - 1].trustLevel < temp [i].trustLevel) {
 								cards [cards.Count - 1] = temp [i];
-							} else if (temp [tempIndex].trustExp < temp [i].trustExp) {
+							} else if (cards [cards.Count - 1].trustLevel == temp [i].trustLevel && cards [cards.Count - 1].trustExp < temp [i].trustExp) {
 								cards [cards.Count - 1] = temp [i];
 							}
 						}
