@@ -35,7 +35,8 @@ namespace Quavibex.Tests
 				Assert.DoesNotContain("== DeckSelectExpeditionView", game.Screen);
 				Assert.Contains(Situation + "cardObject1/cardPrefab(Clone)/stateText: \"探索中\"", game.Screen);
 				var left = game.Screen.Split('\n').First(l => l.Contains(Situation + "cardObject1/cardPrefab(Clone)/timeText"));
-				game.Host.Wait(10);
+				System.Threading.Thread.Sleep(1500);
+				game.Host.Wait(2);
 				Assert.DoesNotContain(left, game.Screen);
 				game.NoErrors();
 

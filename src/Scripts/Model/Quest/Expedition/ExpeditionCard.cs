@@ -178,7 +178,7 @@ public class ExpeditionCard : MonoBehaviour
 
         //前回のタイムチェックが大きいなら　リザルトから戻ってきた可能性が高いのでendTimeを再計算
         //1秒以上ズレているのでendTimeを再計算
-        if (startTime > now || (int)Math.Abs(diff.TotalSeconds) > 1)
+        if (startTime > now || (int)Math.Abs(diff.TotalSeconds - status.restTime) > 1)
         {
             status.restTime--;
             startTime = now;
