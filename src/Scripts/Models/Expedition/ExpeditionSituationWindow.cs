@@ -127,6 +127,8 @@ namespace Quavibex
         {
             startTime = System.DateTime.Now;
             this.statuss = statuss;
+            this.selectIndex = -1;
+            this.selectStatus = null;
 
             this.SetWindow();
         }
@@ -275,11 +277,11 @@ namespace Quavibex
             {
                 if (!isClick)
                 {
-                    this.cards[index].SetSelectCard();
+                    this.cards.Find(c => c.GetIndex() == index).SetSelectCard();
 
                     if (this.selectIndex > -1)
                     {
-                        this.cards[this.selectIndex].SetUnSelectCard();
+                        this.cards.Find(c => c.GetIndex() == this.selectIndex).SetUnSelectCard();
                     }
 
                     this.selectIndex = index;
@@ -287,7 +289,7 @@ namespace Quavibex
                 }
                 else
                 {
-                    this.cards[index].SetUnSelectCard();
+                    this.cards.Find(c => c.GetIndex() == index).SetUnSelectCard();
                     this.selectIndex = -1;
                     this.selectStatus = null;
                 }
