@@ -73,6 +73,7 @@ namespace Quavibex
 
             lwfPlayer.Play();
 
+            lwfPlayer.CurrentMovie.ClearEventHandler("enterFrame");
             lwfPlayer.CurrentMovie.AddEventHandler("enterFrame", UpdateAnimation);
         }
 
