@@ -427,10 +427,10 @@ namespace Quavibex {
 			}
 			// 指揮官が外されたので指揮官を任命
 			if ( tmpIsLeader ) {
-				long tmpSlot = 0;
+				long tmpSlot = -1;
 				for ( int i = 0; i < deckList.Count; i++ ) {
 					if ( !deckList[i].provisional ) {
-						if ( tmpSlot == 0 ) {
+						if ( tmpSlot == -1 ) {
 							tmpSlot = deckList[i].slot;
 						} else {
 							if ( deckList[i].slot < tmpSlot ) tmpSlot = deckList[i].slot;
