@@ -227,6 +227,7 @@ namespace Quavibex
                 {
                     this.itemNum = shop.canPurchaseCount;
                 }
+                this.dropDown.interactable = true;
                 this.soldOutObject.SetActive(false);
                 CheckChangeButton();
             }
