@@ -126,7 +126,7 @@ namespace Quavibex
 		private void Initialize()
 		{
 			this.UpdateResource();
-			buyItemWindow.Setup(this.categorys,this.context.currency);
+			buyItemWindow.Setup(this.categorys ?? new List<Models.Shop>(),this.context.currency);
 		}
 
 
