@@ -166,10 +166,10 @@ namespace Quavibex
 			userTotalExpText.text = status.exp.ToString();
 			expGuage.SetExpInfo(status.startExp, status.exp, status.nextExp);
 
-			m_questFinishInfo.growthCardList = m_questFinishInfo.growthCardList.OrderBy(value => value.card.slot).ToList();
 			cards = new List<QuestResultDeckCharFrame>();
 			if(m_questFinishInfo.growthCardList != null)
 			{
+				m_questFinishInfo.growthCardList = m_questFinishInfo.growthCardList.OrderBy(value => value.card.slot).ToList();
 				foreach(Models.GrowthCard cardInfo in m_questFinishInfo.growthCardList)
 				{
 					QuestResultDeckCharFrame card = Instantiate(cardPrefab);
@@ -199,10 +199,10 @@ namespace Quavibex
 			userTotalExpText.text = status.exp.ToString();
 			expGuage.SetExpInfo(status.startExp, status.exp, status.nextExp);
 
-			expeditionFinishInfo.growthCardList = expeditionFinishInfo.growthCardList.OrderBy(value => value.card.slot).ToList();
 			cards = new List<QuestResultDeckCharFrame>();
 			if(expeditionFinishInfo.growthCardList != null)
 			{
+				expeditionFinishInfo.growthCardList = expeditionFinishInfo.growthCardList.OrderBy(value => value.card.slot).ToList();
 				foreach(Models.GrowthCard cardInfo in expeditionFinishInfo.growthCardList)
 				{
 					QuestResultDeckCharFrame card = Instantiate(cardPrefab);
@@ -220,6 +220,7 @@ namespace Quavibex
 		private void PlayVoice(List<Models.GrowthCard> cardList)
 		{
 			List<long> upCardIds = new List<long>();
+			if(cardList != null)
 			foreach(Models.GrowthCard card in cardList)
 			{
 				if(card.diff.level > 0L)
@@ -397,6 +398,7 @@ namespace Quavibex
 				else if (context.questFinishInfo.questType == 2
 					&& context.questFinishInfo.stageId == 2
 					&& context.questFinishInfo.firstAttained
+					&& m_questFinishInfo.growthCardList != null
 					&& Singleton<AppReviewService>.Instance.CheckReviewable (AppReviewType.CardQuestClear))
 				{
 					var growthCardList = m_questFinishInfo.growthCardList
