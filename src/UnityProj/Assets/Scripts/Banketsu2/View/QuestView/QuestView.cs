@@ -522,7 +522,7 @@ namespace Quavibex
                 if (questStage == null)
                 {
                     // 本土にする処理
-                    backGroundImage.texture = mapJapanTextue;
+                    SetQuestMap(Constants.MapKeyMainDefault);
                 }
                 else
                 {
