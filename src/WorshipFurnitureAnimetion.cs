@@ -14,7 +14,7 @@ namespace Quavibex
 
 		public void Stop()
 		{
-			animater.SetBool("Stop", false);
+			animater.SetBool("Play", false);
 		}
 	}
 }
