@@ -54,6 +54,7 @@ namespace UniRx
 		public static IObservable<TResult> SelectMany<T, TResult>(this System.IObservable<T> source, Func<T, System.IObservable<TResult>> selector) { return Wrap(Rx.SelectMany(source, selector)); }
 		public static IObservable<T> Do<T>(this System.IObservable<T> source, Action<T> onNext) { return Wrap(Rx.Do(source, onNext)); }
 		public static IObservable<T> Take<T>(this System.IObservable<T> source, int count) { return Wrap(Rx.Take(source, count)); }
+		public static IObservable<T> TakeWhile<T>(this System.IObservable<T> source, Func<T, bool> predicate) { return Wrap(Rx.TakeWhile(source, predicate)); }
 
 		/// <summary>The first value, then completes (a stream operator: it does not block).</summary>
 		public static IObservable<T> First<T>(this System.IObservable<T> source) { return Wrap(Rx.FirstAsync(source)); }

@@ -20,7 +20,8 @@ namespace Quavibex
                       .Subscribe(_ =>
                        {
                            Observable.Repeat(Observable.Timer(System.TimeSpan.FromSeconds(0.02f))
-                                                       .Where(__ => pos < 20))
+                                                       )
+                                     .TakeWhile(__ => pos < 20)
                                      .Subscribe(__ =>
                                       {
                                           // 当たり判定がなくなった時も回ることがあるので
@@ -30,7 +31,8 @@ namespace Quavibex
                                               child.gameObject.SetActive(child.GetSiblingIndex() == pos);
                                           }
                                           pos++;
-                                      });
+                                      })
+                                     .AddTo(this);
                        });
         }
     }
