@@ -296,7 +296,7 @@ namespace Quavibex.Models
 					item1 = new ItemBox(dic1);
 				}
 
-				quantity2 = jsonDictionary.GetValue("quantity2", 0L);
+				quantity2 = jsonDictionary.GetValue("quantity_2", 0L);
 
 				var containsItem2 = jsonDictionary.ContainsKey("item_2");
 				if (containsItem2 && jsonDictionary["item_2"] != null) {
