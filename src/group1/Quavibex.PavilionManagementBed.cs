@@ -812,6 +812,7 @@ namespace Quavibex
             this.removeButton.gameObject.SetActive(false);
 
             var selectCardIndex = this.selectCardIndex;
+            var removedCard = this.card;
 
             this.RemoveCard();
 
@@ -820,7 +821,7 @@ namespace Quavibex
                 return;
             }
 
-            this.onClickRemoveEvent( this.card, this.index, selectCardIndex );
+            this.onClickRemoveEvent( removedCard, this.index, selectCardIndex );
         }
 
         #endregion "ボタン実行処理"
