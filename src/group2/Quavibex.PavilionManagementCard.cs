@@ -405,6 +405,11 @@ namespace Quavibex
             
             //試用カード対応
             Image provisionalImage = null;
+            if(this.provisionalIcon != null)
+            {
+                GameObject.Destroy(this.provisionalIcon);
+                this.provisionalIcon = null;
+            }
             if(this.info.provisional == true)
             {
                 this.provisionalIcon = new GameObject("ProvisionalIcon");
