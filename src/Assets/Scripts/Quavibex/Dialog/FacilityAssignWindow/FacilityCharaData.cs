@@ -161,6 +161,9 @@ namespace Quavibex
                     _holyType = ( 0 < this.card.law ) ? true : false;
                     _darkType = ( 0 < this.card.chaos ) ? true : false;
 
+                    foreach( Transform _child in typeImage.transform )
+                        Destroy( _child.gameObject );
+
                     if( this.card.jobRank == 1 )
                     {
                         JobBasisIcon _jobIcon = Instantiate( jobPrefab ) as JobBasisIcon;
