@@ -252,7 +252,7 @@ namespace Quavibex
 					yield return rpc.CallWait(Commands.ItemShop.ResetNews(param[0]), response);
 					break;
 			}
-			if (response.result != null)
+			if (response.result != null && (type != eRequestType.GetLineUp || (int)param[0] == selectCategory))
 			{
 				AnalysisJson(response.result,type);
 			}
