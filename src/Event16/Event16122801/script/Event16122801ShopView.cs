@@ -215,7 +215,7 @@ namespace Quavibex
 				break;
 			}
 
-			if (response.result != null)
+			if (response.result != null && (type != eRequestType.GetLineUp || (int)param[0] == selectCategory))
 			{
 				AnalysisJson(response.result, type);
 			}
