@@ -69,7 +69,7 @@ namespace Quavibex
 				}
 			}
 
-			if( this.info.next != null )
+			if( this.info.next != null && this.info.current != null )
 			{
 				appendText.text = this.info.current.descriptionLvup;
 			}
