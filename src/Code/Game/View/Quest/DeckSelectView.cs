@@ -526,7 +526,8 @@ namespace Quavibex
 			yield return rpc.CallWait(Commands.Quest.GetQuestBetStatus(), response);
 
 			//ローカル通知
-			Models.QuestJewel.LocalNotificationJewel((int)(response.result.dictionary.GetValue("quest_bet_status", 0L) - 2) / 10);
+			if (response.result != null)
+				Models.QuestJewel.LocalNotificationJewel((int)(response.result.dictionary.GetValue("quest_bet_status", 0L) - 2) / 10);
 
 			//ゲームに入る直前までこの音を聴かせておきたかったので呼び出し位置を後ろにしています
 			yield return SingletonComponent<SoundService>.Instance.WaitFinishPlayingSoundEffect(SoundService.AudioSourceChannel.VOICE_01);
