@@ -272,8 +272,9 @@ namespace Quavibex{
 				RpcService.Response res	= rpc.ObtainResponse();
 				yield return rpc.CallWait(Quest.GetQuestBetStatus(), res);
 
-				var localNotificationJewelCount		= (int)(res.result.dictionary.GetValue("quest_bet_status", 0L) - 2L) / 10;
-				QuestJewel.LocalNotificationJewel(localNotificationJewelCount);
+				if(res.result != null){
+					QuestJewel.LocalNotificationJewel((int)(res.result.dictionary.GetValue("quest_bet_status", 0L) - 2L) / 10);
+				}
 
 				// 再生中の音声を止める(一番最初の敵のキャラ台詞だけ再生したいため)
 				yield return SoundService.Instance.WaitFinishPlayingSoundEffect(SoundService.AudioSourceChannel.VOICE_01);
