@@ -71,7 +71,7 @@ namespace Quavibex.Models
 				// ステージ情報を作成
 				QuestStage stage = new QuestStage(collection[statgeCnt].dictionary);
 				// New情報更新
-				isCurrentNew = stage.isNew ? isCurrentNew : stage.isNew;
+				isCurrentNew = stage.isNew || isCurrentNew;
 				isCurrentOpend = stage.partOpened && stage.chapterOpened ? isCurrentOpend : false;
 
 				// クリア状況を判定する
