@@ -281,7 +281,7 @@ namespace Quavibex {
 			SingletonComponent<SaveDataService>.Instance.SetValue("SelectKeyQuestChapter", selectChapterId);
 			
 			List<QuestStage> questList = questInfo.getStages( selectPartId, selectChapterId );
-			if( questList.Count > 0 ) {
+			if( questList != null && questList.Count > 0 ) {
 				selectStageId = questList[0].stageId.ToString();
 				if( changeMapEvent != null ) {
 					changeMapEvent(true, questList[0]);
