@@ -252,6 +252,7 @@ namespace Quavibex
 				{
 					itemNum = shop.canPurchaseCount;
 				}
+				dropDown.interactable = true;
 				soldOutObject.SetActive (false);
 				CheckChangeButton ();
 			} 
