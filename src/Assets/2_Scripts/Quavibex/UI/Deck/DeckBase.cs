@@ -176,6 +176,7 @@ namespace Quavibex
             else
             {
                 warningText.gameObject.SetActive(false);
+                buyButton.interactable = true;
                 isMaxJewel = false;
             }
         }
