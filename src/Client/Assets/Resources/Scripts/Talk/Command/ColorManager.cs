@@ -55,7 +55,7 @@ namespace Quavibex
             }
             else
             {
-                if (target.Substring(0, 4) == "fore")
+                if (target.StartsWith("fore", StringComparison.Ordinal))
                 {
                     if (ShowForeground.Foregrounds.ContainsKey(target))
                     {
