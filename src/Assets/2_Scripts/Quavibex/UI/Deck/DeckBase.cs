@@ -195,6 +195,7 @@ namespace Quavibex
 
             StrategyText.text = deckData.strategyName;
 
+            DestroyCard();
             deckCardList = new List<DeckCard>();
             for (int i = 0; i < deckData.cards.Count; i++)
             {
