@@ -302,6 +302,9 @@ public class FacilityCard : MonoBehaviour, IPointerUpHandler, IPointerEnterHandl
         raceIcon.ChangeTexture(info.tribe.ToString());
 
         Image ProvisionalImage = null;
+        if (provisionalIcon != null) {
+            Destroy(provisionalIcon);
+        }
         if (info.provisional) {
             provisionalIcon = new GameObject("ProvisionalIcon");
             ProvisionalImage = provisionalIcon.AddComponent<Image>();
