@@ -237,12 +237,12 @@ namespace Quavibex.Models
 
 		public enum eLocationType
 		{
-			Kitchen = 2,
-			Workshop = 3,
-			Jiro = 4,
-			Wakaba = 5,
-			Recuperation = 6,
-			Expedition = 7,
+			Kitchen = (int)Constants.LocationTypeAssignSmithy,
+			Workshop = (int)Constants.LocationTypeAssignGarden,
+			Jiro = (int)Constants.LocationTypeOniwabanSmithy,
+			Wakaba = (int)Constants.LocationTypeOniwabanGarden,
+			Recuperation = (int)Constants.LocationTypeHospital,
+			Expedition = (int)Constants.LocationTypeExpedition,
 		}
 
 	}
