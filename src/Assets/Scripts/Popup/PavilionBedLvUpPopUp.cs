@@ -86,11 +86,11 @@ namespace Quavibex
         {
             switch (bedLevel)
             {
-                case 1:
+                case Models.FacilityBuilding.Constants.BedLevelNormal:
                     return "蒲団";
-                case 2:
+                case Models.FacilityBuilding.Constants.BedLevelSilver:
                     return "銀蒲団";
-                case 3:
+                case Models.FacilityBuilding.Constants.BedLevelGold:
                     return "金蒲団";
                 default:
                     return string.Empty;
@@ -106,7 +106,7 @@ namespace Quavibex
             {
                 case eRequestType.GetNeedMagic:
                     // 銀蒲団へは銀、金蒲団へは金の価格
-                    int purchaseType = this.bed.bedLevel <= 1 ? Models.FacilityBuilding.Constants.PurchaseTypeBedSilver : Models.FacilityBuilding.Constants.PurchaseTypeBedGold;
+                    int purchaseType = this.bed.bedLevel <= Models.FacilityBuilding.Constants.BedLevelNormal ? Models.FacilityBuilding.Constants.PurchaseTypeBedSilver : Models.FacilityBuilding.Constants.PurchaseTypeBedGold;
                     yield return rpc.CallWait(Commands.Facility.GetMagicPrice(this.context.buildingId, purchaseType), response);
                     break;
                 case eRequestType.LvUp:
