@@ -177,7 +177,7 @@ namespace Quavibex
 			yield return rpc.CallWait(Commands.General.AppInit(), response);
 			var master = SingletonComponent<MasterService>.Instance;
 			master.Clear();
-			master.SetAppInit((JsonDictionary)response.result);
+			master.SetAppInit(response.result);
 			SingletonComponent<SaveDataService>.Instance.Load(response.result.dictionary.GetObject("user_settings"));
 		}
 
