@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using System.Linq;
 using Xunit;
 
@@ -30,8 +29,7 @@ namespace Quavibex.Tests
 				Assert.True(game.Sent("Expedition.EstimateProbability"));
 				game.Tap("startButton");
 
-				var depart = game.Server.Received.Last(r => (string)r["method"] == "Expedition.Depart");
-				Assert.Equal(new long[] { 1001, 0, 300 }, ((List<object>)depart["args"]).Select(a => (long)a));
+				Assert.Equal(new long[] { 1001, 0, 300 }, game.Args("Expedition.Depart").Select(a => (long)a));
 				Assert.DoesNotContain("== DeckSelectExpeditionView", game.Screen);
 				Assert.Contains(Situation + "cardObject1/cardPrefab(Clone)/stateText: \"探索中\"", game.Screen);
 				var left = game.Screen.Split('\n').First(l => l.Contains(Situation + "cardObject1/cardPrefab(Clone)/timeText"));

@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using System.Linq;
 using Xunit;
 
@@ -20,8 +19,7 @@ namespace Quavibex.Tests
 				Assert.Contains("cardInfoPopUpList/charNameText: \"ミナト\"", game.Screen);
 				game.Tap("panels2");
 
-				var setSlot = game.Server.Received.Last(r => (string)r["method"] == "Deck.SetSlot");
-				Assert.Equal(new long[] { 0, 2, 104 }, ((List<object>)setSlot["args"]).Select(a => (long)a));
+				Assert.Equal(new long[] { 0, 2, 104 }, game.Args("Deck.SetSlot").Select(a => (long)a));
 				Assert.Contains("FormationView/deckLevelSum: \"50\"", game.Screen);
 				Assert.Contains("FormationView/deckLevelAvg: \"16\"", game.Screen);
 				game.NoErrors();
