@@ -1,3 +1,5 @@
+using System.IO;
+using System.Text.RegularExpressions;
 using Xunit;
 
 namespace Quavibex.Tests
@@ -67,6 +69,31 @@ namespace Quavibex.Tests
 				foreach (var ruby in new[] { "riseMoneyRubys0", "riseMoneyRubys1", "riseExpRubys0", "riseGetRubys0" }) game.Tap(ruby + "/riseButton");
 				Assert.Contains("tooltipWindow/message: \"紫玉が不足しております\"", game.Screen);
 				Assert.Contains("skipBattleButton/skipButton/toggle [toggle off] [disabled]", game.Screen);
+			}
+		}
+
+		[Fact]
+		public void AMainQuestListWithTwoPartsOpensTheSecondPartsStages()
+		{
+			var data = HomeTests.DataWith(("Quest.AllQuests.json",
+				"\"part_id\": 1,\n\t\t\t\t\"part_name\": \"天下統一編\",\n\t\t\t\t\"chapter_id\": 1,\n\t\t\t\t\"chapter_name\": \"尾張の風雲\",\n\t\t\t\t\"stage_id\": 3",
+				"\"part_id\": 2,\n\t\t\t\t\"part_name\": \"天下布武編\",\n\t\t\t\t\"chapter_id\": 2,\n\t\t\t\t\"chapter_name\": \"美濃攻略\",\n\t\t\t\t\"stage_id\": 1"));
+			try {
+				using (var game = new Game(data)) {
+					game.StartToHome();
+					game.Tap("HomeView/questButton/subButton");
+					game.Tap("questButton");
+					Assert.Equal(2, Regex.Matches(game.Screen, "m_partButtonPrefab\\(Clone\\)/button \\[button\\]").Count);
+
+					game.Tap("m_partButtonPrefab(Clone)/button#2");
+					Assert.Contains("chapterPrefub(Clone)/titleSubText: \"天下布武編\"", game.Screen);
+					game.Tap("chaterButtonPrefab(Clone)/button");
+					Assert.Contains("stagePrefub(Clone)/titleSubText: \"美濃攻略\"", game.Screen);
+					Assert.Contains("informationWindow/titleText: \"稲葉山城攻め\"", game.Screen);
+					game.NoErrors();
+				}
+			} finally {
+				Directory.Delete(data, true);
 			}
 		}
 	}
