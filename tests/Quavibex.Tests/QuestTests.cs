@@ -73,6 +73,32 @@ namespace Quavibex.Tests
 		}
 
 		[Fact]
+		public void FastPlayStoppedAfterTheWaitHoldsAtTheNarrationUntilTapped()
+		{
+			using (var game = new Game()) {
+				ToDeckSelect(game);
+				game.Tap("deckSelectCommon/startButton");
+				Assert.Contains("scriptText: \"皆の者、出陣の時だ！\"", game.Screen);
+
+				// fast play through the thunder, the rain and the wait, stopped while the rain clears
+				game.Host.Tap("fastPlayButton/button");
+				game.Host.Wait(2f);
+				game.Tap("fastPlayButton/button");
+				Assert.Contains("scriptText: \"――雨が上がった。\"", game.Screen);
+				Assert.DoesNotContain("selectionText", game.Screen);
+
+				game.Tap("clickableArea");
+				Assert.Contains("selectionText: \"正面から攻める\"", game.Screen);
+				Assert.Contains("selectionText: \"奇襲をかける\"", game.Screen);
+				game.Tap("奇襲をかける");
+				game.Tap("fastPlayButton/button");
+				Assert.Equal(1, game.SentCount("Quest.Finish"));
+				Assert.Contains("== QuestResultView", game.Screen);
+				game.NoErrors();
+			}
+		}
+
+		[Fact]
 		public void AMainQuestListWithTwoPartsOpensTheSecondPartsStages()
 		{
 			var data = HomeTests.DataWith(("Quest.AllQuests.json",
