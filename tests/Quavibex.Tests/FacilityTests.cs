@@ -104,6 +104,22 @@ namespace Quavibex.Tests
 		}
 
 		[Fact]
+		public void AfterTheAssignWindowClosesOneRemoveTapSendsOneUnassign()
+		{
+			using (var game = new Game()) {
+				OpenGarden(game);
+				game.Tap("assignField/changeButton");
+				game.Tap("FacilityAssignWindow/closeButton");
+				game.Tap("assignField/removeButton");
+
+				Assert.Equal(1, game.SentCount("Facility.UnassignAll"));
+				Assert.Equal(new List<object> { "garden" }, game.Args("Facility.UnassignAll"));
+				Assert.DoesNotContain("assignChara1/charaObject/levelText", game.Screen);
+				game.NoErrors();
+			}
+		}
+
+		[Fact]
 		public void TheFacilityTutorialShowsItsGuideAndEndsWithItsOwnCompletionAndTheStrategyTutorialFollows()
 		{
 			using (var game = new Game()) {
