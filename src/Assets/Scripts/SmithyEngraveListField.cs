@@ -51,7 +51,6 @@ public class SmithyEngraveListField : MonoBehaviour
 
     private int equipmentIndex = -1;
     private int upIndex;
-    private int responseIndex;
 
     public event Action<Equipments, int> onClickEquipmentEvent;
     public event Action onNonProductEvent;
@@ -149,12 +148,11 @@ public class SmithyEngraveListField : MonoBehaviour
 
         if (response.result != null)
         {
-            responseIndex = requestIndex;
-            AnalysisJson(response.result, type);
+            AnalysisJson(response.result, type, requestIndex);
         }
     }
 
-    private void AnalysisJson(JsonObject jsonObj, eRequestType type)
+    private void AnalysisJson(JsonObject jsonObj, eRequestType type, int requestIndex)
     {
         switch (type)
         {
@@ -172,10 +170,10 @@ public class SmithyEngraveListField : MonoBehaviour
                     });
                 }
 
-                equipmentDataList[responseIndex] = creatEquipmen;
+                equipmentDataList[requestIndex] = creatEquipmen;
 
-                equipmentFilterList[responseIndex].SetData(creatEquipmen);
-                if (responseIndex == upIndex)
+                equipmentFilterList[requestIndex].SetData(creatEquipmen);
+                if (requestIndex == upIndex)
                 {
                     SetField();
                 }
