@@ -59,7 +59,7 @@ namespace Quavibex
                 {
                     OptionButton otherButton = onButtonTransform.GetComponent<OptionButton>();
                     if ((otherButton.playMode == TalkPlayMode.PullOutWaiting || !otherButton.button.interactable) && isDemoOrTutorial) continue;
-                    onButtonTransform.GetComponent<OptionButton>().ReleaseSelectedState();
+                    otherButton.ReleaseSelectedState();
                 }
             }
             ReverseSelectedState();
