@@ -19,8 +19,7 @@ namespace Quavibex
             Observable.Timer(System.TimeSpan.FromSeconds(requiredSeconds))
                       .Subscribe(_ =>
                        {
-                           Observable.Repeat(Observable.Timer(System.TimeSpan.FromSeconds(0.02f))
-                                                       )
+                           Observable.Repeat(Observable.Timer(System.TimeSpan.FromSeconds(0.02f)))
                                      .TakeWhile(__ => pos < 20)
                                      .Subscribe(__ =>
                                       {
