@@ -407,7 +407,7 @@ namespace Quavibex.Development
             long cardId_l = long.Parse(cardId);
             long jobId_l = long.Parse(GetValidJobId(cardId));
             // 武器番号
-            long weaponAttribute = 101;
+            long weaponAttribute;
             if (!long.TryParse(this.weaponNumber.text, out weaponAttribute))
             {
                 weaponAttribute = 101;
