@@ -100,6 +100,23 @@ namespace Quavibex.Tests
 			}
 		}
 
+		// By job, 101 to 103, each job's cards in the server's order (the name sort starts アオイ, アルト, カイ).
+		[Fact]
+		public void TheJobSortOrdersTheCardsByTheirJob()
+		{
+			using (var game = new Game()) {
+				game.StartToHome();
+				game.Tap("HomeView/allUnitButton/subButton");
+				game.Tap("AllUnitView/sortFilterButton/button");
+				game.Tap("SortFilterView/cardContainer/sortTypeJob");
+				game.Tap("SortFilterView/decideButton");
+
+				var byJob = new[] { "20", "50", "30", "15", "1", "20", "18", "15", "12", "10", "8", "25", "32", "3", "20" };
+				Assert.Equal(byJob, Levels(game.Screen));
+				game.NoErrors();
+			}
+		}
+
 		static IEnumerable<string> Levels(string screen)
 		{
 			return Regex.Matches(screen, "AllUnitView/scrollPager/content/cardIconPrefab\\(Clone\\)/levelText: \"(\\d+)\"").Select(m => m.Groups[1].Value);

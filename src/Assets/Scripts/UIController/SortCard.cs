@@ -72,7 +72,7 @@ namespace Quavibex
                 case eConditionType.TypeSyllabary:
                     return GetSort(cardList, orderType, i => i.cardName);
                 case eConditionType.TypeJob:
-                    return GetSort(cardList, orderType, i => i.cardName);
+                    return GetSort(cardList, orderType, i => i.jobId);
                 case eConditionType.TypeGeneration:
                     return GetSort(cardList, orderType, i => i.generation);
                 case eConditionType.TypeTribe:
