@@ -87,7 +87,6 @@ namespace Quavibex
         }
 
         public void Setup( GameObject parentObj, string titleStr, string endStr, double restTime, CountEndDelegate delCountEnd) {
-            restText.color = Color.white;
             // コールバック
             this.delCountEnd = delCountEnd;
 
@@ -106,6 +105,7 @@ namespace Quavibex
                 restText.font = Resources.Load<Font> ( "KozGoPro-Medium" );
                 restText.fontSize = 20;
             }
+            restText.color = Color.white;
 
             if (endTime > DateTime.Now) {
                 startFlag = true;
