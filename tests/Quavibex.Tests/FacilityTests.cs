@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using System.Text.RegularExpressions;
 using Xunit;
 
 namespace Quavibex.Tests
@@ -20,6 +21,10 @@ namespace Quavibex.Tests
 				OpenGarden(game);
 				game.Tap("m_viewButton");
 				Assert.Contains("GardenWindow/gardenArea2/restTimeViewer/restText: \" 00:09:5", game.Screen);
+				// The countdown follows the device's clock, not the count of one-second ticks.
+				game.Host.Wait(20);
+				var rest = Regex.Match(game.Screen, "gardenArea2/restTimeViewer/restText: \" 00:(\\d\\d):(\\d\\d)");
+				Assert.True(int.Parse(rest.Groups[1].Value) * 60 + int.Parse(rest.Groups[2].Value) >= 585, rest.Value);
 
 				game.Tap("gardenArea1/mainButton");
 				game.Tap("seedButton");

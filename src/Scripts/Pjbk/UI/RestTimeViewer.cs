@@ -169,7 +169,7 @@ namespace Quavibex
             // 残り時間を取得して１秒減らす
             TimeSpan restTimeSpan = endTime - nowTime;
             // 日付が戻った場合または１秒以上のズレ
-            if (startTime > nowTime || (int)Math.Abs (restTimeSpan.TotalSeconds) > 1) {
+            if (startTime > nowTime || (int)Math.Abs (restTimeSpan.TotalSeconds - restTime) > 1) {
                 restTime --;
                 startTime = nowTime;
                 endTime = startTime.AddSeconds ( restTime );
