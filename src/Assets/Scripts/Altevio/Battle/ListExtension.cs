@@ -31,21 +31,26 @@ namespace Quavibex.Battle
 
         public static List<T> Splice<T>(this List<T> self, int startIndex)
         {
-            return self.Skip(startIndex - 1).ToList();
+            var deleted = self.Skip(startIndex - 1).ToList();
+            self.RemoveRange(self.Count - deleted.Count, deleted.Count);
+            return deleted;
         }
 
         public static List<T> Splice<T>(this List<T> self, int startIndex, int deleteCount)
         {
-            return self.Skip(startIndex - 1).Take(deleteCount).ToList();
+            var deleted = self.Skip(startIndex - 1).Take(deleteCount).ToList();
+            self.RemoveRange(Math.Max(0, Math.Min(startIndex - 1, self.Count)), deleted.Count);
+            return deleted;
         }
 
         public static List<T> Splice<T>(this List<T> self, int startIndex, int deleteCount, T value)
         {
             var deleted = self.Skip(startIndex - 1).Take(deleteCount).ToList();
+            self.RemoveRange(Math.Max(0, Math.Min(startIndex - 1, self.Count)), deleted.Count);
 
             if (value != null)
             {
-                deleted.Insert(Math.Max(0, Math.Min(startIndex - 1, deleted.Count)), value);
+                self.Insert(Math.Max(0, Math.Min(startIndex - 1, self.Count)), value);
             }
 
             return deleted;
