@@ -45,8 +45,7 @@ namespace Quavibex.Battle
 
         public static List<T> Splice<T>(this List<T> self, int startIndex, int deleteCount, T value)
         {
-            var deleted = self.Skip(startIndex - 1).Take(deleteCount).ToList();
-            self.RemoveRange(Math.Max(0, Math.Min(startIndex - 1, self.Count)), deleted.Count);
+            var deleted = self.Splice(startIndex, deleteCount);
 
             if (value != null)
             {
